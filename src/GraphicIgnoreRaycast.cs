@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class GraphicIgnoreRaycast : MonoBehaviour, ICanvasRaycastFilter
+{
+	public bool IsRaycastLocationValid(Vector2 screenPoint, Camera eventCamera)
+	{
+		return false;
+	}
+}
