@@ -1,0 +1,297 @@
+// Stand-in for Unity's Transform and RectTransform (UnityEngine): the hierarchy and stored positions, sizes,
+// scales and anchors (no layout engine). A RectTransform's local position follows its anchors in the parent's rect.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+	public class Transform : Component, IEnumerable
+	{
+		[NonSerialized] internal Transform parentValue;
+		[NonSerialized] internal List<Transform> children = new List<Transform>();
+		[SerializeField] internal Vector3 m_LocalPosition;
+		[SerializeField] Quaternion m_LocalRotation = Quaternion.identity;
+		[SerializeField] Vector3 m_LocalScale = Vector3.one;
+
+		public Transform parent
+		{
+			get { return parentValue; }
+			set { SetParent(value, true); }
+		}
+
+		public Transform root
+		{
+			get { return parentValue == null ? this : parentValue.root; }
+		}
+
+		public int childCount
+		{
+			get { return children.Count; }
+		}
+
+		public virtual Vector3 localPosition
+		{
+			get { return m_LocalPosition; }
+			set { m_LocalPosition = value; }
+		}
+
+		public Vector3 position
+		{
+			get { return parentValue == null ? localPosition : parentValue.TransformPoint(localPosition); }
+			set { localPosition = parentValue == null ? value : parentValue.InverseTransformPoint(value); }
+		}
+
+		public Quaternion localRotation
+		{
+			get { return m_LocalRotation; }
+			set { m_LocalRotation = value; }
+		}
+
+		public Quaternion rotation
+		{
+			get { return parentValue == null ? m_LocalRotation : parentValue.rotation * m_LocalRotation; }
+			set { m_LocalRotation = parentValue == null ? value : Quaternion.Inverse(parentValue.rotation) * value; }
+		}
+
+		public Vector3 eulerAngles
+		{
+			get { return rotation.eulerAngles; }
+			set { rotation = Quaternion.Euler(value.x, value.y, value.z); }
+		}
+
+		public Vector3 localEulerAngles
+		{
+			get { return m_LocalRotation.eulerAngles; }
+			set { m_LocalRotation = Quaternion.Euler(value.x, value.y, value.z); }
+		}
+
+		public Vector3 localScale
+		{
+			get { return m_LocalScale; }
+			set { m_LocalScale = value; }
+		}
+
+		public Vector3 lossyScale
+		{
+			get { return parentValue == null ? m_LocalScale : Scale(parentValue.lossyScale, m_LocalScale); }
+		}
+
+		static Vector3 Scale(Vector3 a, Vector3 b)
+		{
+			return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
+		}
+
+		public Vector3 TransformPoint(Vector3 point)
+		{
+			return position + rotation * Scale(lossyScale, point);
+		}
+
+		public Vector3 InverseTransformPoint(Vector3 point)
+		{
+			Vector3 local = Quaternion.Inverse(rotation) * (point - position);
+			Vector3 scale = lossyScale;
+			return new Vector3(scale.x == 0 ? 0 : local.x / scale.x, scale.y == 0 ? 0 : local.y / scale.y, scale.z == 0 ? 0 : local.z / scale.z);
+		}
+
+		public void Translate(Vector3 translation)
+		{
+			position += rotation * translation;
+		}
+
+		public void SetParent(Transform parent)
+		{
+			SetParent(parent, true);
+		}
+
+		public void SetParent(Transform newParent, bool worldPositionStays)
+		{
+			if (newParent == parentValue)
+				return;
+			Vector3 world = position;
+			bool wasActive = gameObject.activeInHierarchy;
+			parentValue?.children.Remove(this);
+			parentValue = newParent;
+			newParent?.children.Add(this);
+			if (worldPositionStays)
+				position = world;
+			Engine.ActiveChanged(gameObject, wasActive);
+		}
+
+		public Transform GetChild(int index)
+		{
+			return children[index];
+		}
+
+		public Transform Find(string name)
+		{
+			Transform current = this;
+			foreach (string part in name.Split('/'))
+			{
+				current = current.children.FirstOrDefault(c => c.name == part);
+				if (current == null)
+					return null;
+			}
+			return current;
+		}
+
+		public bool IsChildOf(Transform parent)
+		{
+			for (Transform t = this; t != null; t = t.parentValue)
+				if (t == parent)
+					return true;
+			return false;
+		}
+
+		public int GetSiblingIndex()
+		{
+			return parentValue == null ? Engine.RootIndex(gameObject) : parentValue.children.IndexOf(this);
+		}
+
+		public void SetSiblingIndex(int index)
+		{
+			if (parentValue == null)
+				return;
+			parentValue.children.Remove(this);
+			parentValue.children.Insert(Mathf.Clamp(index, 0, parentValue.children.Count), this);
+		}
+
+		public void SetAsFirstSibling()
+		{
+			SetSiblingIndex(0);
+		}
+
+		public void SetAsLastSibling()
+		{
+			SetSiblingIndex(int.MaxValue);
+		}
+
+		public IEnumerator GetEnumerator()
+		{
+			return children.ToList().GetEnumerator();
+		}
+	}
+
+	public sealed class RectTransform : Transform
+	{
+		public enum Axis { Horizontal, Vertical }
+
+		[SerializeField] Vector2 m_AnchorMin = new Vector2(0.5f, 0.5f);
+		[SerializeField] Vector2 m_AnchorMax = new Vector2(0.5f, 0.5f);
+		[SerializeField] Vector2 m_AnchoredPosition;
+		[SerializeField] Vector2 m_SizeDelta = new Vector2(100f, 100f);
+		[SerializeField] Vector2 m_Pivot = new Vector2(0.5f, 0.5f);
+
+		public Vector2 anchorMin
+		{
+			get { return m_AnchorMin; }
+			set { m_AnchorMin = value; }
+		}
+
+		public Vector2 anchorMax
+		{
+			get { return m_AnchorMax; }
+			set { m_AnchorMax = value; }
+		}
+
+		public Vector2 anchoredPosition
+		{
+			get { return m_AnchoredPosition; }
+			set { m_AnchoredPosition = value; }
+		}
+
+		public Vector2 sizeDelta
+		{
+			get { return m_SizeDelta; }
+			set { m_SizeDelta = value; }
+		}
+
+		public Vector2 pivot
+		{
+			get { return m_Pivot; }
+			set { m_Pivot = value; }
+		}
+
+		Rect ParentRect
+		{
+			get { return parentValue is RectTransform p ? p.rect : new Rect(0, 0, 0, 0); }
+		}
+
+		Vector2 AnchorReference
+		{
+			get
+			{
+				Rect p = ParentRect;
+				return new Vector2(p.x + p.width * Mathf.LerpUnclamped(m_AnchorMin.x, m_AnchorMax.x, m_Pivot.x),
+					p.y + p.height * Mathf.LerpUnclamped(m_AnchorMin.y, m_AnchorMax.y, m_Pivot.y));
+			}
+		}
+
+		public override Vector3 localPosition
+		{
+			get
+			{
+				Vector2 reference = AnchorReference;
+				return new Vector3(reference.x + m_AnchoredPosition.x, reference.y + m_AnchoredPosition.y, m_LocalPosition.z);
+			}
+			set
+			{
+				Vector2 reference = AnchorReference;
+				m_AnchoredPosition = new Vector2(value.x - reference.x, value.y - reference.y);
+				m_LocalPosition.z = value.z;
+			}
+		}
+
+		public Rect rect
+		{
+			get
+			{
+				Rect p = ParentRect;
+				float width = p.width * (m_AnchorMax.x - m_AnchorMin.x) + m_SizeDelta.x;
+				float height = p.height * (m_AnchorMax.y - m_AnchorMin.y) + m_SizeDelta.y;
+				return new Rect(-m_Pivot.x * width, -m_Pivot.y * height, width, height);
+			}
+		}
+
+		public Vector2 offsetMin
+		{
+			get { return m_AnchoredPosition - new Vector2(m_SizeDelta.x * m_Pivot.x, m_SizeDelta.y * m_Pivot.y); }
+			set
+			{
+				Vector2 offset = value - offsetMin;
+				m_SizeDelta -= offset;
+				m_AnchoredPosition += new Vector2(offset.x * (1 - m_Pivot.x), offset.y * (1 - m_Pivot.y));
+			}
+		}
+
+		public Vector2 offsetMax
+		{
+			get { return m_AnchoredPosition + new Vector2(m_SizeDelta.x * (1 - m_Pivot.x), m_SizeDelta.y * (1 - m_Pivot.y)); }
+			set
+			{
+				Vector2 offset = value - offsetMax;
+				m_SizeDelta += offset;
+				m_AnchoredPosition += new Vector2(offset.x * m_Pivot.x, offset.y * m_Pivot.y);
+			}
+		}
+
+		public void SetSizeWithCurrentAnchors(Axis axis, float size)
+		{
+			Rect p = ParentRect;
+			if (axis == Axis.Horizontal)
+				m_SizeDelta.x = size - p.width * (m_AnchorMax.x - m_AnchorMin.x);
+			else
+				m_SizeDelta.y = size - p.height * (m_AnchorMax.y - m_AnchorMin.y);
+		}
+	}
+
+	public static class RectTransformUtility
+	{
+		public static bool ScreenPointToWorldPointInRectangle(RectTransform rect, Vector2 screenPoint, Camera cam, out Vector3 worldPoint)
+		{
+			worldPoint = new Vector3(screenPoint.x, screenPoint.y, rect.position.z);
+			return true;
+		}
+	}
+}

@@ -1,0 +1,43 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// Each test starts the player afresh on a scene of the host's, with a seeded Random and HOME in a temporary folder.
+public abstract class GameTest : IDisposable
+{
+	protected readonly string Home = Path.Combine(Path.GetTempPath(), "ohsir-test-" + Guid.NewGuid().ToString("N"));
+	readonly string oldHome = Environment.GetEnvironmentVariable("HOME");
+
+	protected GameTest()
+	{
+		Directory.CreateDirectory(Home);
+		Environment.SetEnvironmentVariable("HOME", Home);
+		Environment.SetEnvironmentVariable("XDG_DATA_HOME", null);
+		Debug.unityLogger.logEnabled = false;
+		Engine.Reset();
+		UnityEngine.Random.InitState(1);
+		Scenes.Register();
+	}
+
+	protected static void Start(string scene)
+	{
+		Engine.Start(scene);
+		Engine.Frame();
+	}
+
+	protected static string Run(string command)
+	{
+		return EngineConsole.Execute(command);
+	}
+
+	public void Dispose()
+	{
+		Assert.Empty(Engine.Exceptions);
+		Engine.Reset();
+		Environment.SetEnvironmentVariable("HOME", oldHome);
+		Directory.Delete(Home, true);
+	}
+}
