@@ -27,7 +27,7 @@ namespace UnityEngine
 		static readonly List<KeyValuePair<string, Action>> scenes = new List<KeyValuePair<string, Action>>();
 		static readonly List<Object> destroyQueue = new List<Object>();
 		static readonly List<Coroutine> coroutines = new List<Coroutine>();
-		static readonly Dictionary<string, MethodInfo> messages = new Dictionary<string, MethodInfo>();
+		static readonly Dictionary<(Type, string, int), MethodInfo> messages = new Dictionary<(Type, string, int), MethodInfo>();
 		static readonly Dictionary<Type, List<FieldInfo>> fields = new Dictionary<Type, List<FieldInfo>>();
 		static string pendingScene;
 
@@ -101,15 +101,14 @@ namespace UnityEngine
 			Time.Advance();
 			Input.BeginFrame();
 			foreach (Behaviour b in Behaviours())
-			{
 				if (!b.started && b.enableCalled && b.go.activeInHierarchy)
 				{
 					b.started = true;
 					Send(b, "Start");
 				}
+			foreach (Behaviour b in Behaviours())
 				if (b.started && b.enableCalled && b.go.activeInHierarchy)
 					Send(b, "Update");
-			}
 			RunCoroutines(false);
 			foreach (Behaviour b in Behaviours())
 				if (b.started && b.enableCalled && b.go.activeInHierarchy)
@@ -157,7 +156,7 @@ namespace UnityEngine
 
 		static MethodInfo FindMessage(Type type, string message, int argCount)
 		{
-			string key = type.FullName + ":" + message + ":" + argCount;
+			var key = (type, message, argCount);
 			if (messages.TryGetValue(key, out MethodInfo found))
 				return found;
 			for (Type t = type; found == null && t != typeof(Component) && t != null; t = t.BaseType)
@@ -397,7 +396,7 @@ namespace UnityEngine
 			switch (coroutine.Wait)
 			{
 				case WaitForSeconds _:
-					return Time.time >= coroutine.ResumeAt;
+					return Time.time >= coroutine.ResumeAt - 0.0001f;
 				case Coroutine other:
 					return other.Done;
 				case CustomYieldInstruction custom:
@@ -633,7 +632,6 @@ namespace UnityEngine
 			var copy = source.transform is RectTransform ? new GameObject(source.name, typeof(RectTransform)) : new GameObject(source.name);
 			copy.activeSelfValue = source.activeSelfValue;
 			copy.tag = source.tag;
-			copy.layer = source.layer;
 			map[source] = copy;
 			map[source.transform] = copy.transform;
 			foreach (Component component in source.components.Skip(1))

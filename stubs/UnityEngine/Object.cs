@@ -8,7 +8,6 @@ using System.Linq;
 namespace UnityEngine
 {
 	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
-	public enum HideFlags { None = 0, DontSave = 52 }
 
 	public class Object
 	{
@@ -21,13 +20,6 @@ namespace UnityEngine
 		{
 			get { return objectName; }
 			set { objectName = value ?? ""; }
-		}
-
-		[NonSerialized] public HideFlags hideFlags;
-
-		public int GetInstanceID()
-		{
-			return id;
 		}
 
 		internal Object ShallowCopy()
@@ -80,11 +72,6 @@ namespace UnityEngine
 			Engine.Destroy(obj, false);
 		}
 
-		public static void Destroy(Object obj, float t)
-		{
-			Engine.Destroy(obj, false);
-		}
-
 		public static void DestroyImmediate(Object obj)
 		{
 			Engine.Destroy(obj, true);
@@ -102,24 +89,9 @@ namespace UnityEngine
 				go.transform.root.gameObject.persistent = true;
 		}
 
-		public static Object Instantiate(Object original)
-		{
-			return Engine.Instantiate(original, null, null, null);
-		}
-
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
 		{
 			return Engine.Instantiate(original, null, position, rotation);
-		}
-
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent)
-		{
-			return Engine.Instantiate(original, parent, position, rotation);
-		}
-
-		public static Object Instantiate(Object original, Transform parent)
-		{
-			return Engine.Instantiate(original, parent, null, null);
 		}
 
 		public static T Instantiate<T>(T original) where T : Object
@@ -130,11 +102,6 @@ namespace UnityEngine
 		public static T Instantiate<T>(T original, Transform parent) where T : Object
 		{
 			return (T)Engine.Instantiate(original, parent, null, null);
-		}
-
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-		{
-			return (T)Engine.Instantiate(original, null, position, rotation);
 		}
 
 		public static T FindObjectOfType<T>() where T : Object
@@ -174,7 +141,6 @@ namespace UnityEngine
 		[NonSerialized] internal bool persistent;
 		[NonSerialized] internal bool isAsset;
 		[NonSerialized] public string tag = "Untagged";
-		[NonSerialized] public int layer;
 
 		public GameObject() : this("New Game Object")
 		{
@@ -204,11 +170,6 @@ namespace UnityEngine
 			get { return this; }
 		}
 
-		public bool activeSelf
-		{
-			get { return activeSelfValue; }
-		}
-
 		public bool activeInHierarchy
 		{
 			get
@@ -220,11 +181,9 @@ namespace UnityEngine
 			}
 		}
 
-		[Obsolete]
-		public bool active
+		public bool activeSelf
 		{
-			get { return activeInHierarchy; }
-			set { SetActive(value); }
+			get { return activeSelfValue; }
 		}
 
 		public void SetActive(bool value)
@@ -314,20 +273,6 @@ namespace UnityEngine
 			return default(T);
 		}
 
-		public T[] GetComponentsInParent<T>(bool includeInactive = false)
-		{
-			var found = new List<T>();
-			for (Transform t = transform; t != null; t = t.parent)
-				if (includeInactive || t.gameObject.activeInHierarchy)
-					found.AddRange(t.gameObject.GetComponents<T>());
-			return found.ToArray();
-		}
-
-		public void SendMessage(string methodName)
-		{
-			SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-		}
-
 		public void SendMessage(string methodName, SendMessageOptions options)
 		{
 			SendMessage(methodName, null, options);
@@ -358,15 +303,6 @@ namespace UnityEngine
 			return null;
 		}
 
-		public static GameObject FindWithTag(string tag)
-		{
-			return FindGameObjectsWithTag(tag).FirstOrDefault();
-		}
-
-		public static GameObject[] FindGameObjectsWithTag(string tag)
-		{
-			return Engine.LiveObjects().Where(go => go.tag == tag && go.activeInHierarchy).ToArray();
-		}
 	}
 
 	public class Component : Object
@@ -394,12 +330,6 @@ namespace UnityEngine
 				if (go != null)
 					go.name = value;
 			}
-		}
-
-		public string tag
-		{
-			get { return go.tag; }
-			set { go.tag = value; }
 		}
 
 		// Called when the component is added to its GameObject, before any message.
@@ -447,16 +377,6 @@ namespace UnityEngine
 			return go.GetComponentInParent<T>();
 		}
 
-		public T[] GetComponentsInParent<T>(bool includeInactive = false)
-		{
-			return go.GetComponentsInParent<T>(includeInactive);
-		}
-
-		public void SendMessage(string methodName)
-		{
-			go.SendMessage(methodName);
-		}
-
 		public void SendMessage(string methodName, SendMessageOptions options)
 		{
 			go.SendMessage(methodName, options);
@@ -492,21 +412,9 @@ namespace UnityEngine
 
 	public class MonoBehaviour : Behaviour
 	{
-		public bool useGUILayout = true;
-
 		public Coroutine StartCoroutine(IEnumerator routine)
 		{
 			return Engine.StartCoroutine(this, routine);
-		}
-
-		public void StopCoroutine(Coroutine routine)
-		{
-			Engine.StopCoroutines(this, routine);
-		}
-
-		public void StopAllCoroutines()
-		{
-			Engine.StopCoroutines(this, null);
 		}
 
 		public static void print(object message)

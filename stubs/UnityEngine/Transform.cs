@@ -55,18 +55,6 @@ namespace UnityEngine
 			set { m_LocalRotation = parentValue == null ? value : Quaternion.Inverse(parentValue.rotation) * value; }
 		}
 
-		public Vector3 eulerAngles
-		{
-			get { return rotation.eulerAngles; }
-			set { rotation = Quaternion.Euler(value.x, value.y, value.z); }
-		}
-
-		public Vector3 localEulerAngles
-		{
-			get { return m_LocalRotation.eulerAngles; }
-			set { m_LocalRotation = Quaternion.Euler(value.x, value.y, value.z); }
-		}
-
 		public Vector3 localScale
 		{
 			get { return m_LocalScale; }
