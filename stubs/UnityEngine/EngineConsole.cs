@@ -95,12 +95,13 @@ namespace UnityEngine
 		public static string Screen()
 		{
 			List<Tuple<string, GameObject, string>> shown = Shown().ToList();
-			var lines = shown.Select(s =>
+			var lines = new List<string> { "== " + Application.loadedLevelName + " ==" };
+			lines.AddRange(shown.Select(s =>
 			{
 				string name = shown.Count(o => o.Item2.name == s.Item2.name) > 1 ? Path(s.Item2) : s.Item2.name;
 				return s.Item1 + " " + name + (s.Item3.Length > 0 ? ": " + s.Item3 : "");
-			});
-			return "== " + Application.loadedLevelName + " ==" + Environment.NewLine + string.Join(Environment.NewLine, lines);
+			}));
+			return string.Join(Environment.NewLine, lines);
 		}
 
 		// An active object by name, or by the end of its path where a name repeats.
