@@ -12,8 +12,8 @@ namespace UnityEngine
 		[NonSerialized] internal Transform parentValue;
 		[NonSerialized] internal List<Transform> children = new List<Transform>();
 		[SerializeField] internal Vector3 m_LocalPosition;
-		[SerializeField] Quaternion m_LocalRotation = Quaternion.identity;
-		[SerializeField] Vector3 m_LocalScale = Vector3.one;
+		public Quaternion localRotation = Quaternion.identity;
+		public Vector3 localScale = Vector3.one;
 
 		public Transform parent
 		{
@@ -43,27 +43,15 @@ namespace UnityEngine
 			set { localPosition = parentValue == null ? value : parentValue.InverseTransformPoint(value); }
 		}
 
-		public Quaternion localRotation
-		{
-			get { return m_LocalRotation; }
-			set { m_LocalRotation = value; }
-		}
-
 		public Quaternion rotation
 		{
-			get { return parentValue == null ? m_LocalRotation : parentValue.rotation * m_LocalRotation; }
-			set { m_LocalRotation = parentValue == null ? value : Quaternion.Inverse(parentValue.rotation) * value; }
-		}
-
-		public Vector3 localScale
-		{
-			get { return m_LocalScale; }
-			set { m_LocalScale = value; }
+			get { return parentValue == null ? localRotation : parentValue.rotation * localRotation; }
+			set { localRotation = parentValue == null ? value : Quaternion.Inverse(parentValue.rotation) * value; }
 		}
 
 		public Vector3 lossyScale
 		{
-			get { return parentValue == null ? m_LocalScale : Scale(parentValue.lossyScale, m_LocalScale); }
+			get { return parentValue == null ? localScale : Scale(parentValue.lossyScale, localScale); }
 		}
 
 		static Vector3 Scale(Vector3 a, Vector3 b)
@@ -165,41 +153,11 @@ namespace UnityEngine
 	{
 		public enum Axis { Horizontal, Vertical }
 
-		[SerializeField] Vector2 m_AnchorMin = new Vector2(0.5f, 0.5f);
-		[SerializeField] Vector2 m_AnchorMax = new Vector2(0.5f, 0.5f);
-		[SerializeField] Vector2 m_AnchoredPosition;
-		[SerializeField] Vector2 m_SizeDelta = new Vector2(100f, 100f);
-		[SerializeField] Vector2 m_Pivot = new Vector2(0.5f, 0.5f);
-
-		public Vector2 anchorMin
-		{
-			get { return m_AnchorMin; }
-			set { m_AnchorMin = value; }
-		}
-
-		public Vector2 anchorMax
-		{
-			get { return m_AnchorMax; }
-			set { m_AnchorMax = value; }
-		}
-
-		public Vector2 anchoredPosition
-		{
-			get { return m_AnchoredPosition; }
-			set { m_AnchoredPosition = value; }
-		}
-
-		public Vector2 sizeDelta
-		{
-			get { return m_SizeDelta; }
-			set { m_SizeDelta = value; }
-		}
-
-		public Vector2 pivot
-		{
-			get { return m_Pivot; }
-			set { m_Pivot = value; }
-		}
+		public Vector2 anchorMin = new Vector2(0.5f, 0.5f);
+		public Vector2 anchorMax = new Vector2(0.5f, 0.5f);
+		public Vector2 anchoredPosition;
+		public Vector2 sizeDelta = new Vector2(100f, 100f);
+		public Vector2 pivot = new Vector2(0.5f, 0.5f);
 
 		Rect ParentRect
 		{
@@ -211,8 +169,8 @@ namespace UnityEngine
 			get
 			{
 				Rect p = ParentRect;
-				return new Vector2(p.x + p.width * Mathf.LerpUnclamped(m_AnchorMin.x, m_AnchorMax.x, m_Pivot.x),
-					p.y + p.height * Mathf.LerpUnclamped(m_AnchorMin.y, m_AnchorMax.y, m_Pivot.y));
+				return new Vector2(p.x + p.width * Mathf.LerpUnclamped(anchorMin.x, anchorMax.x, pivot.x),
+					p.y + p.height * Mathf.LerpUnclamped(anchorMin.y, anchorMax.y, pivot.y));
 			}
 		}
 
@@ -221,12 +179,12 @@ namespace UnityEngine
 			get
 			{
 				Vector2 reference = AnchorReference;
-				return new Vector3(reference.x + m_AnchoredPosition.x, reference.y + m_AnchoredPosition.y, m_LocalPosition.z);
+				return new Vector3(reference.x + anchoredPosition.x, reference.y + anchoredPosition.y, m_LocalPosition.z);
 			}
 			set
 			{
 				Vector2 reference = AnchorReference;
-				m_AnchoredPosition = new Vector2(value.x - reference.x, value.y - reference.y);
+				anchoredPosition = new Vector2(value.x - reference.x, value.y - reference.y);
 				m_LocalPosition.z = value.z;
 			}
 		}
@@ -236,31 +194,31 @@ namespace UnityEngine
 			get
 			{
 				Rect p = ParentRect;
-				float width = p.width * (m_AnchorMax.x - m_AnchorMin.x) + m_SizeDelta.x;
-				float height = p.height * (m_AnchorMax.y - m_AnchorMin.y) + m_SizeDelta.y;
-				return new Rect(-m_Pivot.x * width, -m_Pivot.y * height, width, height);
+				float width = p.width * (anchorMax.x - anchorMin.x) + sizeDelta.x;
+				float height = p.height * (anchorMax.y - anchorMin.y) + sizeDelta.y;
+				return new Rect(-pivot.x * width, -pivot.y * height, width, height);
 			}
 		}
 
 		public Vector2 offsetMin
 		{
-			get { return m_AnchoredPosition - new Vector2(m_SizeDelta.x * m_Pivot.x, m_SizeDelta.y * m_Pivot.y); }
+			get { return anchoredPosition - new Vector2(sizeDelta.x * pivot.x, sizeDelta.y * pivot.y); }
 			set
 			{
 				Vector2 offset = value - offsetMin;
-				m_SizeDelta -= offset;
-				m_AnchoredPosition += new Vector2(offset.x * (1 - m_Pivot.x), offset.y * (1 - m_Pivot.y));
+				sizeDelta -= offset;
+				anchoredPosition += new Vector2(offset.x * (1 - pivot.x), offset.y * (1 - pivot.y));
 			}
 		}
 
 		public Vector2 offsetMax
 		{
-			get { return m_AnchoredPosition + new Vector2(m_SizeDelta.x * (1 - m_Pivot.x), m_SizeDelta.y * (1 - m_Pivot.y)); }
+			get { return anchoredPosition + new Vector2(sizeDelta.x * (1 - pivot.x), sizeDelta.y * (1 - pivot.y)); }
 			set
 			{
 				Vector2 offset = value - offsetMax;
-				m_SizeDelta += offset;
-				m_AnchoredPosition += new Vector2(offset.x * m_Pivot.x, offset.y * m_Pivot.y);
+				sizeDelta += offset;
+				anchoredPosition += new Vector2(offset.x * pivot.x, offset.y * pivot.y);
 			}
 		}
 
@@ -268,9 +226,9 @@ namespace UnityEngine
 		{
 			Rect p = ParentRect;
 			if (axis == Axis.Horizontal)
-				m_SizeDelta.x = size - p.width * (m_AnchorMax.x - m_AnchorMin.x);
+				sizeDelta.x = size - p.width * (anchorMax.x - anchorMin.x);
 			else
-				m_SizeDelta.y = size - p.height * (m_AnchorMax.y - m_AnchorMin.y);
+				sizeDelta.y = size - p.height * (anchorMax.y - anchorMin.y);
 		}
 	}
 
