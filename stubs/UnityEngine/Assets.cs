@@ -224,11 +224,6 @@ namespace UnityEngine
 		{
 			get { return Encoding.UTF8.GetString(Bytes); }
 		}
-
-		public byte[] bytes
-		{
-			get { return Bytes; }
-		}
 	}
 
 	public class Material : Object
@@ -238,11 +233,6 @@ namespace UnityEngine
 		public void SetFloat(string name, float value)
 		{
 			floats[name] = value;
-		}
-
-		public float GetFloat(string name)
-		{
-			return floats.TryGetValue(name, out float value) ? value : 0f;
 		}
 	}
 
@@ -288,11 +278,10 @@ namespace UnityEngine
 	{
 		public float alpha = 1f;
 		public bool interactable = true;
-		public bool blocksRaycasts = true;
 
 		public bool IsRaycastLocationValid(Vector2 sp, Camera eventCamera)
 		{
-			return blocksRaycasts;
+			return true;
 		}
 	}
 

@@ -40,11 +40,6 @@ namespace UnityEngine
 			get { return builds.Count > 0; }
 		}
 
-		public static IEnumerable<string> SceneNames
-		{
-			get { return scenes.Select(s => s.Key); }
-		}
-
 		public static void RegisterPrefab(string path, Func<GameObject> build)
 		{
 			prefabBuilders[path] = build;

@@ -52,16 +52,12 @@ namespace UnityEngine.EventSystems
 
 	public abstract class AbstractEventData
 	{
-		public bool used { get; private set; }
-
 		public void Use()
 		{
-			used = true;
 		}
 
 		public virtual void Reset()
 		{
-			used = false;
 		}
 	}
 

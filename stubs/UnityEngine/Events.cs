@@ -19,11 +19,6 @@ namespace UnityEngine.Events
 			(Engine.Building ? persistent : runtime).Add(listener);
 		}
 
-		protected void Remove(Delegate listener)
-		{
-			runtime.Remove(listener);
-		}
-
 		protected IEnumerable<T> Listeners<T>()
 		{
 			return persistent.Concat(runtime).OfType<T>().ToList();
@@ -32,11 +27,6 @@ namespace UnityEngine.Events
 		public void RemoveAllListeners()
 		{
 			runtime.Clear();
-		}
-
-		public int GetPersistentEventCount()
-		{
-			return persistent.Count;
 		}
 
 		internal UnityEventBase CopyFor(Dictionary<Object, Object> map)
@@ -57,11 +47,6 @@ namespace UnityEngine.Events
 			Add(call);
 		}
 
-		public void RemoveListener(UnityAction call)
-		{
-			Remove(call);
-		}
-
 		public void Invoke()
 		{
 			foreach (UnityAction call in Listeners<UnityAction>())
@@ -74,11 +59,6 @@ namespace UnityEngine.Events
 		public void AddListener(UnityAction<T0> call)
 		{
 			Add(call);
-		}
-
-		public void RemoveListener(UnityAction<T0> call)
-		{
-			Remove(call);
 		}
 
 		public void Invoke(T0 arg0)

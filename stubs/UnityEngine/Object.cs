@@ -229,11 +229,6 @@ namespace UnityEngine
 			return components.OfType<T>().FirstOrDefault();
 		}
 
-		public Component GetComponent(Type type)
-		{
-			return components.FirstOrDefault(type.IsInstanceOfType);
-		}
-
 		public T[] GetComponents<T>()
 		{
 			return components.OfType<T>().ToArray();
@@ -350,11 +345,6 @@ namespace UnityEngine
 		public T GetComponent<T>()
 		{
 			return go.GetComponent<T>();
-		}
-
-		public Component GetComponent(Type type)
-		{
-			return go.GetComponent(type);
 		}
 
 		public T[] GetComponents<T>()

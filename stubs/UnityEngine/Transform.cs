@@ -112,14 +112,6 @@ namespace UnityEngine
 			return current;
 		}
 
-		public bool IsChildOf(Transform parent)
-		{
-			for (Transform t = this; t != null; t = t.parentValue)
-				if (t == parent)
-					return true;
-			return false;
-		}
-
 		public int GetSiblingIndex()
 		{
 			return parentValue == null ? Engine.RootIndex(gameObject) : parentValue.children.IndexOf(this);

@@ -32,7 +32,6 @@ namespace UnityEngine.UI
 
 	public abstract class MaskableGraphic : Graphic
 	{
-		public bool maskable = true;
 	}
 
 	public class Image : MaskableGraphic
@@ -352,7 +351,6 @@ namespace UnityEngine.UI
 
 	public class ToggleGroup : UIBehaviour
 	{
-		public bool allowSwitchOff;
 	}
 
 	public class Toggle : Selectable, IPointerClickHandler, ISubmitHandler
@@ -362,7 +360,6 @@ namespace UnityEngine.UI
 		}
 
 		[SerializeField] bool m_IsOn;
-		public ToggleGroup group;
 		public ToggleEvent onValueChanged = new ToggleEvent();
 
 		public bool isOn
@@ -372,19 +369,9 @@ namespace UnityEngine.UI
 			{
 				if (m_IsOn == value)
 					return;
-				if (!value && group && !group.allowSwitchOff && Siblings().All(t => !t.isOn))
-					return;
 				m_IsOn = value;
-				if (value && group)
-					foreach (Toggle other in Siblings())
-						other.isOn = false;
 				onValueChanged.Invoke(value);
 			}
-		}
-
-		IEnumerable<Toggle> Siblings()
-		{
-			return FindObjectsOfType<Toggle>().Where(t => t != this && t.group == group);
 		}
 
 		public virtual void OnPointerClick(PointerEventData eventData)
@@ -447,7 +434,6 @@ namespace UnityEngine.UI
 		}
 
 		[SerializeField] string m_Text = "";
-		public int characterLimit;
 		public SubmitEvent onEndEdit = new SubmitEvent();
 		[SerializeField] OnChangeEvent m_OnValueChanged = new OnChangeEvent();
 
@@ -469,11 +455,10 @@ namespace UnityEngine.UI
 			get { return m_Text; }
 			set
 			{
-				string limited = characterLimit > 0 && value != null && value.Length > characterLimit ? value.Substring(0, characterLimit) : value ?? "";
-				if (m_Text == limited)
+				if (m_Text == (value ?? ""))
 					return;
-				m_Text = limited;
-				m_OnValueChanged.Invoke(limited);
+				m_Text = value ?? "";
+				m_OnValueChanged.Invoke(m_Text);
 			}
 		}
 
@@ -533,7 +518,6 @@ namespace UnityEngine.UI
 
 	public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup
 	{
-		public float spacing;
 	}
 
 	public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup
@@ -549,8 +533,6 @@ namespace UnityEngine.UI
 
 	public class Mask : UIBehaviour
 	{
-		public bool showMaskGraphic = true;
-
 		public RectTransform rectTransform
 		{
 			get { return transform as RectTransform; }
@@ -564,7 +546,6 @@ namespace UnityEngine.UI
 	public class Shadow : BaseMeshEffect
 	{
 		public Color effectColor = new Color(0f, 0f, 0f, 0.5f);
-		public Vector2 effectDistance = new Vector2(1f, -1f);
 	}
 
 	public class Outline : Shadow
