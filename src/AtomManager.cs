@@ -138,7 +138,7 @@ public abstract class AtomManager : MonoBehaviour
         
         GameBaseController.Instance.UpdateTestGrammarAtomsContainer();
     }
-    public abstract void OnTurnEnd(int playerIndex, bool pass);
+    public abstract void OnTurnEnd(int playerIndex, bool pass = false);
 
     // FLOW
     public AtomChoiceResult OnAtomChoosing(Atom chosenAtom, int playerIndex, bool fromCloud = true, bool fromTestGrammar = false)

@@ -1286,7 +1286,7 @@ public class GameSettings : MonoBehaviour
 	}
 #endregion
 
-	public void LoadScene(string name, bool showLoadingScreenAfterLevel)
+	public void LoadScene(string name, bool showLoadingScreenAfterLevel = true)
 	{
 		Debug.Log("LoadScene: " + name);
 

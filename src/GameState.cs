@@ -116,16 +116,16 @@ public class GameState : MonoBehaviour {
 
         var initializeCloudOnce = Instance.GetComponent<Trollpants.CloudOnce.QuickStart.InitializeCloudOnce>();
         if (initializeCloudOnce && initializeCloudOnce.enabled) {
-          Cloud.OnNewCloudValues -= Instance.OnNewCloudValues;
-          Cloud.OnNewCloudValues += Instance.OnNewCloudValues;
+          Trollpants.CloudOnce.Cloud.OnNewCloudValues -= Instance.OnNewCloudValues;
+          Trollpants.CloudOnce.Cloud.OnNewCloudValues += Instance.OnNewCloudValues;
 
-          Cloud.OnCloudLoadComplete -= Instance.OnCloudLoadComplete;
-          Cloud.OnCloudLoadComplete += Instance.OnCloudLoadComplete;
+          Trollpants.CloudOnce.Cloud.OnCloudLoadComplete -= Instance.OnCloudLoadComplete;
+          Trollpants.CloudOnce.Cloud.OnCloudLoadComplete += Instance.OnCloudLoadComplete;
 
-          Cloud.OnSignedInChanged -= Instance.OnSignedInChanged;
-          Cloud.OnSignedInChanged += Instance.OnSignedInChanged;
+          Trollpants.CloudOnce.Cloud.OnSignedInChanged -= Instance.OnSignedInChanged;
+          Trollpants.CloudOnce.Cloud.OnSignedInChanged += Instance.OnSignedInChanged;
 
-          Cloud.OnSignInFailed += () => {
+          Trollpants.CloudOnce.Cloud.OnSignInFailed += () => {
             Debug.LogError("!!! Trollpants.CloudOnce.Cloud.OnSignInFailed");
           };
 
@@ -156,7 +156,7 @@ public class GameState : MonoBehaviour {
 
     if (InitializeCloudOnce.Instance && InitializeCloudOnce.Instance.enabled) {
       if (!WasFirstOnSignedInChanged) {
-        if (Cloud.IsSignedIn) {
+        if (Trollpants.CloudOnce.Cloud.IsSignedIn) {
           OnSignedInChanged(true);
           WasFirstOnSignedInChanged = true;
         }
@@ -172,13 +172,13 @@ public class GameState : MonoBehaviour {
   }
 
   public void UpdateGlobalRankingPlace() {
-    if (Cloud.IsSignedIn) {
+    if (Trollpants.CloudOnce.Cloud.IsSignedIn) {
       MultiplayerScores.LoadScores(new Action<IScore[]>((scores) => {
         if (scores.Length > 0) {
-          Debug.Log("Got " + scores.Length + " scores. Search my by PlayerID: " + Cloud.PlayerID);
+          Debug.Log("Got " + scores.Length + " scores. Search my by PlayerID: " + Trollpants.CloudOnce.Cloud.PlayerID);
 
           foreach (var score in scores) {
-            if (score.userID == Cloud.PlayerID) {
+            if (score.userID == Trollpants.CloudOnce.Cloud.PlayerID) {
               if (score.rank <= 100) {
                 Debug.Log("User " + score.userID + " is in first 100");
               }
@@ -442,12 +442,12 @@ public class GameState : MonoBehaviour {
       NotifySaveState(0.5f);
     }
 
-    if (CloudSignedPlayerID != Cloud.PlayerID) {
+    if (CloudSignedPlayerID != Trollpants.CloudOnce.Cloud.PlayerID) {
       if (ShowCloudDebug) {
         Debug.Log("CloudSignedPlayerID != Trollpants.CloudOnce.Cloud.PlayerID");
         Debug.Log("Set WasFirstSuccessfullCloudLoad to false from " + WasFirstSuccessfullCloudLoad);
       }
-      CloudSignedPlayerID = Cloud.PlayerID;
+      CloudSignedPlayerID = Trollpants.CloudOnce.Cloud.PlayerID;
       WasFirstSuccessfullCloudLoad = false;
       ForceSaveInCloud = false;
       WasSendAchievementStates = false;
@@ -457,20 +457,20 @@ public class GameState : MonoBehaviour {
           Debug.Log("Try Trollpants.CloudOnce.Cloud.Storage.Load()");
         }
 
-        Cloud.Storage.Load();
+        Trollpants.CloudOnce.Cloud.Storage.Load();
       }
     }
 
     if (Data.MultiNickName == string.Empty) {
-      if (Cloud.PlayerDisplayName != string.Empty) {
-        SetPlayerName(Cloud.PlayerDisplayName);
+      if (Trollpants.CloudOnce.Cloud.PlayerDisplayName != string.Empty) {
+        SetPlayerName(Trollpants.CloudOnce.Cloud.PlayerDisplayName);
       }
     }
 
     CloudSignedUserID = string.Empty;
     if (isSignedIn && CloudSignedPlayerID.Length > 0) {
       string[] users = { CloudSignedPlayerID };
-      Cloud.LoadUsers(users, new Action<IUserProfile[]>((user) => {
+      Trollpants.CloudOnce.Cloud.LoadUsers(users, new Action<IUserProfile[]>((user) => {
         for (int i = 0; i < user.Length; i++) {
           CloudSignedUserID = user[i].id;
           Debug.Log("Current Trollpants.CloudOnce.Cloud UserID: " + CloudSignedUserID);
@@ -1885,7 +1885,7 @@ public class GameState : MonoBehaviour {
     if (Data.LastMultiHighScore != Data.CurrentMultiHighScore) {
       bool wasHighScoreSubmited = false;
 
-      if (Cloud.IsSignedIn) {
+      if (Trollpants.CloudOnce.Cloud.IsSignedIn) {
         if (ShowCloudDebug) {
           Debug.Log("Submit High Score: " + Data.CurrentMultiHighScore);
         }
@@ -1903,16 +1903,16 @@ public class GameState : MonoBehaviour {
 
 
     if (ShowCloudDebug) {
-      Debug.Log("Cloud.IsSignedIn: " + Cloud.IsSignedIn + ", WasFirstSuccessfullCloudLoad: " + WasFirstSuccessfullCloudLoad
+      Debug.Log("Cloud.IsSignedIn: " + Trollpants.CloudOnce.Cloud.IsSignedIn + ", WasFirstSuccessfullCloudLoad: " + WasFirstSuccessfullCloudLoad
                 + ", ForceSaveInCloud: " + ForceSaveInCloud);
     }
 
-    if (Cloud.IsSignedIn && (Data.MultiNickName == string.Empty) && (Cloud.PlayerDisplayName != string.Empty)) {
-      SetPlayerName(Cloud.PlayerDisplayName);
+    if (Trollpants.CloudOnce.Cloud.IsSignedIn && (Data.MultiNickName == string.Empty) && (Trollpants.CloudOnce.Cloud.PlayerDisplayName != string.Empty)) {
+      SetPlayerName(Trollpants.CloudOnce.Cloud.PlayerDisplayName);
     }
 
 
-    if (Cloud.IsSignedIn) {
+    if (Trollpants.CloudOnce.Cloud.IsSignedIn) {
       if ((WasFirstSuccessfullCloudLoad || ForceSaveInCloud)) {
         switch (Application.platform) {
           case RuntimePlatform.Android:
@@ -1926,7 +1926,7 @@ public class GameState : MonoBehaviour {
               Debug.Log("SERIALIZE: " + sData.Length);
             }
             CloudVariables.progress = sData;
-            Cloud.Storage.Save();
+            Trollpants.CloudOnce.Cloud.Storage.Save();
 
             if (ShowCloudDebug) {
               Debug.Log("End Cloud.Storage.Save()");

@@ -65,7 +65,7 @@ public class GenericButton : Button
 
 	private bool PrevInteractable;
 
-	private void Awake()
+	protected void Awake()
 	{
 		base.Awake();
 		Ini();

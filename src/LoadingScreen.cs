@@ -464,7 +464,7 @@ public class LoadingScreen : MonoBehaviour
 		{
 			sceneDesc = Google2u.SceneList.Instance.GetRow(WinLoseController.Instance.SceneToLoad);
 		}
-		else if (GameSettings.Instance.GameType == GameSettings.EGameType.SINGLE_PLAYER && (GameSettings.Instance.SinglePlayerGameType == GameSettings.ESinglePlayerGameType.TUTORIAL || GameSettings.Instance.SinglePlayerGameType == GameSettings.ESinglePlayerGameType.TUTORIAL_ADVANCED))
+		else if (GameSettings.Instance.GameType == GameSettings.EGameType.SINGLEPLAYER && (GameSettings.Instance.SinglePlayerGameType == GameSettings.ESinglePlayerGameType.TUTORIAL_BASIC || GameSettings.Instance.SinglePlayerGameType == GameSettings.ESinglePlayerGameType.TUTORIAL_ADVANCED))
 		{
 			sceneDesc = Google2u.SceneList.Instance.GetRow(GameSettings.Instance.TutorialSceneId);
 		}
@@ -480,7 +480,7 @@ public class LoadingScreen : MonoBehaviour
 
 		if (gentelman1Desc != null)
 		{
-			if (GameSettings.Instance.GameType == GameSettings.EGameType.SINGLE_PLAYER && (GameSettings.Instance.SinglePlayerGameType == GameSettings.ESinglePlayerGameType.TUTORIAL || GameSettings.Instance.SinglePlayerGameType == GameSettings.ESinglePlayerGameType.TUTORIAL_ADVANCED) && gentelman1Id == GameSettings.Instance.TutorialGentelmanOneID && GameSettings.Instance.TutorialGentelmanOneName.Length > 0)
+			if (GameSettings.Instance.GameType == GameSettings.EGameType.SINGLEPLAYER && (GameSettings.Instance.SinglePlayerGameType == GameSettings.ESinglePlayerGameType.TUTORIAL_BASIC || GameSettings.Instance.SinglePlayerGameType == GameSettings.ESinglePlayerGameType.TUTORIAL_ADVANCED) && gentelman1Id == GameSettings.Instance.TutorialGentelmanOneID && GameSettings.Instance.TutorialGentelmanOneName.Length > 0)
 				ClapboardColumnsTexts[0].text = GameSettings.Instance.TutorialGentelmanOneName;
 			else
 				ClapboardColumnsTexts[0].text = gentelman1Desc._Name;
@@ -493,7 +493,7 @@ public class LoadingScreen : MonoBehaviour
 
 		if (gentelman2Desc != null)
 		{
-			if (GameSettings.Instance.GameType == GameSettings.EGameType.SINGLE_PLAYER && (GameSettings.Instance.SinglePlayerGameType == GameSettings.ESinglePlayerGameType.TUTORIAL || GameSettings.Instance.SinglePlayerGameType == GameSettings.ESinglePlayerGameType.TUTORIAL_ADVANCED) && gentelman2Id == GameSettings.Instance.TutorialGentelmanTwoID && GameSettings.Instance.TutorialGentelmanTwoName.Length > 0)
+			if (GameSettings.Instance.GameType == GameSettings.EGameType.SINGLEPLAYER && (GameSettings.Instance.SinglePlayerGameType == GameSettings.ESinglePlayerGameType.TUTORIAL_BASIC || GameSettings.Instance.SinglePlayerGameType == GameSettings.ESinglePlayerGameType.TUTORIAL_ADVANCED) && gentelman2Id == GameSettings.Instance.TutorialGentelmanTwoID && GameSettings.Instance.TutorialGentelmanTwoName.Length > 0)
 				ClapboardColumnsTexts[2].text = GameSettings.Instance.TutorialGentelmanTwoName;
 			else
 				ClapboardColumnsTexts[2].text = gentelman2Desc._Name;

@@ -1,4 +1,3 @@
-using LinqTools;
 using System;
 using UnityEngine;
 using UnityEngine.UI;

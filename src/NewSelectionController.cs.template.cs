@@ -1,4 +1,3 @@
-using Rewired.Integration.UnityUI;
 using System;
 using UnityEngine;
 using UnityEngine.UI;

@@ -148,7 +148,7 @@ public class SelectionElement : MonoBehaviour, IAudioClipListener
 
 		if (CustomModStateContainer && ModData != null)
 		{
-			if (ModData._InternalData.Source == WorkshopController.EModSource.DISK)
+			if (ModData._InternalData.Source == WorkshopController.EModSource.CUSTOM)
 			{
 				CustomModIconImage.gameObject.SetActive(true);
 			}
@@ -163,7 +163,7 @@ public class SelectionElement : MonoBehaviour, IAudioClipListener
 
 				if (ModData._IsDirty ||
 				    ModData._IsSubmitDirty ||
-				    ModData._InternalData.State != WorkshopController.EModState.LOADED ||
+				    ModData._InternalData.State != WorkshopController.EModState.ACTIVE ||
 				    ModData._PublishedFileID >= ulong.MaxValue)
 				{
 					SteamModIconImage.sprite = GameSettings.Instance.SteamModBrokenIconSprite;
@@ -180,7 +180,7 @@ public class SelectionElement : MonoBehaviour, IAudioClipListener
 
 			ModStateIconImage.gameObject.SetActive(true);
 
-			if (ModData._InternalData.State != WorkshopController.EModState.LOADED)
+			if (ModData._InternalData.State != WorkshopController.EModState.ACTIVE)
 			{
 				ModStateIconImage.sprite = GameSettings.Instance.ModDamagedIconSprite;
 			}

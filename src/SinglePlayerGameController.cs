@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using Rewired;
 using System.Collections.Generic;
 
 public class SinglePlayerGameController : GameBaseController

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Google2u;
-using Rewired;
 
 public class StartController : GameController
 {

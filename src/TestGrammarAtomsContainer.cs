@@ -183,7 +183,7 @@ public class TestGrammarAtomsContainer : MonoBehaviour
         bool valid = AtomManager.Instance.IsNextAtomValid(currentPlayer, atom);
         if (valid) 
         {
-            AtomManager.AtomChoiceResult result = AtomManager.Instance.OnAtomChoosing(atom, currentPlayer, remote: false, clientandserver: true);
+            AtomManager.AtomChoiceResult result = AtomManager.Instance.OnAtomChoosing(atom, currentPlayer, fromCloud: false, fromTestGrammar: true);
 
             if (TestGrammarController.TestInstance)
             {

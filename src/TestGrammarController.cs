@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using Google2u;
 using Colors = UnityEngine.Color;
 using UnityEngine.UI;
-using Rewired;
 
 public class TestGrammarController : GameBaseController
 {

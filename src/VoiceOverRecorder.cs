@@ -1,4 +1,3 @@
-using Rewired;
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1,10 +1,7 @@
 using System;
 using System.Collections.Generic;
-using Spine;
-using Spine.Unity;
 using UnityEngine;
 using UnityEngine.UI;
-using BitBenderGames;
 using I2.Loc;
 
 public class WorkshopAnimationFrame : MonoBehaviour

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System;
 using I2.Loc;
 using Google2u;
-using SimpleJSON;
 
 public class WorkshopController : MonoBehaviour
 {
@@ -1712,7 +1711,7 @@ Copying direcotry Fail! Directory disappear during copying: "
                 if (progressPanel != null)
                 {
                     progressPanel.gameObject.SetActive(true);
-                    progressPanel.SetCloseButtonInteractable();
+                    progressPanel.SetCloseButtonInteractable(true);
                     progressPanel.ActionOnCloseButton = () =>
                     {
                         BreakCopying = true;

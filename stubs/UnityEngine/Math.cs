@@ -338,6 +338,8 @@ namespace UnityEngine
 	{
 		List<Keyframe> m_Keys = new List<Keyframe>();
 
+		public AnimationCurve() { }
+
 		public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
 
 		public Keyframe[] keys

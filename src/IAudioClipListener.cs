@@ -1,0 +1,4 @@
+public interface IAudioClipListener
+{
+	void OnAudioClipFinished();
+}

@@ -1,0 +1,5 @@
+public interface IPointsInflictedListener
+{
+	void OnInflicting(int points);
+	void OnPointsInflicted();
+}

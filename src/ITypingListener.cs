@@ -1,0 +1,4 @@
+public interface ITypingListener
+{
+	void OnTypingFinished();
+}

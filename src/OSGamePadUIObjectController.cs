@@ -1,0 +1,15 @@
+using System;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class OSGamePadUIObjectController : MonoBehaviour
+{
+	public enum SelectionState { Normal, Highlighted, Pressed, Disabled }
+
+	public Image IconImage;
+
+	public void UpdateState(SelectionState state)
+	{
+		throw new NotImplementedException("owned by: Main menu, options, credits, quit, and the selection screen");
+	}
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class SteamWorkshopButtonPanel : MonoBehaviour
+{
+	public static SteamWorkshopButtonPanel SteamWorkshopButtonPanelInstance;
+
+	private void Awake()
+	{
+		SteamWorkshopButtonPanelInstance = this;
+	}
+}
