@@ -11,7 +11,21 @@ public class AIController : MonoBehaviour
 		public enum Choice { CLOUD, HAND }
 	}
 
-	public static AIController Instance { get { throw new NotImplementedException(Single); } }
+	private static AIController _Instance;
+
+	public static AIController Instance
+	{
+		get
+		{
+			if (_Instance == null)
+			{
+				GameObject controller = new GameObject("AIController");
+				_Instance = controller.AddComponent<AIController>();
+				DontDestroyOnLoad(controller);
+			}
+			return _Instance;
+		}
+	}
 
 	public PersonController Gentelman;
 

@@ -16,7 +16,7 @@ public static class Extensions
 	// Copies every entry of the source into the target, replacing the target's value of a key both have.
 	public static void Merge(this IDictionary target, IDictionary addHash)
 	{
-		if (addHash == null || target.Equals(addHash))
+		if (addHash == null || ReferenceEquals(target, addHash))
 			return;
 		foreach (object key in addHash.Keys)
 			target[key] = addHash[key];

@@ -59,7 +59,7 @@ public static class PhotonNetwork
 {
 	enum State { Disconnected, Connecting, ConnectedToMaster, Busy, Joined }
 
-	const int MaxViewIds = 1000;
+	internal const int MaxViewIds = 1000;
 	const string DefaultRelay = "127.0.0.1:5055";
 
 	public static PhotonLogLevel logLevel = PhotonLogLevel.ErrorsOnly;
@@ -71,8 +71,8 @@ public static class PhotonNetwork
 	static RelayConnection connection;
 	static PhotonHandler handler;
 	static Room current;
-	static int actor = -1;
 	static int lastViewNumber;
+	internal static int LocalActor = -1;
 	internal static int MasterId;
 
 	public static bool connected
@@ -100,12 +100,7 @@ public static class PhotonNetwork
 
 	public static bool isMasterClient
 	{
-		get { return inRoom && MasterId == actor; }
-	}
-
-	internal static int LocalActor
-	{
-		get { return actor; }
+		get { return inRoom && MasterId == LocalActor; }
 	}
 
 	// Connecting and rooms.
@@ -210,8 +205,8 @@ public static class PhotonNetwork
 		{
 			do
 				lastViewNumber = lastViewNumber % (MaxViewIds - 1) + 1;
-			while (views.ContainsKey(actor * MaxViewIds + lastViewNumber));
-			ids.Add(actor * MaxViewIds + lastViewNumber);
+			while (views.ContainsKey(LocalActor * MaxViewIds + lastViewNumber));
+			ids.Add(LocalActor * MaxViewIds + lastViewNumber);
 		}
 		var message = new JsonObject
 		{
@@ -231,7 +226,7 @@ public static class PhotonNetwork
 			Debug.LogError("Failed to 'network-remove' GameObject. It was not made by PhotonNetwork.Instantiate: " + targetGo);
 			return;
 		}
-		if (inRoom && id / MaxViewIds != actor && !isMasterClient)
+		if (inRoom && id / MaxViewIds != LocalActor && !isMasterClient)
 		{
 			Debug.LogError("Failed to 'network-remove' GameObject. Client is neither owner nor masterClient taking over for owner who left: " + targetGo);
 			return;
@@ -289,7 +284,7 @@ public static class PhotonNetwork
 			Remove(id);
 		views.Clear();
 		current = null;
-		actor = -1;
+		LocalActor = -1;
 		MasterId = 0;
 	}
 
@@ -472,7 +467,7 @@ public static class PhotonNetwork
 			case "joined":
 				current = new Room { Name = (string)message["room"], MaxPlayers = (int)message["max"] };
 				current.Players.AddRange(message["players"].AsArray().Select(id => new PhotonPlayer((int)id)));
-				actor = (int)message["actor"];
+				LocalActor = (int)message["actor"];
 				MasterId = (int)message["master"];
 				lastViewNumber = 0;
 				state = State.Joined;

@@ -19,7 +19,7 @@ public class PhotonView : MonoBehaviour
 
 	public bool isMine
 	{
-		get { return PhotonNetwork.inRoom && viewId / 1000 == PhotonNetwork.LocalActor; }
+		get { return PhotonNetwork.inRoom && viewId / PhotonNetwork.MaxViewIds == PhotonNetwork.LocalActor; }
 	}
 
 	public void RPC(string methodName, PhotonTargets target, params object[] parameters)

@@ -1,4 +1,4 @@
-// Stand-in for Twitch's chat server (irc.chat.twitch.tv): a small IRC server for the game's TwitchChatClient and for
+// Stand-in for Twitch's chat server: a small IRC server for the game's TwitchChatClient and for
 // viewers who connect with a plain terminal (nc): registration, JOIN, PART, channel PRIVMSG relayed to the other
 // members, PING, QUIT; CAP is ignored. A client that sends PASS must send "oauth:" and a token, as Twitch wants;
 // a client that sends no PASS is let in as a viewer. Logs one line per connection, join and part.
