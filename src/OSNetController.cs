@@ -17,7 +17,10 @@ public class OSNetController : MonoBehaviour
 		return Instance;
 	}
 
-	public static bool IsConnectedInRoomAndTwoPlayers() { throw new NotImplementedException(Online); }
+	public static bool IsConnectedInRoomAndTwoPlayers()
+	{
+		return PhotonNetwork.connected && PhotonNetwork.inRoom && PhotonNetwork.room.PlayerCount == 2;
+	}
 
 	public void Disconnect() { throw new NotImplementedException(Online); }
 }
