@@ -9,10 +9,28 @@ public static class Scenes
 {
 	public static void Register()
 	{
+		Engine.RegisterPrefab("GameSettings", () => new GameObject("GameSettings", typeof(GameSettings), typeof(OSInputController)));
+		Engine.RegisterPrefab("GameState", () => new GameObject("GameState", typeof(GameState), typeof(WorkshopController), typeof(GentelmanManager)));
+		Engine.RegisterPrefab("SoundManager", () => new GameObject("SoundManager", typeof(SoundManager)));
 		Engine.RegisterPrefab("CreditsMusic", () => Music<CreditsMusic>("CreditsMusic"));
 		Engine.RegisterPrefab("TwitchIconCanvas", () => Canvas<TwitchIconCanvas>("TwitchIconCanvas"));
 
-		Engine.RegisterScene("menu", () => Basics());
+		Engine.RegisterScene("menu", () =>
+		{
+			Basics();
+			new GameObject("Canvas", typeof(RectTransform), typeof(Canvas));
+			Singletons();
+		});
+	}
+
+	// The game's singletons stand in the first scene; they are kept when a scene loads, so they are made only once.
+	static void Singletons()
+	{
+		foreach (string name in new[] { "SoundManager", "GameSettings", "GameState" })
+		{
+			if (!GameObject.Find(name))
+				UnityEngine.Object.Instantiate(Resources.Load(name)).name = name;
+		}
 	}
 
 	// Every scene's camera and event system.

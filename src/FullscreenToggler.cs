@@ -1,9 +1,14 @@
-using System;
+using UnityEngine;
 
 public static class FullscreenToggler
 {
+	// In full screen the game runs at the display's own resolution.
 	public static void UpdateFullscreenResolution()
 	{
-		throw new NotImplementedException("owned by: Main menu, options, credits, quit, and the selection screen");
+		Resolution display = Screen.currentResolution;
+		if (Screen.fullScreen && (Screen.width != display.width || Screen.height != display.height))
+		{
+			Screen.SetResolution(display.width, display.height, true);
+		}
 	}
 }

@@ -1940,7 +1940,7 @@ public class GameState : MonoBehaviour {
 
   private void TryMakeSaveBackup(string source_path) {
     if ((source_path.Length > 0) && File.Exists(source_path)) {
-      string backupPath = source_path.ToLower().Replace((SaveFileName + SaveFileExtension).ToLower(),
+      string backupPath = Path.Combine(Path.GetDirectoryName(source_path),
           SaveFileName + "_" + DateTime.UtcNow.ToString("yyyy-MM-dd_HH-mm-ss", CultureInfo.InvariantCulture) + ".bak");
       try {
         Debug.Log("TryMakeSaveBackup to :" + backupPath);

@@ -5,7 +5,7 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// Each test starts the player afresh on a scene of the host's, with a seeded Random and HOME in a temporary folder.
+// Each test starts the player afresh on a scene of the host's, with a seeded Random and HOME in a temporary folder that has a user's data folder.
 public abstract class GameTest : IDisposable
 {
 	protected readonly string Home = Path.Combine(Path.GetTempPath(), "ohsir-test-" + Guid.NewGuid().ToString("N"));
@@ -13,7 +13,7 @@ public abstract class GameTest : IDisposable
 
 	protected GameTest()
 	{
-		Directory.CreateDirectory(Home);
+		Directory.CreateDirectory(Path.Combine(Home, ".local", "share"));
 		Environment.SetEnvironmentVariable("HOME", Home);
 		Environment.SetEnvironmentVariable("XDG_DATA_HOME", null);
 		Debug.unityLogger.logEnabled = false;

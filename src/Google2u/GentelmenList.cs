@@ -57,24 +57,72 @@ public class GentelmenListRow : IGoogle2uRow
 
 public sealed class GentelmenList : IGoogle2uDB
 {
-	public string[] rowNames = new string[0];
+  public string[] rowNames = new string[] {
+		"Potter",
+		"Marilyn",
+		"Wizard",
+		"Chop",
+		"Wisecrack",
+		"Fork",
+		"Shopkeeper",
+		"God",
+  };
 
-	public List<GentelmenListRow> Rows = new List<GentelmenListRow>();
+  public List<GentelmenListRow> Rows = new List<GentelmenListRow>();
+  private GentelmenList()
+  {
+  	Rows.Add (new GentelmenListRow ("Potter","Potter Fluffy Gun","potter_fluffy_gun2k_sprite","0","0","potter","potter","0","0","TRUE","AGE","Sensitive about his age","Age","A retired colonel who still polishes his fluffy gun every morning.","FALSE","FALSE","0","-1"));
+  	Rows.Add (new GentelmenListRow ("Marilyn","Marilyn Morphineus","marilyn_morphineus2k_sprite","0","0","marilyn","marilyn","0","0","FALSE","LOOKS","Sensitive about her looks","Looks","A film star who has never seen a mirror she did not like.","FALSE","FALSE","0","-1"));
+  	Rows.Add (new GentelmenListRow ("Wizard","The Wizard","wizard2k_sprite","0","0","wizard","wizard","0","0","TRUE","MAGIC","Sensitive about his magic","Magic","A wizard whose spells mostly turn things into pigeons.","FALSE","FALSE","0","-1"));
+  	Rows.Add (new GentelmenListRow ("Chop","Chop Chop","chop2k_sprite","0","0","chop","chop","0","0","TRUE","FOOD","Sensitive about his cooking","Cooking","A cook who has fought every dish he ever served.","FALSE","FALSE","0","-1"));
+  	Rows.Add (new GentelmenListRow ("Wisecrack","Wisecrack","wisecrack2k_sprite","0","0","wisecrack","wisecrack","0","0","TRUE","BRAINS","Sensitive about his brains","Brains","A cowboy who thinks he is the smartest man in the west.","FALSE","FALSE","0","-1"));
+  	Rows.Add (new GentelmenListRow ("Fork","Sir Fork","fork2k_sprite","0","0","fork","fork","0","0","TRUE","MONEY","Sensitive about his money","Money","A nobleman who lost his fortune and kept his fork.","TRUE","FALSE","3","-1"));
+  	Rows.Add (new GentelmenListRow ("Shopkeeper","The Shopkeeper","shopkeeper2k_sprite","0","0","shopkeeper","shopkeeper","0","0","TRUE","SMELL","Sensitive about his smell","Smell","He sells everything, including things nobody wants.","TRUE","FALSE","1","5"));
+  	Rows.Add (new GentelmenListRow ("God","God","god2k_sprite","0","0","god","god","0","0","TRUE","FAMILY","Sensitive about his family","Family","He made the world in six days and this insult in seven.","TRUE","TRUE","2","-1"));
+  }
 
 	public static GentelmenList Instance
-	{
-		get { throw new NotImplementedException("owned by: Game data, the save file, and the program starting"); }
+  {
+		get{return NestedGentelmenList.instance;}
 	}
 
-	public IGoogle2uRow GetGenRow(string in_RowString)
+  public IGoogle2uRow GetGenRow(string in_RowString)
 	{
 		return GetRow(in_RowString);
 	}
 
-	public GentelmenListRow GetRow(string in_RowString)
+  public GentelmenListRow GetRow(string in_RowString)
 	{
-		int index = Array.IndexOf(rowNames, in_RowString);
-		return index < 0 ? null : Rows[index];
+		GentelmenListRow row = null;
+		try
+		{
+			row = Rows[(int) Enum.Parse(typeof(rowIds),in_RowString)];
+		}
+		catch (ArgumentException)
+		{
+			Debug.LogError( in_RowString + " is not a member of the rowIds enumeration.");
+		}
+		return row;
+	}
+
+	// Enumerate row IDs
+	public enum rowIds
+	{
+		Potter,
+		Marilyn,
+		Wizard,
+		Chop,
+		Wisecrack,
+		Fork,
+		Shopkeeper,
+		God,
+	}
+
+	// Nested Class for lazy thread-safe singleton
+	class NestedGentelmenList
+	{
+		static NestedGentelmenList() {}
+		internal static readonly GentelmenList instance = new GentelmenList();
 	}
 }
 

@@ -41,24 +41,78 @@ public class SceneListRow : IGoogle2uRow
 
 public sealed class SceneList : IGoogle2uDB
 {
-	public string[] rowNames = new string[0];
+  public string[] rowNames = new string[] {
+		"WestWorld",
+		"Gym",
+		"Money",
+		"HobbitCave",
+		"NursingHome",
+		"GreenScreen",
+		"Asia",
+		"Cemetery",
+		"Casino",
+		"Gladiators",
+  };
 
-	public List<SceneListRow> Rows = new List<SceneListRow>();
+  public List<SceneListRow> Rows = new List<SceneListRow>();
+  private SceneList()
+  {
+  	Rows.Add (new SceneListRow ("WestWorld","WestWorld","West World","A dusty saloon town where the train never runs on time.","0","FALSE","FALSE","0","-1","Wisecrack"));
+  	Rows.Add (new SceneListRow ("Gym","Gym","The Gym","Sweat, dumbbells and a coach who shouts a lot.","1","FALSE","FALSE","0","-1","Marilyn"));
+  	Rows.Add (new SceneListRow ("Money","Money","The Vault","Piles of gold and a very nervous banker.","2","FALSE","TRUE","3","-1","God"));
+  	Rows.Add (new SceneListRow ("HobbitCave","HobbitCave","The Cave","A cosy hole in the ground with a dragon problem.","3","FALSE","FALSE","0","-1","Wizard"));
+  	Rows.Add (new SceneListRow ("NursingHome","NursingHome","Nursing Home","Bingo at noon, pudding at one, naps all day.","4","FALSE","FALSE","0","-1","Potter"));
+  	Rows.Add (new SceneListRow ("GreenScreen","GreenScreen","Green Screen","The studio where every background is a lie.","5","FALSE","FALSE","0","-1","Fork"));
+  	Rows.Add (new SceneListRow ("Asia","Asia","The Temple","Cherry blossoms, gongs and a very old master.","6","FALSE","FALSE","0","-1","Chop"));
+  	Rows.Add (new SceneListRow ("Cemetery","Cemetery","Cemetery","Quiet neighbours, mostly.","7","FALSE","FALSE","0","-1","Shopkeeper"));
+  	Rows.Add (new SceneListRow ("Casino","Casino","Casino","The house always wins, except tonight.","8","FALSE","TRUE","1","-1","Potter"));
+  	Rows.Add (new SceneListRow ("Gladiators","Gladiators","The Arena","Lions, sand and an emperor with a thumb.","9","TRUE","TRUE","-1","3","Chop"));
+  }
 
 	public static SceneList Instance
-	{
-		get { throw new NotImplementedException("owned by: Game data, the save file, and the program starting"); }
+  {
+		get{return NestedSceneList.instance;}
 	}
 
-	public IGoogle2uRow GetGenRow(string in_RowString)
+  public IGoogle2uRow GetGenRow(string in_RowString)
 	{
 		return GetRow(in_RowString);
 	}
 
-	public SceneListRow GetRow(string in_RowString)
+  public SceneListRow GetRow(string in_RowString)
 	{
-		int index = Array.IndexOf(rowNames, in_RowString);
-		return index < 0 ? null : Rows[index];
+		SceneListRow row = null;
+		try
+		{
+			row = Rows[(int) Enum.Parse(typeof(rowIds),in_RowString)];
+		}
+		catch (ArgumentException)
+		{
+			Debug.LogError( in_RowString + " is not a member of the rowIds enumeration.");
+		}
+		return row;
+	}
+
+	// Enumerate row IDs
+	public enum rowIds
+	{
+		WestWorld,
+		Gym,
+		Money,
+		HobbitCave,
+		NursingHome,
+		GreenScreen,
+		Asia,
+		Cemetery,
+		Casino,
+		Gladiators,
+	}
+
+	// Nested Class for lazy thread-safe singleton
+	class NestedSceneList
+	{
+		static NestedSceneList() {}
+		internal static readonly SceneList instance = new SceneList();
 	}
 }
 

@@ -211,9 +211,27 @@ namespace UnityEngine
 		}
 	}
 
+	public struct Resolution
+	{
+		public int width;
+		public int height;
+	}
+
+	// One display at 1920x1080, which the game fills.
 	public static class Screen
 	{
 		public static int sleepTimeout;
+		public static bool fullScreen = true;
+
+		public static Resolution currentResolution
+		{
+			get { return new Resolution { width = 1920, height = 1080 }; }
+		}
+
+		public static void SetResolution(int width, int height, bool fullscreen)
+		{
+			fullScreen = fullscreen;
+		}
 
 		public static int width
 		{
