@@ -6,10 +6,11 @@ public class ComebackManager : MonoBehaviour
 {
 	public static ComebackManager Instance;
 
-	public List<Dictionary<string, int>> RequiredOscars2StrangthValue
+	// Per comeback stage, in the order of the strengths: the campaign conditions (parrots) a gentleman needs for it.
+	public List<Dictionary<string, int>> RequiredOscars2StrangthValue = new List<Dictionary<string, int>>
 	{
-		get { throw new NotImplementedException("owned by: Single player against the AI: quick match, comebacks, pause, achievements"); }
-	}
+		new Dictionary<string, int> { { "WEAK", 0 }, { "MEDIOCRE", 5 }, { "STRONG", 10 } }
+	};
 
 	public static void CreateSingleton()
 	{

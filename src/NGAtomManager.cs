@@ -6,7 +6,15 @@ public class NGAtomManager : AtomManager
 {
     private const string Duel = "owned by: The duel: match core, grammar and scoring, test grammar, and the local two-player match";
 
-    public static void CreateSingleton() { throw new NotImplementedException(Duel); }
+    public static void CreateSingleton()
+    {
+        if (_Instance == null)
+        {
+            GameObject singleton = new GameObject("NGAtomManager");
+            _Instance = singleton.AddComponent<NGAtomManager>();
+            DontDestroyOnLoad(singleton);
+        }
+    }
 
     public override void OnRoundBegin(List<string> cloudToSet = null, List<string> leftHandToSet = null, List<string> rightHandToSet = null, bool limitContinuation = false) { throw new NotImplementedException(Duel); }
     protected override bool ValidateUnusedAtoms(Atom lastChosenAtom) { throw new NotImplementedException(Duel); }

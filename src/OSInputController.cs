@@ -9,9 +9,13 @@ public class OSInputController : MonoBehaviour
 
 	public static OSInputController Instance;
 
+	private static readonly KeyCode[] NavigationKeys = { KeyCode.UpArrow, KeyCode.DownArrow, KeyCode.LeftArrow, KeyCode.RightArrow, KeyCode.Tab, KeyCode.Return };
+
 	private InputType _LastInputType = InputType.Mouse;
 	private Vector3 LastMousePosition;
 	private bool MouseMoved;
+	private bool EscapeUsed;
+	private bool _WasOnClickBySubmit;
 
 	private void Awake()
 	{
@@ -26,19 +30,38 @@ public class OSInputController : MonoBehaviour
 		if (MouseMoved || Input.GetMouseButtonDown(0))
 		{
 			_LastInputType = InputType.Mouse;
+			_WasOnClickBySubmit = false;
+		}
+		foreach (KeyCode key in NavigationKeys)
+		{
+			if (Input.GetKeyDown(key))
+			{
+				_LastInputType = InputType.Keyboard;
+				_WasOnClickBySubmit = key == KeyCode.Return;
+			}
 		}
 	}
 
-	public bool IsDigitalNavigationActive { get { throw new NotImplementedException(Menus); } }
+	private void LateUpdate()
+	{
+		EscapeUsed = false;
+	}
+
+	public bool IsDigitalNavigationActive { get { return _LastInputType == InputType.Keyboard || _LastInputType == InputType.Gamepad; } }
 	public bool GamePadsEnabled { get { throw new NotImplementedException(Menus); } }
 	public CloudButton LastSelectedCloudButton { get { throw new NotImplementedException(Menus); } }
 	public InputType LastInputType { get { return _LastInputType; } }
-	public bool WasOnClickBySubmit { get { throw new NotImplementedException(Menus); } }
+	public bool WasOnClickBySubmit { get { return _WasOnClickBySubmit; } }
 	public float HorizontalScroll { get { throw new NotImplementedException(Menus); } }
 
 	public bool WasSomeMouseMove() { return MouseMoved; }
-	public bool WasSomeInput() { throw new NotImplementedException(Menus); }
-	public bool IsEscape() { throw new NotImplementedException(Menus); }
-	public bool IsCancel() { throw new NotImplementedException(Menus); }
-	public void UpdateEscape() { throw new NotImplementedException(Menus); }
+	public bool WasSomeInput() { return MouseMoved || Input.anyKeyDown; }
+
+	// Escape, until a handler has used this press.
+	public bool IsEscape() { return !EscapeUsed && Input.GetKeyDown(KeyCode.Escape); }
+
+	// A gamepad's cancel button.
+	public bool IsCancel() { return !EscapeUsed && Input.GetKeyDown(KeyCode.JoystickButton1); }
+
+	public void UpdateEscape() { EscapeUsed = true; }
 }

@@ -101,6 +101,11 @@ namespace UnityEngine
 			MouseHeld = false;
 		}
 
+		public static bool anyKeyDown
+		{
+			get { return down.Count > 0; }
+		}
+
 		public static bool GetKeyDown(KeyCode key)
 		{
 			return down.Contains(key);

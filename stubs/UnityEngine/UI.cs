@@ -503,6 +503,15 @@ namespace UnityEngine.UI
 		[Wired] public RectTransform viewport;
 		public Vector2 velocity;
 		public Vector2 normalizedPosition;
+
+		// The content moves at its velocity; normalizedPosition.y is 1 at the top and 0 at the bottom.
+		void LateUpdate()
+		{
+			RectTransform view = viewport ? viewport : (RectTransform)transform;
+			float scrollable = content ? content.rect.height - view.rect.height : 0f;
+			if (scrollable > 0f && velocity.y != 0f)
+				normalizedPosition.y = Mathf.Clamp01(normalizedPosition.y - velocity.y * Time.unscaledDeltaTime / scrollable);
+		}
 	}
 
 	public class LayoutElement : UIBehaviour
