@@ -3,6 +3,8 @@
 // wires the rest as Unity's deserialization leaves it.
 using System;
 using UnityEngine;
+using UnityEngine.Audio;
+using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
@@ -10,7 +12,7 @@ public static class Scenes
 {
 	public static void Register()
 	{
-		Engine.RegisterPrefab("GameSettings", () => new GameObject("GameSettings", typeof(GameSettings), typeof(OSInputController)));
+		Engine.RegisterPrefab("GameSettings", GameSettingsPrefab);
 		Engine.RegisterPrefab("GameState", () => new GameObject("GameState", typeof(GameState), typeof(WorkshopController), typeof(GentelmanManager)));
 		Engine.RegisterPrefab("SoundManager", () => new GameObject("SoundManager", typeof(SoundManager)));
 		Engine.RegisterPrefab("CreditsMusic", () => Music<CreditsMusic>("CreditsMusic"));
@@ -18,12 +20,109 @@ public static class Scenes
 		Engine.RegisterPrefab("MainMenuMusic", () => Music<MainMenuMusic>("MainMenuMusic"));
 		Engine.RegisterPrefab("LoadingScreenCanvas", LoadingScreenCanvas);
 
-		Engine.RegisterScene("menu", () =>
+		Engine.RegisterScene("menu", Menu);
+	}
+
+	static GameObject GameSettingsPrefab()
+	{
+		var settings = new GameObject("GameSettings", typeof(GameSettings), typeof(OSInputController));
+		GameSettings gameSettings = settings.GetComponent<GameSettings>();
+		gameSettings.FontColorNormal = gameSettings.FontColorHighlighted = gameSettings.FontColorPressed = Color.white;
+		gameSettings.FontColorDisabled = Color.gray;
+		return settings;
+	}
+
+	// The main menu: the splash, the entries, options, the Twitch panel, credits and the quit box.
+	static void Menu()
+	{
+		Basics();
+		GameObject canvas = SceneCanvas();
+		NewStartController start = new GameObject("StartController", typeof(NewStartController)).GetComponent<NewStartController>();
+		GameObject onlinePanels = Ui<RectTransform>(start.gameObject, "MultiPanel", false).gameObject;
+		start.MultiPanel = start.MultiCreatePrivatePanel = start.MultiJoinPrivatePanel = onlinePanels;
+		start.CreatePrivateRoomInputField = start.JoinPrivateRoomInputField = Ui<InputField>(onlinePanels, "RoomName");
+		start.JoinRandomRoom = start.CreatePrivateRoom = start.JoinPrivateRoom = start.Create = start.Join = Ui<Button>(onlinePanels, "Room");
+
+		MainMenuButtonPanel menu = Ui<MainMenuButtonPanel>(canvas, "MainMenu");
+		menu.PlayerDesc = Ui<MainMenuLabel>(menu.gameObject, "PlayerDesc");
+		menu.PlayerDesc.MyText = Ui<Text>(menu.PlayerDesc.gameObject, "PlayerDescText");
+		VerticalButtonPanel main = Ui<VerticalButtonPanel>(menu.gameObject, "MainPanel", false);
+		menu.MainPanel = start.MainPanel = main.gameObject;
+		main.Buttons = new Selectable[]
 		{
-			Basics();
-			SceneCanvas();
-			Singletons();
-		});
+			Entry(main, "Campaign", "Campaign", start.OnStoryMode),
+			start.PlaySingleplayer = Entry(main, "QuickPlay", "Quick Play", start.OnQuickPlay),
+			Entry(main, "Tutorial", "Tutorial", start.OnTutorial),
+			start.PlayLocalMutliplayer = Entry(main, "LocalMulti", "Local Multiplayer", start.OnPlayLocalMultiPlayer),
+			Entry(main, "OnlineMulti", "Online Multiplayer", start.OnPlayOnline),
+			Entry(main, "Twitch", "Twitch", () => menu.SwitchState(MainMenuButtonPanel.MenuState.TWITCH)),
+			Entry(main, "Workshop", "Workshop", start.OnWorkshop),
+			Entry(main, "Options", "Options", () => menu.SwitchState(MainMenuButtonPanel.MenuState.OPTIONS)),
+			Entry(main, "Credits", "Credits", () => menu.SwitchState(MainMenuButtonPanel.MenuState.CREDITS)),
+			Entry(main, "Quit", "Quit", start.OnQuit),
+		};
+		UnityAction back = () => menu.SwitchState(MainMenuButtonPanel.MenuState.MENUSTARTED);
+
+		VerticalButtonPanel options = Ui<VerticalButtonPanel>(menu.gameObject, "OptionsPanel", false);
+		menu.OptionsPanel = options.gameObject;
+		AudioMixer mixer = ((GameObject)Resources.Load("SoundManager")).GetComponent<SoundManager>().Mixer;
+		Volume(options.gameObject, "Music", "MusicVolume", mixer);
+		Volume(options.gameObject, "Sound", "SoundVolume", mixer);
+		menu.PlayerNameInput = Ui<Image>(options.gameObject, "PlayerName").gameObject.AddComponent<MainMenuInput>();
+		options.Buttons = new Selectable[] { menu.PlayerNameInput, Entry(options, "OptionsBack", "Back", back) };
+
+		VerticalButtonPanel twitchColumn = Ui<VerticalButtonPanel>(menu.gameObject, "TwitchPanel", false);
+		TwitchPanel twitch = twitchColumn.gameObject.AddComponent<TwitchPanel>();
+		menu.TwitchPanel = twitch.gameObject;
+		twitch.Channel = Ui<Image>(twitch.gameObject, "Channel").gameObject.AddComponent<TwitchInput>();
+		twitch.Login = Ui<Image>(twitch.gameObject, "Login").gameObject.AddComponent<TwitchInput>();
+		twitch.OAuth = Ui<Image>(twitch.gameObject, "OAuth").gameObject.AddComponent<TwitchInput>();
+		twitch.ToggleButton = Label(Ui<Button>(twitch.gameObject, "JoinChannel"), "");
+		twitch.ToggleButton.onClick.AddListener(twitch.ToggleJoin);
+		twitch.EnableButtonText = twitch.ToggleButton.GetComponentInChildren<Text>(true);
+		twitchColumn.Buttons = new Selectable[] { Entry(twitchColumn, "TwitchBack", "Back", back) };
+
+		CreditsScreen credits = menu.Credits = Ui<CreditsScreen>(canvas, "Credits", false);
+		credits.MyScrollRect = Ui<ScrollRect>(credits.gameObject, "CreditsScroll");
+		credits.MyScrollRect.content = Ui<RectTransform>(credits.MyScrollRect.gameObject, "CreditsContent");
+		credits.MyScrollRect.content.sizeDelta = new Vector2(0f, 1100f);
+		credits.TextObject = Ui<Text>(credits.MyScrollRect.content.gameObject, "CreditsText");
+		credits.TextObject.text = "Oh...Sir!! The Hollywood Roast\n\nThank you for playing!";
+		credits.MyScrollBar = Ui<Scrollbar>(credits.gameObject, "CreditsScrollBar", false);
+		credits.SwitchToObjectOnEnd = main.gameObject;
+		Label(Ui<Button>(credits.gameObject, "CreditsBack"), "Back").onClick.AddListener(credits.FadeOut);
+
+		ConfirmBox quit = start.ConfirmBox = Ui<ConfirmBox>(canvas, "QuitConfirmBox", false);
+		quit.InfoText = Ui<Text>(quit.gameObject, "QuitQuestion");
+		quit.InfoText.text = "Quit the game?";
+		quit.AcceptButton = Label(Ui<Button>(quit.gameObject, "QuitYes"), "Yes");
+		quit.AcceptButton.onClick.AddListener(Application.Quit);
+		quit.DeclineButton = Label(Ui<Button>(quit.gameObject, "QuitNo"), "No");
+		quit.DeclineButton.onClick.AddListener(() => quit.gameObject.SetActive(false));
+		quit.DontShowAgainToggle = Ui<Toggle>(quit.gameObject, "DontShowAgain", false);
+
+		Ui<MainMenuHands>(canvas, "Hands");
+		new GameObject("Splash", typeof(RectTransform), typeof(GUITexture), typeof(SplashMovie)).transform.SetParent(canvas.transform, false);
+		new GameObject("Trailer", typeof(RectTransform), typeof(GUITexture), typeof(AudioSource), typeof(TrailerMovie)).transform.SetParent(canvas.transform, false);
+		Singletons();
+	}
+
+	// An entry of a menu column, with its label and what it runs.
+	static MainMenuButton Entry(VerticalButtonPanel panel, string name, string label, UnityAction onClick)
+	{
+		MainMenuButton button = Label(Ui<MainMenuButton>(panel.gameObject, name), label);
+		button.onClick.AddListener(onClick);
+		return button;
+	}
+
+	// A volume of the mixer: its slider and its on/off button.
+	static void Volume(GameObject panel, string name, string parameter, AudioMixer mixer)
+	{
+		MainMenuSlider volume = Ui<MainMenuSlider>(panel, name);
+		volume.Mixer = mixer;
+		volume.MixerParameter = parameter;
+		volume.Slider = Ui<Slider>(volume.gameObject, name + "Volume");
+		volume.Button = Label(Ui<Button>(volume.gameObject, name + "OnOff"), "ON");
 	}
 
 	// The game's singletons stand in the first scene; they are kept when a scene loads, so they are made only once.

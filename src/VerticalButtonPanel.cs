@@ -1,22 +1,75 @@
-using System;
 using UnityEngine;
+using UnityEngine.UI;
 
+// A column of menu entries: the hands point at the entry under the pointer and hit the one clicked.
 public class VerticalButtonPanel : MonoBehaviour
 {
-	private const string Menus = "owned by: Main menu, options, credits, quit, and the selection screen";
-
 	public static VerticalButtonPanel Instance;
 
 	public AnimationCurve ButtonsGetUpCurve;
 
+	public Selectable[] Buttons;
+
+	private int SelectedIndex = -1;
+
 	private void Awake()
+	{
+		for (int i = 0; i < Buttons.Length; i++)
+		{
+			int index = i;
+			if (Buttons[i] is MainMenuButton)
+			{
+				(Buttons[i] as MainMenuButton).Index = index;
+				(Buttons[i] as MainMenuButton).onClick.AddListener(() => OnSelect(index, true));
+			}
+			else if (Buttons[i] is MainMenuInput)
+			{
+				(Buttons[i] as MainMenuInput).Index = index;
+			}
+		}
+	}
+
+	// The shown panel is the one its entries talk to.
+	private void OnEnable()
 	{
 		Instance = this;
 	}
 
-	public void OnSelect(int index, bool hit) { throw new NotImplementedException(Menus); }
-	public void OnDeselect(int index) { throw new NotImplementedException(Menus); }
-	public void OnHit() { throw new NotImplementedException(Menus); }
-	public void OnHitFinished() { throw new NotImplementedException(Menus); }
-	public void EnableButtons(bool enable) { throw new NotImplementedException(Menus); }
+	public void OnSelect(int index, bool hit)
+	{
+		SelectedIndex = index;
+		MainMenuHands.Instance.Show(Buttons[index].gameObject);
+		if (hit)
+		{
+			MainMenuHands.Instance.Hit();
+		}
+	}
+
+	public void OnDeselect(int index)
+	{
+		if (SelectedIndex == index)
+		{
+			SelectedIndex = -1;
+			MainMenuHands.Instance.Hide();
+		}
+	}
+
+	// While the fists hit, the entries take no more clicks.
+	public void OnHit()
+	{
+		EnableButtons(false);
+	}
+
+	public void OnHitFinished()
+	{
+		EnableButtons(true);
+	}
+
+	public void EnableButtons(bool enable)
+	{
+		foreach (Selectable button in Buttons)
+		{
+			button.interactable = enable;
+		}
+	}
 }
