@@ -90,14 +90,14 @@ public static class Scenes
 		credits.TextObject.text = "Oh...Sir!! The Hollywood Roast\n\nThank you for playing!";
 		credits.MyScrollBar = Ui<Scrollbar>(credits.gameObject, "CreditsScrollBar", false);
 		credits.SwitchToObjectOnEnd = main.gameObject;
-		Label(Ui<Button>(credits.gameObject, "CreditsBack"), "Back").onClick.AddListener(credits.FadeOut);
+		Label(Ui<MenuButton>(credits.gameObject, "CreditsBack"), "Back").onClick.AddListener(credits.FadeOut);
 
 		ConfirmBox quit = start.ConfirmBox = Ui<ConfirmBox>(canvas, "QuitConfirmBox", false);
 		quit.InfoText = Ui<Text>(quit.gameObject, "QuitQuestion");
 		quit.InfoText.text = "Quit the game?";
-		quit.AcceptButton = Label(Ui<Button>(quit.gameObject, "QuitYes"), "Yes");
+		quit.AcceptButton = Label(Ui<MenuButton>(quit.gameObject, "QuitYes"), "Yes");
 		quit.AcceptButton.onClick.AddListener(Application.Quit);
-		quit.DeclineButton = Label(Ui<Button>(quit.gameObject, "QuitNo"), "No");
+		quit.DeclineButton = Label(Ui<MenuButton>(quit.gameObject, "QuitNo"), "No");
 		quit.DeclineButton.onClick.AddListener(() => quit.gameObject.SetActive(false));
 		quit.DontShowAgainToggle = Ui<Toggle>(quit.gameObject, "DontShowAgain", false);
 
