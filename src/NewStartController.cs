@@ -9,13 +9,16 @@ public class NewStartController : StartController
 
 	public ConfirmBox ConfirmBox;
 
+	private bool ShowsSplash;
+
 	private void Awake()
 	{
 		base.Awake();
 		Instance = this;
+		ShowsSplash = !WasSplashScreen;
 	}
 
-	// The menu shows once the splash has ended.
+	// The menu shows once the splash has ended, or once faded in when the splash was shown before.
 	public void Ini()
 	{
 		MainMenuMusic.Get();
@@ -47,7 +50,7 @@ public class NewStartController : StartController
 	{
 		base.OnFadedIn();
 
-		if (WasSplashScreen)
+		if (!ShowsSplash)
 		{
 			Ini();
 		}
