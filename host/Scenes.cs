@@ -21,15 +21,18 @@ public static class Scenes
 		Engine.RegisterPrefab("LoadingScreenCanvas", LoadingScreenCanvas);
 
 		Engine.RegisterScene("menu", Menu);
+		Engine.RegisterScene("newselection", NewSelection);
 	}
 
+	// The settings, with the font colours of the buttons' labels and the menu's icons.
 	static GameObject GameSettingsPrefab()
 	{
-		var settings = new GameObject("GameSettings", typeof(GameSettings), typeof(OSInputController));
-		GameSettings gameSettings = settings.GetComponent<GameSettings>();
-		gameSettings.FontColorNormal = gameSettings.FontColorHighlighted = gameSettings.FontColorPressed = Color.white;
-		gameSettings.FontColorDisabled = Color.gray;
-		return settings;
+		GameSettings settings = new GameObject("GameSettings", typeof(GameSettings), typeof(OSInputController)).GetComponent<GameSettings>();
+		settings.FontColorNormal = settings.FontColorHighlighted = settings.FontColorPressed = Color.white;
+		settings.FontColorDisabled = Color.gray;
+		foreach (string icon in new[] { "MenuIcon_QuickGame", "MenuIcon_Career", "MenuIcon_LocalMulti", "MenuIcon_OnlineMulti", "MenuIcon_Singleplayer" })
+			settings.Icons.Add(new Sprite { name = icon });
+		return settings.gameObject;
 	}
 
 	// The main menu: the splash, the entries, options, the Twitch panel, credits and the quit box.
@@ -152,6 +155,50 @@ public static class Scenes
 		controller.ResumeButton = Ui<Button>(controller.Menu, "ResumeButton");
 		controller.ConfirmBox = Ui<ConfirmBox>(controller.Menu, "ConfirmBox");
 		return canvas;
+	}
+
+	// The selection: the wheel of gentlemen or scenes in its frame, with the info panel, and the bottom Back and Select buttons.
+	// The singletons come first, as their Awake sets the instances that the selection's Awake uses.
+	static void NewSelection()
+	{
+		Singletons();
+		Basics();
+		GameObject canvas = SceneCanvas();
+		SelectionWheeler wheeler = Ui<SelectionWheeler>(canvas, "SelectionWheeler");
+		wheeler.RiseUpCurve = wheeler.ShakeCurve = wheeler.InfoSlideInCurve = wheeler.ElementSlideInCurve = new AnimationCurve(new Keyframe(0, 0), new Keyframe(1, 1));
+		wheeler.GentelmanSourceButtons = new[] { LabelledButton<SideButton>(wheeler.gameObject, "Gentlemen"), LabelledButton<SideButton>(wheeler.gameObject, "Mods") };
+		wheeler.SteamModOnlineConfirmBox = Ui<ConfirmBox>(wheeler.gameObject, "SteamModOnlineConfirmBox", false);
+		wheeler.CustomModOnlineConfirmBox = Ui<ConfirmBox>(wheeler.gameObject, "CustomModOnlineConfirmBox", false);
+		wheeler.LockedModPromptConfirmBox = Ui<ConfirmBox>(wheeler.gameObject, "LockedModPromptConfirmBox", false);
+		SelectionFrame frame = Ui<SelectionFrame>(wheeler.gameObject, "SelectionFrame");
+		wheeler.FrameRectTransform = (RectTransform)frame.transform;
+		frame.Frames = new SelectionFrame.FrameSprites[3];
+		frame.LeftButton = Label(Ui<Button>(frame.gameObject, "Previous"), "<");
+		frame.LeftButton.onClick.AddListener(() => wheeler.OnSelect(-1));
+		frame.RightButton = Label(Ui<Button>(frame.gameObject, "Next"), ">");
+		frame.RightButton.onClick.AddListener(() => wheeler.OnSelect(1));
+		SelectionInfo info = Ui<SelectionInfo>(wheeler.gameObject, "Info");
+		info.TabButtonObjAsPrefab = Label(Ui<Button>(info.gameObject, "Tab"), "").gameObject;
+		info.Vulnerabilities = Ui<RectTransform>(info.gameObject, "Vulnerabilities");
+		info.VulnerabilitiesText = Ui<Text>(info.Vulnerabilities.gameObject, "VulnerabilitiesText");
+		SelectionElement element = Ui<SelectionElement>(Ui<RectTransform>(canvas, "Prefabs", false).gameObject, "SelectionElement");
+		element.gameObject.AddComponent<OSGentelmanAnimator>();
+		Engine.None(element, "GentelmanAnimator");
+		element.InfoButtonContainer = Ui<RectTransform>(element.gameObject, "InfoButtonContainer").gameObject;
+		element.InfoButton = Ui<Button>(element.InfoButtonContainer, "InfoButton");
+		NewSelectionController controller = Ui<NewSelectionController>(canvas, "NewSelectionController");
+		controller.SelectionBottomButtonLeft = Ui<RectTransform>(controller.gameObject, "BackContainer");
+		LabelledButton<SelectionBottomButton>(controller.SelectionBottomButtonLeft.gameObject, "Back");
+		controller.SelectionBottomButtonRight = Ui<RectTransform>(controller.gameObject, "SelectContainer");
+		LabelledButton<SelectionBottomButton>(controller.SelectionBottomButtonRight.gameObject, "Select");
+	}
+
+	// A button with its image and a label that shows its name.
+	static T LabelledButton<T>(GameObject parent, string name) where T : Button
+	{
+		T button = Label(Ui<T>(parent, name), name);
+		button.gameObject.AddComponent<Image>();
+		return button;
 	}
 
 	// The loading screen: its content and clapboard hidden until a stage loads.

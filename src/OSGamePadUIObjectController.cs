@@ -10,6 +10,6 @@ public class OSGamePadUIObjectController : MonoBehaviour
 
 	public void UpdateState(SelectionState state)
 	{
-		throw new NotImplementedException("owned by: Main menu, options, credits, quit, and the selection screen");
+		throw new NotImplementedException("owned by: The duel: match core, grammar and scoring, test grammar, and the local two-player match");
 	}
 }

@@ -3,7 +3,7 @@ using UnityEngine;
 
 public class OSInputController : MonoBehaviour
 {
-	private const string Menus = "owned by: Main menu, options, credits, quit, and the selection screen";
+	private const string Duel = "owned by: The duel: match core, grammar and scoring, test grammar, and the local two-player match";
 
 	public enum InputType { Mouse, Keyboard, Gamepad, Touch }
 
@@ -48,11 +48,11 @@ public class OSInputController : MonoBehaviour
 	}
 
 	public bool IsDigitalNavigationActive { get { return _LastInputType == InputType.Keyboard || _LastInputType == InputType.Gamepad; } }
-	public bool GamePadsEnabled { get { throw new NotImplementedException(Menus); } }
-	public CloudButton LastSelectedCloudButton { get { throw new NotImplementedException(Menus); } }
+	public bool GamePadsEnabled { get { throw new NotImplementedException(Duel); } }
+	public CloudButton LastSelectedCloudButton { get { throw new NotImplementedException(Duel); } }
 	public InputType LastInputType { get { return _LastInputType; } }
 	public bool WasOnClickBySubmit { get { return _WasOnClickBySubmit; } }
-	public float HorizontalScroll { get { throw new NotImplementedException(Menus); } }
+	public float HorizontalScroll { get { throw new NotImplementedException(Duel); } }
 
 	public bool WasSomeMouseMove() { return MouseMoved; }
 	public bool WasSomeInput() { return MouseMoved || Input.anyKeyDown; }

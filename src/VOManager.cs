@@ -53,7 +53,20 @@ public class VOManager : MonoBehaviour
 	public void Reset() { throw new NotImplementedException(Duel); }
 	public void Load(string voId, string alternativeVoId) { throw new NotImplementedException(Duel); }
 	public void LoadForSelection(string voId, string oldVoId) { throw new NotImplementedException(Duel); }
-	public AudioClip GetSpecialClip(string voId, string id) { throw new NotImplementedException(Duel); }
+
+	// A special line (its name, intro, laugh...) of a loaded voice; none when that voice is not loaded.
+	public AudioClip GetSpecialClip(string voId, string id)
+	{
+		VOData data;
+		Dictionary<string, AudioClip> specials;
+		AudioClip clip;
+		if (VO4Gentelmen.TryGetValue(voId, out data) && data.IntrosOutros.TryGetValue("Specials", out specials) && specials.TryGetValue(id, out clip))
+		{
+			return clip;
+		}
+		return null;
+	}
+
 	public AudioClip GetFinisherClip(string voId, string atomId, bool alternative) { throw new NotImplementedException(Duel); }
 	public AudioClip GetObjectClip(string voId, string atomId, bool subject) { throw new NotImplementedException(Duel); }
 	public AudioClip GetVerbphraseClip(string voId, string atomId, bool plural, bool alternative) { throw new NotImplementedException(Duel); }

@@ -321,6 +321,7 @@ namespace UnityEngine
 		public AudioClip clip;
 		public bool loop;
 		public bool mute;
+		public float panStereo;
 		public float pitch = 1f;
 		public float volume = 1f;
 		public bool playOnAwake = true;

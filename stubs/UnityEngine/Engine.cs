@@ -29,6 +29,7 @@ namespace UnityEngine
 		static readonly List<Coroutine> coroutines = new List<Coroutine>();
 		static readonly Dictionary<(Type, string, int), MethodInfo> messages = new Dictionary<(Type, string, int), MethodInfo>();
 		static readonly Dictionary<Type, List<FieldInfo>> fields = new Dictionary<Type, List<FieldInfo>>();
+		static readonly HashSet<(Component, string)> none = new HashSet<(Component, string)>();
 		static string pendingScene;
 
 		// Exceptions thrown by messages and coroutines: Unity logs them and goes on; tests read them.
@@ -51,11 +52,19 @@ namespace UnityEngine
 			scenes.Add(new KeyValuePair<string, Action>(name, build));
 		}
 
+		// A reference that the editor leaves None: the builder's wiring keeps it null.
+		public static void None(Component owner, string field)
+		{
+			none.Add((owner, field));
+		}
+
 		// Destroys every object (kept ones too) and forgets queued work, as a fresh start of the player.
 		public static void Reset()
 		{
-			foreach (GameObject go in LiveObjects().Where(g => g.transform.parent == null).ToList())
-				DestroyNow(go);
+			// Destroying may make objects (an OnDisable that asks for a singleton): they go too.
+			while (LiveObjects().Any(g => g.transform.parent == null))
+				foreach (GameObject go in LiveObjects().Where(g => g.transform.parent == null).ToList())
+					DestroyNow(go);
 			live.Clear();
 			destroyQueue.Clear();
 			coroutines.Clear();
@@ -519,7 +528,8 @@ namespace UnityEngine
 		{
 			foreach (FieldInfo field in Fields(type))
 			{
-				if (field.DeclaringType.Assembly == typeof(Engine).Assembly && !field.IsDefined(typeof(WiredAttribute), false))
+				if (field.DeclaringType.Assembly == typeof(Engine).Assembly && !field.IsDefined(typeof(WiredAttribute), false)
+					|| target is Component owner && none.Remove((owner, field.Name)))
 					continue;
 				bool hidden = field.IsDefined(typeof(HideInInspector), false);
 				field.SetValue(target, WireValue(field.GetValue(target), field.FieldType, field.Name, hidden, resolve, depth));
@@ -544,7 +554,7 @@ namespace UnityEngine
 			}
 			if (!SerializationRules.IsSerializableClass(type) || type.Namespace == "UnityEngine" && type.IsValueType)
 				return value;
-			value = value ?? Activator.CreateInstance(type, true);
+			value = value ?? SerializationRules.CreateInstance(type);
 			WireFields(value, type, resolve, depth + 1);
 			return value;
 		}
@@ -671,7 +681,7 @@ namespace UnityEngine
 			}
 			if (!SerializationRules.IsSerializableClass(type) || type.IsValueType && type.Namespace == "UnityEngine")
 				return value;
-			object target = Activator.CreateInstance(type, true);
+			object target = SerializationRules.CreateInstance(type);
 			CopyFields(value, target, type, map);
 			return target;
 		}
