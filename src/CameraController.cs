@@ -23,14 +23,14 @@ public class CameraController : MonoBehaviour
 
 	public void SetFadeInProgress(float progress, bool immediate)
 	{
-		LeanTween.cancel(gameObject);
 		if (immediate)
 		{
+			LeanTween.cancel(gameObject);
 			UpdateFadeInProgress(progress);
 		}
 		else
 		{
-			LeanTween.value(gameObject, UpdateFadeInProgress, FadeInProgress, progress, FadeTime);
+			Fade(progress, 0f, null);
 		}
 	}
 
