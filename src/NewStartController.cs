@@ -56,6 +56,7 @@ public class NewStartController : StartController
 		}
 	}
 
+	// The play entries lead to the selection (or straight to the tutorial's stage, or the workshop), not to StartController's scenes by build index.
 	public override void OnFadedOut()
 	{
 		GameSettings.Instance.StartWithFadeIn = true;
