@@ -8,7 +8,7 @@ using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
-public static class Scenes
+public static partial class Scenes
 {
 	public static void Register()
 	{
