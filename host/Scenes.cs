@@ -22,6 +22,8 @@ public static partial class Scenes
 
 		Engine.RegisterScene("menu", Menu);
 		Engine.RegisterScene("newselection", NewSelection);
+		RegisterStages();
+		Engine.RegisterScene("TestGrammar", TestGrammar);
 	}
 
 	// The settings, with the font colours of the buttons' labels and the menu's icons.

@@ -2,9 +2,12 @@ using System;
 using UnityEngine;
 using UnityEngine.EventSystems;
 
+// The match: the scene's states from the fade-in through the intro, the rounds, fails and the end of each round to the outro,
+// with what every kind of match shares. SinglePlayerGameController, MultiSlaveGameController and the local match add their rules.
 public class GameBaseController : GameController
 {
-	private const string Duel = "owned by: The duel: match core, grammar and scoring, test grammar, and the local two-player match";
+	private const string Online = "owned by: The online match through the Photon stand-in";
+	private const string Twitch = "owned by: Twitch mode: chat votes in a match";
 
 	public enum State { HIDE_SPLASH, INTRO, TUTORIAL, ROUND, FAIL, END_ROUND, OUTRO, FINISHED }
 
@@ -30,6 +33,15 @@ public class GameBaseController : GameController
 	{
 		base.Awake();
 		Instance = this;
+	}
+
+	protected new void Update()
+	{
+		base.Update();
+		if (!Paused && IsDuringGame())
+		{
+			TotalInGameTime += Time.deltaTime;
+		}
 	}
 
 	public void UpdateGameBaseInstance()
@@ -77,6 +89,38 @@ public class GameBaseController : GameController
 	public bool IsOpponentAbandonedInGame() { return OpponentAbandoned && OpponentAbandonedInGame; }
 	public bool IsDisconnected() { return Disconnected; }
 
+	public bool CanStartGame() { throw new NotImplementedException(Online); }
+
+	// A bubble opens or closes under the pointer only while both sentences rest during a round.
+	public bool CanExpandOnHover(int playerIndex)
+	{
+		return IsDuringRound() && !Players[0].SentenceUI.Hitting && !Players[1].SentenceUI.Hitting && !Players[playerIndex].SentenceUI.IsExpanding();
+	}
+
+	public bool CanHideOnHover(int playerIndex)
+	{
+		return CanExpandOnHover((playerIndex + 1) % 2);
+	}
+
+	// The round ends when both have finished their sentences or passed.
+	public bool CanFinishTurn()
+	{
+		return Players[0].HasPassed() && Players[1].HasPassed();
+	}
+
+	public void SwitchCurrentPlayerIndexIfNecessary(bool bonusTurn)
+	{
+		if (!bonusTurn && !Players[(CurrentPlayerIndex + 1) % 2].HasPassed())
+		{
+			CurrentPlayerIndex = (CurrentPlayerIndex + 1) % 2;
+		}
+	}
+
+	public void SetPersonFirstToSpeak(int playerIndex)
+	{
+		Players[playerIndex].SentenceUI.transform.SetAsLastSibling();
+	}
+
 	public void NullFocus()
 	{
 		EventSystem.current.SetSelectedGameObject(null);
@@ -98,40 +142,351 @@ public class GameBaseController : GameController
 		}
 	}
 
-	public bool CanStartGame() { throw new NotImplementedException(Duel); }
-	public bool CanExpandOnHover(int playerIndex) { throw new NotImplementedException(Duel); }
-	public bool CanHideOnHover(int playerIndex) { throw new NotImplementedException(Duel); }
-	public bool CanFinishTurn() { throw new NotImplementedException(Duel); }
-	public void ClearAtomButtons() { throw new NotImplementedException(Duel); }
-	public void RefreshAtomButtons(bool visible = true) { throw new NotImplementedException(Duel); }
-	public void RefreshCloudAndHandsToMatchSentences() { throw new NotImplementedException(Duel); }
-	public void RefreshPlayerComebacks() { throw new NotImplementedException(Duel); }
-	public void SetPersonFirstToSpeak(int playerIndex) { throw new NotImplementedException(Duel); }
-	public void SwitchCurrentPlayerIndexIfNecessary(bool bonusTurn) { throw new NotImplementedException(Duel); }
-	public void PlayFail(GameObject origin) { throw new NotImplementedException(Duel); }
-	public void PlayEndRound() { throw new NotImplementedException(Duel); }
-	public void PlayOutro() { throw new NotImplementedException(Duel); }
+	// ATOM BUTTONS
 
-	public void OnIntroFinished() { throw new NotImplementedException(Duel); }
-	public void OnOutroFinished() { throw new NotImplementedException(Duel); }
-	public void OnTutorialFinished() { throw new NotImplementedException(Duel); }
-	public void OnMiddleNotificationFinished() { throw new NotImplementedException(Duel); }
-	public void OnTwitchVotingFinished(int scoreOne, int scoreTwo) { throw new NotImplementedException(Duel); }
+	public void ClearAtomButtons()
+	{
+		foreach (CloudButton button in Cloud.Instance.CloudButtons)
+		{
+			button.ClearText();
+		}
+		foreach (PersonController person in Players)
+		{
+			foreach (HandButton button in person.Hand)
+			{
+				button.ClearText();
+			}
+		}
+	}
 
-	public virtual void OnSceneLoaded() { throw new NotImplementedException(Duel); }
-	public virtual void OnGameBegin() { throw new NotImplementedException(Duel); }
-	public virtual void NextRound() { throw new NotImplementedException(Duel); }
-	public virtual void NextTurn(bool currentPlayerBonusTurn = false) { throw new NotImplementedException(Duel); }
-	public virtual bool OnHandButton(int index) { throw new NotImplementedException(Duel); }
-	public virtual bool OnCloudButton(int index) { throw new NotImplementedException(Duel); }
-	public virtual Atom OnComebackButton(Atom.ComebackStrengthType StrengthType, Atom comebackAtom = null) { throw new NotImplementedException(Duel); }
-	public virtual void OnPassed(int playerIndex) { throw new NotImplementedException(Duel); }
-	public virtual void OnTeaDrinking() { throw new NotImplementedException(Duel); }
-	public virtual void OnTimerDone() { throw new NotImplementedException(Duel); }
-	public virtual void OnFailFinished() { throw new NotImplementedException(Duel); }
-	public virtual void OnGameFinished() { throw new NotImplementedException(Duel); }
-	public virtual void OnGameSentenceFinished(int playerIndex) { throw new NotImplementedException(Duel); }
-	public virtual void OnGameSentencePointsInflicted(int playerIndex) { throw new NotImplementedException(Duel); }
-	public virtual void AddToActiveSentence(int playerIndex, string toAdd, NextTurnTypingListener typingListener) { throw new NotImplementedException(Duel); }
-	protected virtual void OnCloseScene() { throw new NotImplementedException(Duel); }
+	// The cloud's and both hands' buttons show this round's atoms, or fade out.
+	public void RefreshAtomButtons(bool visible = true)
+	{
+		CloudButton[] buttons = Cloud.Instance.CloudButtons;
+		for (int i = 0; i < buttons.Length; i++)
+		{
+			if (visible && i < AtomManager.Instance.CurrentCloud.Count)
+			{
+				buttons[i].gameObject.SetActive(true);
+				buttons[i].SetAtom(AtomManager.Instance.CurrentCloud[i]);
+			}
+			else
+			{
+				buttons[i].OnHide();
+			}
+		}
+		foreach (PersonController person in Players)
+		{
+			if (visible)
+			{
+				person.RefreshHand();
+			}
+			else
+			{
+				foreach (HandButton button in person.Hand)
+				{
+					button.OnHide();
+				}
+			}
+		}
+	}
+
+	// Verbphrases, predicates and finishers read as the current player's sentence needs them.
+	public void RefreshCloudAndHandsToMatchSentences()
+	{
+		bool plural = AtomManager.Instance.ShouldNextEnderBePlural(CurrentPlayerIndex);
+		Cloud.Instance.RefreshCloudToMatch(plural, plural);
+		Players[CurrentPlayerIndex].RefreshHandLabels(plural);
+	}
+
+	public void RefreshPlayerComebacks()
+	{
+		for (int i = 0; i < Players.Length; i++)
+		{
+			AtomManager.Instance.ResetPlayerComebacks(i);
+			Players[i].MyComebackPanel.SetPlayerIndex(i);
+		}
+	}
+
+	// SCENE FLOW
+
+	// Faded in: the gentlemen introduce themselves.
+	public override void OnFadedIn()
+	{
+		base.OnFadedIn();
+		if (SceneState == State.HIDE_SPLASH)
+		{
+			SceneState = State.INTRO;
+			SceneController.Instance.Intro.Play();
+		}
+	}
+
+	// Faded out after the outro: the scene closes.
+	public override void OnFadedOut()
+	{
+		base.OnFadedOut();
+		if (IsGameFinished())
+		{
+			SceneState = State.FINISHED;
+			OnCloseScene();
+		}
+	}
+
+	public void OnIntroFinished()
+	{
+		if (GameSettings.Instance.IsTutorial())
+		{
+			SceneState = State.TUTORIAL;
+			SceneController.Instance.Tutorial.gameObject.SetActive(true);
+			SceneController.Instance.Tutorial.Play();
+			return;
+		}
+		SceneState = State.ROUND;
+		OnGameBegin();
+	}
+
+	public void OnTutorialFinished()
+	{
+		GameState.Instance.GetData().TutorialPrompted = true;
+		SceneState = State.ROUND;
+		OnGameBegin();
+	}
+
+	public void OnOutroFinished()
+	{
+		CameraController.FadeOut();
+	}
+
+	// The scene has set itself up; only a match that waits for it (the online slave) acts on it.
+	public virtual void OnSceneLoaded()
+	{
+	}
+
+	// The first round: both gentlemen at full health, one of them begins.
+	public virtual void OnGameBegin()
+	{
+		TotalInGameTime = 0f;
+		RoundsCount = 1;
+		HintsController.Instance.Hide();
+		Players[0].SetHP(GameSettings.Instance.GentelmenOneHP, false, false);
+		Players[1].SetHP(GameSettings.Instance.GentelmenTwoHP, false, false);
+		ThisRoundPlayerIndex = UnityEngine.Random.Range(0, 2);
+		CurrentPlayerIndex = ThisRoundPlayerIndex;
+		if (GameSettings.Instance.GameType == GameSettings.EGameType.MULTIPLAYER)
+		{
+			GameState.Instance.GetData().MultiAbandonedCount++;
+			AbandonedWasIncrement = true;
+		}
+		if (GameSettings.Instance.IsTwitch())
+		{
+			TwitchController.Instance.OnPrepareGame();
+		}
+		SoundManager.Instance.PlayRoundBegin();
+	}
+
+	public virtual void NextRound()
+	{
+		RoundsCount++;
+		SceneState = State.ROUND;
+		SentenceUIController.Instance.ClearSentences();
+		SoundManager.Instance.PlayRoundBegin();
+	}
+
+	public virtual void NextTurn(bool currentPlayerBonusTurn = false)
+	{
+		NullFocus();
+	}
+
+	// The player's picks and buttons: what every match does before its own rules judge them.
+	public virtual bool OnHandButton(int index)
+	{
+		SoundManager.Instance.PlayAtomChoosing();
+		return true;
+	}
+
+	public virtual bool OnCloudButton(int index)
+	{
+		SoundManager.Instance.PlayAtomChoosing();
+		return true;
+	}
+
+	public virtual Atom OnComebackButton(Atom.ComebackStrengthType StrengthType, Atom comebackAtom = null)
+	{
+		SoundManager.Instance.PlayAtomChoosing();
+		return comebackAtom;
+	}
+
+	public virtual void OnPassed(int playerIndex)
+	{
+		SoundManager.Instance.PlayButtonFinish();
+		Players[playerIndex].OnPassed(false);
+	}
+
+	public virtual void OnTeaDrinking()
+	{
+		Players[CurrentPlayerIndex].JustDrinkTea();
+	}
+
+	// Time is up: the current player fails.
+	public virtual void OnTimerDone()
+	{
+		SoundManager.Instance.PlayTimerTimeout();
+		PlayFail(null);
+	}
+
+	// A wrong pick (from its button) or a timeout (no origin) costs the current player the fail points.
+	public void PlayFail(GameObject origin)
+	{
+		SceneState = State.FAIL;
+		TryStopTimer();
+		SoundManager.Instance.PlayAtomFail();
+		Fail fail = SceneController.Instance.Fail;
+		fail.gameObject.SetActive(true);
+		if (origin)
+		{
+			fail.Setup(origin, CurrentPlayerIndex);
+		}
+		else
+		{
+			fail.SetupFromTimer(CurrentPlayerIndex);
+		}
+		Players[CurrentPlayerIndex].SideNotifierUI.CurrentFailsCount++;
+		Players[CurrentPlayerIndex].SideNotifierUI.NotifyFail(AtomManager.Instance.GetFailedAtom().Text, fail);
+	}
+
+	public virtual void OnFailFinished()
+	{
+		SceneState = State.ROUND;
+		SceneController.Instance.Fail.gameObject.SetActive(false);
+	}
+
+	// Both sentences are said, the one who began first; each hurts the other.
+	public void PlayEndRound()
+	{
+		SceneState = State.END_ROUND;
+		TryStopTimer();
+		SceneController.Instance.DisableIndicators();
+		Cloud.Instance.OnSpeak();
+		foreach (PersonController person in Players)
+		{
+			person.CardsUI.OnSpeak(true);
+		}
+		Speak(ThisRoundPlayerIndex);
+	}
+
+	private void Speak(int playerIndex)
+	{
+		PersonController.CurrentGameSentenceSpeakPlayerIndex = playerIndex;
+		Players[playerIndex].SpeakGameSentence();
+	}
+
+	// The speaker's points have reached the other: he may have fallen.
+	public virtual void OnGameSentencePointsInflicted(int playerIndex)
+	{
+		if (IsDuringEndRound() && Players[(playerIndex + 1) % 2].IsDead())
+		{
+			WinnerIndex = playerIndex;
+			OnGameFinished();
+		}
+	}
+
+	// The speaker is done: the other speaks, or the next round begins.
+	public virtual void OnGameSentenceFinished(int playerIndex)
+	{
+		if (!IsDuringEndRound())
+		{
+			return;
+		}
+		if (playerIndex == ThisRoundPlayerIndex)
+		{
+			Speak((playerIndex + 1) % 2);
+		}
+		else
+		{
+			NextRound();
+		}
+	}
+
+	public void OnMiddleNotificationFinished()
+	{
+		Players[CurrentPlayerIndex].SentenceUI.Expand();
+	}
+
+	public void OnTwitchVotingFinished(int scoreOne, int scoreTwo) { throw new NotImplementedException(Twitch); }
+
+	public virtual void AddToActiveSentence(int playerIndex, string toAdd, NextTurnTypingListener typingListener)
+	{
+		if (toAdd.Length > 0)
+		{
+			Players[playerIndex].SentenceUI.AddText(toAdd, typingListener);
+		}
+		else
+		{
+			typingListener.OnTypingFinished();
+		}
+	}
+
+	// The match is won: its statistics go into the save.
+	public virtual void OnGameFinished()
+	{
+		SceneState = State.FINISHED;
+		GameState.GameData data = GameState.Instance.GetData();
+		string sceneId = GameSettings.Instance.SceneId;
+		GameState.GameData.GentelmanData gentelman = data.GetOrGreateGentelman(GameSettings.Instance.GetGentelmanOneId());
+		GameState.GameData.GameStatsData stats = null;
+		if (GameSettings.Instance.GameType == GameSettings.EGameType.LOCAL_MULTIPLAYER)
+		{
+			data.LocalMultiFinishedDuelsCount++;
+			stats = gentelman.GetOrCreateLocalMultiStats(sceneId);
+			GameSettings.Instance.FinalWinner = WinnerIndex == 0 ? WinLoseController.WinLoseFinalWinner.ME : WinLoseController.WinLoseFinalWinner.OPPONENT;
+			GameState.Instance.CheckMultiGenetlmanToUnlock();
+			GameState.Instance.CheckMultiScenesToUnlock();
+		}
+		else if (GameSettings.Instance.GameType == GameSettings.EGameType.SINGLEPLAYER)
+		{
+			data.SingleFinishedDuelsCount++;
+			if (GameSettings.Instance.SinglePlayerGameType == GameSettings.ESinglePlayerGameType.INSTANT)
+			{
+				stats = gentelman.GetOrCreateInstantSingleStats(sceneId);
+			}
+		}
+		GameState.GameData.GameStatsData last = GameState.Instance.LastGameStats;
+		last.Clear();
+		foreach (GameState.GameData.GameStatsData game in new[] { stats, last })
+		{
+			if (game == null)
+			{
+				continue;
+			}
+			game.TotalPlays++;
+			game.TotalWins += WinnerIndex == 0 ? 1 : 0;
+			game.TotalLost += WinnerIndex == 0 ? 0 : 1;
+			game.TotalTimeInGame += TotalInGameTime;
+			game.ShortestTimeInFinishedGame = game.ShortestTimeInFinishedGame > 0f ? Mathf.Min(game.ShortestTimeInFinishedGame, TotalInGameTime) : TotalInGameTime;
+			game.LongestTimeInFinishedGame = Mathf.Max(game.LongestTimeInFinishedGame, TotalInGameTime);
+			game.BestInsultScore = Mathf.Max(game.BestInsultScore, (int)Players[0].GetTopPointsToInflict());
+			game.TotalCombos += Players[0].GetTopCombosCount();
+			game.TotalComebacksUsed += Players[0].TotalComebacksUsed;
+		}
+		GameState.Instance.Save();
+	}
+
+	public void PlayOutro()
+	{
+		SceneState = State.OUTRO;
+		SceneController.Instance.Outro.Play(WinnerIndex);
+	}
+
+	// The scene closes to the result.
+	protected virtual void OnCloseScene()
+	{
+		GameSettings.Instance.LastSceneWasInGame = true;
+		SoundManager.Instance.StopSceneAmbience();
+		if (GameSettings.Instance.IsTwitch())
+		{
+			TwitchController.Instance.OnSceneCleanUp();
+		}
+		GameSettings.Instance.StartWithFadeIn = true;
+		GameSettings.Instance.LoadScene("winlose", true);
+	}
 }

@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -8,8 +7,12 @@ public class OSGamePadUIObjectController : MonoBehaviour
 
 	public Image IconImage;
 
+	// The button's gamepad icon shows while a gamepad plays and the button can be used.
 	public void UpdateState(SelectionState state)
 	{
-		throw new NotImplementedException("owned by: The duel: match core, grammar and scoring, test grammar, and the local two-player match");
+		if (IconImage)
+		{
+			IconImage.enabled = state != SelectionState.Disabled && OSInputController.Instance && OSInputController.Instance.GamePadsEnabled;
+		}
 	}
 }

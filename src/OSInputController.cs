@@ -1,10 +1,8 @@
-using System;
 using UnityEngine;
+using UnityEngine.EventSystems;
 
 public class OSInputController : MonoBehaviour
 {
-	private const string Duel = "owned by: The duel: match core, grammar and scoring, test grammar, and the local two-player match";
-
 	public enum InputType { Mouse, Keyboard, Gamepad, Touch }
 
 	public static OSInputController Instance;
@@ -16,6 +14,7 @@ public class OSInputController : MonoBehaviour
 	private bool MouseMoved;
 	private bool EscapeUsed;
 	private bool _WasOnClickBySubmit;
+	private CloudButton _LastSelectedCloudButton;
 
 	private void Awake()
 	{
@@ -40,6 +39,11 @@ public class OSInputController : MonoBehaviour
 				_WasOnClickBySubmit = key == KeyCode.Return;
 			}
 		}
+		GameObject selected = EventSystem.current ? EventSystem.current.currentSelectedGameObject : null;
+		if (selected && selected.GetComponent<CloudButton>())
+		{
+			_LastSelectedCloudButton = selected.GetComponent<CloudButton>();
+		}
 	}
 
 	private void LateUpdate()
@@ -48,11 +52,12 @@ public class OSInputController : MonoBehaviour
 	}
 
 	public bool IsDigitalNavigationActive { get { return _LastInputType == InputType.Keyboard || _LastInputType == InputType.Gamepad; } }
-	public bool GamePadsEnabled { get { throw new NotImplementedException(Duel); } }
-	public CloudButton LastSelectedCloudButton { get { throw new NotImplementedException(Duel); } }
+	public bool GamePadsEnabled { get { return _LastInputType == InputType.Gamepad; } }
+	public CloudButton LastSelectedCloudButton { get { return _LastSelectedCloudButton; } }
 	public InputType LastInputType { get { return _LastInputType; } }
 	public bool WasOnClickBySubmit { get { return _WasOnClickBySubmit; } }
-	public float HorizontalScroll { get { throw new NotImplementedException(Duel); } }
+	// Sliding a long sentence with the keys or a stick.
+	public float HorizontalScroll { get { return Input.GetAxis("Horizontal"); } }
 
 	public bool WasSomeMouseMove() { return MouseMoved; }
 	public bool WasSomeInput() { return MouseMoved || Input.anyKeyDown; }

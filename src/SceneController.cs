@@ -1,9 +1,10 @@
 using System;
 using UnityEngine;
 
+// A stage: sets itself up from the settings (the two gentlemen, their roles, what they say in the intro and the outro),
+// shows whose turn it is, and holds the scene's shared parts.
 public class SceneController : MonoBehaviour
 {
-	private const string Duel = "owned by: The duel: match core, grammar and scoring, test grammar, and the local two-player match";
 	private const string Online = "owned by: The online match through the Photon stand-in";
 
 	public static SceneController Instance;
@@ -16,14 +17,78 @@ public class SceneController : MonoBehaviour
 	public PhotonView NetControllerPhotonView;
 	public bool SceneLoaded;
 
+	public Intro Intro;
+	public Outro Outro;
+	public Tutorial Tutorial;
+	public GameObject[] Indicators;
+
+	private int IndicatorIndex;
+
 	private void Awake()
 	{
 		Instance = this;
 	}
 
-	public void StartIndicators(int playerIndex) { throw new NotImplementedException(Duel); }
-	public void DisableIndicators() { throw new NotImplementedException(Duel); }
-	public void SwitchIndicators() { throw new NotImplementedException(Duel); }
+	private void Start()
+	{
+		ComebackManager.CreateSingleton();
+		NGAtomManager.CreateSingleton();
+		string[] ids = { GameSettings.Instance.GetGentelmanOneId(), GameSettings.Instance.GetGentelmanTwoId() };
+		for (int i = 0; i < Players.Length; i++)
+		{
+			Players[i].Index = i;
+			Players[i].Setup(ids[i]);
+			VOManager.Instance.Load(Players[i].VoiceOverID, string.Empty);
+		}
+
+		int firstRole = GameSettings.Instance.SingleStoryModeRole >= 0 ? GameSettings.Instance.SingleStoryModeRole : UnityEngine.Random.Range(0, 2);
+		RoleIndexToPlayerIndex = new[] { firstRole, (firstRole + 1) % 2 };
+		GameBaseController.Instance.RoleIndexToPlayerIndex = RoleIndexToPlayerIndex;
+		for (int role = 0; role < 2; role++)
+		{
+			Intro.AddSentence(new Sentence(role, "Good day, sir! I am " + Players[RoleIndexToPlayerIndex[role]].NameText.text + ".", "INTRODUCTION"));
+		}
+		Outro.Setup();
+		for (int winner = 0; winner < 2; winner++)
+		{
+			int winnerRole = Array.IndexOf(RoleIndexToPlayerIndex, winner);
+			Outro.AddSentence(winner, new Sentence(winnerRole, "Ha ha! Good day, sir!", "HAHA"));
+			Outro.AddSentence(winner, new Sentence((winnerRole + 1) % 2, "Oh... sir!", "FALL"));
+		}
+
+		SoundManager.Instance.PlaySceneAmbience(SceneName);
+		GameSettings.Instance.LastSceneWasInGame = true;
+		GameSettings.Instance.DuringLoadingScene = false;
+		AtomManager.Instance.LoadScene(SceneName);
+		AtomManager.Instance.PrepareGame();
+		SceneLoaded = true;
+		GameBaseController.Instance.OnSceneLoaded();
+		LoadingScreen.Instance.PrepareToHide();
+	}
+
+	// The marker by the gentleman whose turn it is.
+	public void StartIndicators(int playerIndex)
+	{
+		IndicatorIndex = playerIndex;
+		for (int i = 0; i < Indicators.Length; i++)
+		{
+			Indicators[i].SetActive(i == playerIndex);
+		}
+	}
+
+	public void DisableIndicators()
+	{
+		foreach (GameObject indicator in Indicators)
+		{
+			indicator.SetActive(false);
+		}
+	}
+
+	public void SwitchIndicators()
+	{
+		StartIndicators((IndicatorIndex + 1) % 2);
+	}
+
 	public bool AreTwoPlayersInGame() { throw new NotImplementedException(Online); }
 	public void OnHandshake() { throw new NotImplementedException(Online); }
 	public void OnSceneRoles(int roleOnePlayerIndex, int roleTwoPlayerIndex) { throw new NotImplementedException(Online); }

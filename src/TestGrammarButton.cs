@@ -10,6 +10,7 @@ public class TestGrammarButton : MonoBehaviour
     public void SetAtom(Atom atom)
     {
         Atom = atom;
+        name = atom.ID;
 
         Text.text = (!atom.IsObject() ? atom.Text : atom.Text);
     }

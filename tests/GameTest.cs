@@ -33,6 +33,12 @@ public abstract class GameTest : IDisposable
 		return EngineConsole.Execute(command);
 	}
 
+	protected string SavedJson()
+	{
+		string save = Path.Combine(Home, ".local", "share", "OhSirTheHollywoodRoast", "progress.oss");
+		return System.Text.Encoding.Default.GetString(Convert.FromBase64String(File.ReadAllText(save)));
+	}
+
 	public void Dispose()
 	{
 		Assert.Empty(Engine.Exceptions);

@@ -8,12 +8,6 @@ public class MenuTests : GameTest
 {
 	static readonly string[] Entries = { "Campaign", "QuickPlay", "Tutorial", "LocalMulti", "OnlineMulti", "Twitch", "Workshop", "Options", "Credits", "Quit" };
 
-	string SavedJson()
-	{
-		string save = Path.Combine(Home, ".local", "share", "OhSirTheHollywoodRoast", "progress.oss");
-		return Encoding.Default.GetString(Convert.FromBase64String(File.ReadAllText(save)));
-	}
-
 	[Fact]
 	public void SplashEndsThenTheMenuShowsItsEntriesAndShowsThemAgainOnReturn()
 	{

@@ -283,6 +283,7 @@ namespace UnityEngine
 		public static float Ceil(float f) => (float)Math.Ceiling(f);
 		public static float Floor(float f) => (float)Math.Floor(f);
 		public static int FloorToInt(float f) => (int)Math.Floor(f);
+		public static int CeilToInt(float f) => (int)Math.Ceiling(f);
 		public static float Round(float f) => (float)Math.Round(f);
 		public static int RoundToInt(float f) => (int)Math.Round(f);
 		public static float Clamp(float value, float min, float max) => value < min ? min : value > max ? max : value;

@@ -1,0 +1,84 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// The local two-player match as two people play it from the menu, and the result scene's ways on.
+public class LocalMatchTests : GameTest
+{
+	static string Side(int player)
+	{
+		return player == 0 ? "Left" : "Right";
+	}
+
+	// The player on turn clicks an atom of his cloud and hand that may come next, an ending first; with none, he passes.
+	static void PlayATurn()
+	{
+		int player = GameBaseController.Instance.GetCurrentPlayerIndex();
+		var valid = AtomManager.Instance.GetValidNextAtomTypes(player);
+		AtomButton pick = Cloud.Instance.CloudButtons.Concat<AtomButton>(GameBaseController.Instance.Players[player].Hand)
+			.Where(b => b.gameObject.activeInHierarchy && b.interactable && !b.Used && valid.Contains(b.AtomHolder.Atom.GetAtomType()))
+			.OrderBy(b => b.AtomHolder.Atom.IsEndingAtom() ? 0 : 1).FirstOrDefault();
+		Run("click " + (pick ? pick.name : Side(player) + "Pass"));
+		Run("wait 2");
+	}
+
+	[Fact]
+	public void TwoPlayersDuelFromTheMenuUntilOneFallsAndTheDuelIsSaved()
+	{
+		Start("menu");
+		foreach (string step in new[] { "wait 1", "click LocalMulti", "wait 3", "click Select", "wait 3", "click Next", "wait 1", "click Select", "wait 3", "click Select", "wait 4" })
+			Run(step);
+		Assert.Equal("WestWorld", Application.loadedLevelName);
+		Run("wait 4");
+		string first = Side(GameBaseController.Instance.GetCurrentPlayerIndex());
+		Assert.Contains("text " + first + "Turn: YOUR TURN", Run("screen"));
+
+		// A verbphrase can't begin a sentence: the fail costs its player three points of health.
+		CloudButton verbphrase = Cloud.Instance.CloudButtons.First(b => b.AtomHolder.Atom.IsVerbphrase());
+		Run("click " + verbphrase.name);
+		Run("wait 4");
+		Assert.Contains("text " + first + "HP: 12", Run("screen"));
+
+		// The other player drinks his tea: a new hand, and no more tea this round.
+		string second = Side(GameBaseController.Instance.GetCurrentPlayerIndex());
+		Assert.NotEqual(first, second);
+		Run("click " + second + "Tea");
+		Assert.DoesNotContain("button " + second + "Tea", Run("screen"));
+
+		for (int turns = 0; Application.loadedLevelName == "WestWorld" && turns < 300; turns++)
+		{
+			if (GameBaseController.Instance.IsDuringRound())
+				PlayATurn();
+			else
+				Run("wait 1");
+		}
+		Run("wait 2");
+		string winner = GameSettings.Instance.FinalWinner == WinLoseController.WinLoseFinalWinner.ME ? "Potter Fluffy Gun" : "Marilyn Morphineus";
+		Assert.Contains("text Result: " + winner + " wins!", Run("screen"));
+		Assert.Contains("\"LocalMultiFinishedDuelsCount\":1", SavedJson());
+	}
+
+	[Fact]
+	public void ResultOffersARematchOnTheSameStageOrTheMenu()
+	{
+		Start("menu");
+		GameSettings.Instance.GameType = GameSettings.EGameType.LOCAL_MULTIPLAYER;
+		GameSettings.Instance.SetGentelmanOneId("Potter");
+		GameSettings.Instance.SetGentelmanTwoId("Wizard");
+		GameSettings.Instance.SceneId = "Gym";
+		GameSettings.Instance.FinalWinner = WinLoseController.WinLoseFinalWinner.OPPONENT;
+		GameSettings.Instance.LoadScene("winlose");
+		Run("wait 1");
+		Assert.Contains("text Result: The Wizard wins!", Run("screen"));
+		Run("click Rematch");
+		Run("wait 1");
+		Assert.Equal("Gym", Application.loadedLevelName);
+
+		GameSettings.Instance.LoadScene("winlose");
+		Run("wait 1");
+		Run("click Back");
+		Run("wait 1");
+		Assert.Equal("menu", Application.loadedLevelName);
+	}
+}
