@@ -33,6 +33,8 @@ public class PersonController : MonoBehaviour, IPointsInflictedListener, IAudioC
 	private float TopPointsToInflict;
 	private int TopCombosCount;
 	private int SpokenAtomIndex;
+	private Dictionary<string, int> Combos = new Dictionary<string, int>();
+	private List<SideNotifierUI> ShownCombos = new List<SideNotifierUI>();
 
 	// Who he is, from the gentlemen's table.
 	public void Setup(string gentelmanId)
@@ -240,10 +242,10 @@ public class PersonController : MonoBehaviour, IPointsInflictedListener, IAudioC
 	// At the end of the round he says his sentence, atom by atom, then it hits the other for its points.
 	public void SpeakGameSentence()
 	{
-		Dictionary<string, int> combos = new Dictionary<string, int>();
-		Points = Mathf.CeilToInt(AtomManager.Instance.ComputeCurrentRoundScoreForPlayer(Index, combos));
+		Combos.Clear();
+		Points = Mathf.CeilToInt(AtomManager.Instance.ComputeCurrentRoundScoreForPlayer(Index, Combos));
 		TopPointsToInflict = Mathf.Max(TopPointsToInflict, Points);
-		TopCombosCount = Mathf.Max(TopCombosCount, combos.Count);
+		TopCombosCount = Mathf.Max(TopCombosCount, Combos.Count);
 		if (AtomManager.Instance.CurrentSentences[Index].Atoms.Count == 0)
 		{
 			GameBaseController.Instance.OnGameSentenceFinished(Index);
@@ -266,6 +268,14 @@ public class PersonController : MonoBehaviour, IPointsInflictedListener, IAudioC
 		}
 		SentenceUI.SetSpeaking(false);
 		Animator.OnStopTalking();
+		foreach (KeyValuePair<string, int> combo in Combos)
+		{
+			SideNotifierUI shown = SideNotifierUI.NotifyCombo(AtomManager.Instance.Atoms[combo.Key], combo.Value);
+			if (shown)
+			{
+				ShownCombos.Add(shown);
+			}
+		}
 		if (Points <= 0)
 		{
 			GameBaseController.Instance.OnGameSentenceFinished(Index);
@@ -316,8 +326,14 @@ public class PersonController : MonoBehaviour, IPointsInflictedListener, IAudioC
 		GameBaseController.Instance.Players[(Index + 1) % 2].GetPersonAnimator().OnLooseHit(GetForce());
 	}
 
+	// The blow is over: his combos fade and the round goes on.
 	public void OnHitFinished()
 	{
+		foreach (SideNotifierUI shown in ShownCombos)
+		{
+			shown.FadeOut();
+		}
+		ShownCombos.Clear();
 		GameBaseController.Instance.OnGameSentenceFinished(Index);
 	}
 

@@ -59,6 +59,25 @@ public class LocalMatchTests : GameTest
 		Assert.Contains("\"LocalMultiFinishedDuelsCount\":1", SavedJson());
 	}
 
+	// Letting the timer run out fails too, and each fail in a row costs more: the second one fells him.
+	[Fact]
+	public void TimeoutsInARowCostMoreUntilThePlayerFalls()
+	{
+		Start("menu");
+		GameSettings.Instance.GameType = GameSettings.EGameType.LOCAL_MULTIPLAYER;
+		GameSettings.Instance.SetGentelmanOneId("Potter");
+		GameSettings.Instance.SetGentelmanTwoId("Marilyn");
+		GameSettings.Instance.LoadScene("Gym");
+		Run("wait 8");
+		int slow = GameBaseController.Instance.GetCurrentPlayerIndex();
+		Run("wait 13");
+		Assert.Contains("text " + Side(slow) + "HP: 12", Run("screen"));
+		PlayATurn();
+		Run("wait 13");
+		Assert.Contains("text " + Side(slow) + "HP: 0", Run("screen"));
+		Assert.Equal((slow + 1) % 2, GameBaseController.Instance.GetWinnerIndex());
+	}
+
 	[Fact]
 	public void ResultOffersARematchOnTheSameStageOrTheMenu()
 	{
