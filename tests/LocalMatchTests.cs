@@ -46,6 +46,12 @@ public class LocalMatchTests : GameTest
 		Run("click " + second + "Tea");
 		Assert.DoesNotContain("button " + second + "Tea", Run("screen"));
 
+		// He picks; the first passes with nothing said, so the second goes on alone.
+		PlayATurn();
+		Run("click " + first + "Pass");
+		Run("wait 1");
+		Assert.Contains("text " + second + "Turn: YOUR TURN", Run("screen"));
+
 		for (int turns = 0; Application.loadedLevelName == "WestWorld" && turns < 300; turns++)
 		{
 			if (GameBaseController.Instance.IsDuringRound())
