@@ -19,7 +19,8 @@ public static partial class Scenes
 	}
 
 	// The match's controller for the kind of match, the two gentlemen with their cards and bubbles, the cloud, the timer,
-	// the intro, outro, fail and tutorial. The controller comes first: the cards ask it for the players as they wake.
+	// the intro, outro, fail and tutorial, and the stage's decorations. The controller comes first: the cards ask it for the
+	// players as they wake.
 	static void Stage(string sceneId)
 	{
 		Singletons();
@@ -58,6 +59,101 @@ public static partial class Scenes
 		sentences.Left = controller.Players[0].SentenceUI;
 		sentences.Right = controller.Players[1].SentenceUI;
 		scene.Indicators = new[] { Turn(canvas, "LeftTurn"), Turn(canvas, "RightTurn") };
+		Decorations(sceneId);
+	}
+
+	// The stage's own animators, sprites of its world beside the canvas: what each one's code moves, its blank clips, delays
+	// and the stage's sounds that it plays. Left out: TrainBackground, TrainPoles and TrainSuitcases (the view from inside a
+	// moving train; West World's train passes by outside), LakeClouds, LakeGrass, HeavenClouds and OSPetstoreMonsterAnimator:
+	// no stage is a train, a lake, heaven or a pet store.
+	static void Decorations(string sceneId)
+	{
+		switch (sceneId)
+		{
+			case "WestWorld":
+				// The clock's hands (the wiring makes them), the train riding by with its sound, the tumbleweed rolling across
+				// while its sprite bounces over its shadow.
+				Decor<OSWestStageClockAnimator>();
+				OSWestStageTrainAnimator train = Decor<OSWestStageTrainAnimator>();
+				train.SpriteToAnimate = Decor<SpriteRenderer>(train.gameObject, "Train");
+				train.IdleClip = Clip(train.gameObject, "TrainIdle");
+				train.AudioClipName = "Train";
+				OSWestStageTumbleWeedAnimator weed = Decor<OSWestStageTumbleWeedAnimator>();
+				weed.TargetObject = Decor<Transform>(weed.gameObject, "TumbleWeed").gameObject;
+				weed.SpriteToAnimate = Decor<SpriteRenderer>(weed.TargetObject, "Weed");
+				weed.TargetShadow = Decor<SpriteRenderer>(weed.TargetObject, "Shadow");
+				weed.IdleClip = Clip(weed.gameObject, "TumbleWeedIdle");
+				break;
+			case "NursingHome":
+				// A resident walking to and fro (none dies here), a window's light going on and off, the heart monitor's line and ping.
+				OSNursingStagePersonAnimator resident = Decor<OSNursingStagePersonAnimator>();
+				resident.StartPos = new Vector3(-10f, 0f, 0f);
+				resident.EndPos = new Vector3(10f, 0f, 0f);
+				Engine.None(resident, "DieGameObjectToControll");
+				OSNursingStageWindowAnimator1 window = Decor<OSNursingStageWindowAnimator1>();
+				window.MinDelayWhenOn = window.MinDelayWhenOff = 3f;
+				window.MaxDelayWhenOn = window.MaxDelayWhenOff = 8f;
+				HospitalEKG ekg = Decor<HospitalEKG>();
+				ekg.TimeThreshold = 2f;
+				ekg.gameObject.AddComponent<SpriteRenderer>();
+				Decor<HospitalPing>().gameObject.AddComponent<SpriteRenderer>();
+				break;
+			case "Money":
+				// Blinks on the gold, one at a time: each sprite in the container plays the blink clip once.
+				OSMoneyStageBlinkAnimator blinks = Decor<OSMoneyStageBlinkAnimator>();
+				blinks.BlinksContainer = Decor<Transform>(blinks.gameObject, "Blinks");
+				for (int i = 0; i < 3; i++)
+					Decor<SpriteRenderer>(blinks.BlinksContainer.gameObject, "Blink" + i);
+				blinks.IdleClip = Clip(blinks.gameObject, "Blink");
+				blinks.MinDelay = 1f;
+				blinks.MaxDelay = 3f;
+				break;
+			case "GreenScreen":
+				// The screen behind the gentlemen, flickering and changing its picture with the stage's sound. Its swap animator,
+				// which its code never uses, stays None: a wired one would play an empty clip.
+				GreenScreenAnimator screen = Decor<GreenScreenAnimator>();
+				screen.gameObject.AddComponent<SpriteRenderer>();
+				Engine.None(screen, "ScreenImageSwapAnimator");
+				screen.FrameChangeAudioClipName = "ScreenChange";
+				for (int i = 0; i < 3; i++)
+					screen.FrameSprites.Add(new GreenScreenAnimator.FrameData());
+				break;
+			case "Cemetery":
+				// The moon's face, coming and going, turned towards the gentleman who speaks.
+				OSZombieStageMoonAnimator moon = Decor<OSZombieStageMoonAnimator>();
+				moon.DefaultActive = true;
+				moon.MinDelayWhenOn = moon.MinDelayWhenOff = 3f;
+				moon.MaxDelayWhenOn = moon.MaxDelayWhenOff = 8f;
+				break;
+			case "Gladiators":
+				// A banner over each gentleman: one object a kind of banner, the one of his moment shown.
+				for (int index = 0; index < 2; index++)
+				{
+					GladiatorsBannerAnimator banner = Decor<GladiatorsBannerAnimator>(null, (index == 0 ? "Left" : "Right") + "GladiatorsBannerAnimator");
+					banner.PlayerIndex = index;
+					for (var type = GladiatorsBannerAnimator.BannerType.Kill; type < GladiatorsBannerAnimator.BannerType.None; type++)
+						banner.BannerSets.Add(new GladiatorsBannerAnimator.BannerSet { BannerType = type, ActiveObject = Decor<Transform>(banner.gameObject, type.ToString()).gameObject });
+				}
+				break;
+		}
+	}
+
+	// A decoration: an object of the stage's world (no RectTransform), named after its class unless named otherwise.
+	static T Decor<T>(GameObject parent = null, string name = null) where T : Component
+	{
+		var go = new GameObject(name ?? typeof(T).Name);
+		if (parent)
+			go.transform.SetParent(parent.transform, false);
+		return typeof(T) == typeof(Transform) ? (T)(Component)go.transform : go.AddComponent<T>();
+	}
+
+	// A scene animator's clip, named by its object: blank frames (the wiring gives each a placeholder sprite) that advance.
+	static OSSceneAnimationClip Clip(GameObject parent, string name)
+	{
+		OSSceneAnimationClip clip = Decor<OSSceneAnimationClip>(parent, name);
+		clip.Frames = new Sprite[4];
+		clip.FrameRate = 8f;
+		return clip;
 	}
 
 	// A gentleman: his figure, name and health, his bubble, his side notes and his cards (comeback, pass, tea, a hand of two).
