@@ -175,16 +175,16 @@ public class PersonController : MonoBehaviour, IPointsInflictedListener, IAudioC
 	// A new hand, shown only to a local player.
 	public void RefreshHand()
 	{
+		bool plural = AtomManager.Instance.ShouldNextEnderBePlural(Index);
 		for (int i = 0; i < Hand.Length; i++)
 		{
 			bool dealt = i < AtomManager.Instance.CurrentPlayerHands[Index].Count;
 			Hand[i].gameObject.SetActive(dealt);
 			if (dealt)
 			{
-				Hand[i].SetAtom(AtomManager.Instance.CurrentPlayerHands[Index][i], Local);
+				Hand[i].SetAtom(AtomManager.Instance.CurrentPlayerHands[Index][i], Local, plural, plural);
 			}
 		}
-		RefreshHandLabels(AtomManager.Instance.ShouldNextEnderBePlural(Index));
 	}
 
 	public void RefreshHandLabels(bool plural)
