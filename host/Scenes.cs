@@ -13,7 +13,7 @@ public static partial class Scenes
 	public static void Register()
 	{
 		Engine.RegisterPrefab("GameSettings", GameSettingsPrefab);
-		Engine.RegisterPrefab("GameState", () => new GameObject("GameState", typeof(GameState), typeof(WorkshopController), typeof(GentelmanManager)));
+		Engine.RegisterPrefab("GameState", () => new GameObject("GameState", typeof(GameState), typeof(WorkshopController), typeof(GentelmanManager), typeof(AchieveThat)));
 		Engine.RegisterPrefab("SoundManager", () => new GameObject("SoundManager", typeof(SoundManager)));
 		Engine.RegisterPrefab("CreditsMusic", () => Music<CreditsMusic>("CreditsMusic"));
 		Engine.RegisterPrefab("TwitchIconCanvas", () => Canvas<TwitchIconCanvas>("TwitchIconCanvas"));
@@ -147,15 +147,24 @@ public static partial class Scenes
 		new GameObject("EventSystem", typeof(EventSystem));
 	}
 
-	// A scene's screen-sized canvas; its controller's pause menu stays hidden until a match is paused.
+	// A scene's screen-sized canvas; its controller's pause menu (Resume, and Quit with its question) stays hidden until a
+	// match is paused.
 	static GameObject SceneCanvas()
 	{
 		GameObject canvas = Canvas<CanvasController>("Canvas");
 		((RectTransform)canvas.transform).sizeDelta = new Vector2(Screen.width, Screen.height);
 		CanvasController controller = canvas.GetComponent<CanvasController>();
 		controller.Menu = Ui<RectTransform>(canvas, "Menu", false).gameObject;
-		controller.ResumeButton = Ui<Button>(controller.Menu, "ResumeButton");
-		controller.ConfirmBox = Ui<ConfirmBox>(controller.Menu, "ConfirmBox");
+		controller.ResumeButton = Label(Ui<MenuButton>(controller.Menu, "ResumeButton"), "Resume");
+		controller.ResumeButton.onClick.AddListener(controller.OnResume);
+		Label(Ui<MenuButton>(controller.Menu, "QuitMatch"), "Quit").onClick.AddListener(controller.OnQuit);
+		ConfirmBox quit = controller.ConfirmBox = Ui<ConfirmBox>(controller.Menu, "ConfirmBox", false);
+		quit.InfoText = Ui<Text>(quit.gameObject, "QuitMatchQuestion");
+		quit.InfoText.text = "Leave the match?";
+		quit.AcceptButton = Label(Ui<MenuButton>(quit.gameObject, "QuitMatchYes"), "Yes");
+		quit.AcceptButton.onClick.AddListener(controller.OnQuitAccepted);
+		quit.DeclineButton = Label(Ui<MenuButton>(quit.gameObject, "QuitMatchNo"), "No");
+		quit.DeclineButton.onClick.AddListener(() => quit.gameObject.SetActive(false));
 		return canvas;
 	}
 

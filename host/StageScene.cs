@@ -40,6 +40,7 @@ public static partial class Scenes
 		scene.Tutorial = Ui<Tutorial>(canvas, "Tutorial", false);
 		Ui<Text>(canvas, "Timer").gameObject.AddComponent<AudioSource>().gameObject.AddComponent<Timer>();
 		Ui<Text>(Ui<HintsController>(canvas, "Hints").gameObject, "HintText");
+		Label(Ui<Button>(canvas, "Pause"), "Pause").onClick.AddListener(canvas.GetComponent<CanvasController>().OnPause);
 
 		Cloud cloud = Ui<Cloud>(canvas, "Cloud");
 		Engine.None(cloud, "Selected");
@@ -182,9 +183,15 @@ public static partial class Scenes
 		cards.IsLeft = index == 0;
 		cards.Comeback = Ui<RectTransform>(cards.gameObject, side + "Comeback");
 		person.MyComebackPanel = cards.Comeback.gameObject.AddComponent<ComebackPanel>();
-		person.MyComebackPanel.MainButton = Label(Ui<Button>(cards.Comeback.gameObject, side + "ComebackButton"), "Comeback");
+		person.MyComebackPanel.MainButton = Label(Ui<ComebackButton>(cards.Comeback.gameObject, side + "ComebackButton"), "Comeback");
+		person.MyComebackPanel.MainButton.onClick.AddListener(person.OnComebackButton);
 		for (int i = 0; i < Atom.ComebackTypesCount; i++)
-			person.MyComebackPanel.LoadBarDataList.Add(new ComebackPanel.LoadBarData());
+		{
+			ComebackPanel.LoadBarData bar = new ComebackPanel.LoadBarData();
+			bar.BarImage = Ui<Image>(cards.Comeback.gameObject, side + "ComebackBar" + i);
+			bar.BarAdditionalImage = Ui<Image>(bar.BarImage.gameObject, side + "ComebackBarFull" + i, false);
+			person.MyComebackPanel.LoadBarDataList.Add(bar);
+		}
 		GentelmanButton pass = Label(Ui<GentelmanButton>(cards.gameObject, side + "Pass"), "Pass");
 		pass.onClick.AddListener(() => person.OnPassed(true));
 		cards.Pass = (RectTransform)pass.transform;

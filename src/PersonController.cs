@@ -167,6 +167,23 @@ public class PersonController : MonoBehaviour, IPointsInflictedListener, IAudioC
 		}
 	}
 
+	// His strongest loaded comeback that he has, and the bars it took.
+	public void OnComebackButton()
+	{
+		bool fail;
+		Atom.ComebackStrengthType strengthType = MyComebackPanel.GetMaxLoadedStrength(out fail);
+		while (strengthType > Atom.ComebackStrengthType.WEAK && !AtomManager.Instance.GetComeback(Index, strengthType))
+		{
+			strengthType--;
+		}
+		Atom comeback = GameBaseController.Instance.OnComebackButton(strengthType, AtomManager.Instance.GetComeback(Index, strengthType));
+		if (comeback)
+		{
+			MyComebackPanel.Use();
+			JustComebackUsed(strengthType, comeback.ID);
+		}
+	}
+
 	public void OnTeaButton()
 	{
 		GameBaseController.Instance.OnTeaDrinking();
@@ -309,10 +326,12 @@ public class PersonController : MonoBehaviour, IPointsInflictedListener, IAudioC
 		return Points > GameSettings.Instance.MediumHitThreshold ? OSGentelmanAnimator.SentenceForce.MEDIUM : OSGentelmanAnimator.SentenceForce.LOW;
 	}
 
-	// His points reach the other.
+	// His points reach the other, and load the other's comeback bars: the three for a whole health.
 	public void OnInflicting(int points)
 	{
-		GameBaseController.Instance.Players[(Index + 1) % 2].InflictPoints(points, this);
+		PersonController other = GameBaseController.Instance.Players[(Index + 1) % 2];
+		other.MyComebackPanel.LoadComeback(points * other.MyComebackPanel.LoadBarDataList.Count / (float)(other.Index == 0 ? GameSettings.Instance.GentelmenOneHP : GameSettings.Instance.GentelmenTwoHP));
+		other.InflictPoints(points, this);
 	}
 
 	public void OnPointsInflicted()

@@ -6,13 +6,13 @@ using Xunit;
 // The local two-player match as two people play it from the menu, and the result scene's ways on.
 public class LocalMatchTests : GameTest
 {
-	static string Side(int player)
+	internal static string Side(int player)
 	{
 		return player == 0 ? "Left" : "Right";
 	}
 
 	// The player on turn clicks an atom of his cloud and hand that may come next, an ending first; with none, he passes.
-	static void PlayATurn()
+	internal static void PlayATurn()
 	{
 		int player = GameBaseController.Instance.GetCurrentPlayerIndex();
 		var valid = AtomManager.Instance.GetValidNextAtomTypes(player);
