@@ -28,6 +28,18 @@ public abstract class GameTest : IDisposable
 		Engine.Frame();
 	}
 
+	// A match of the kind on the gym, opened from the menu, run up to its first turn.
+	protected static void StartMatch(GameSettings.EGameType type, string gentelmanOne, string gentelmanTwo)
+	{
+		Start("menu");
+		GameSettings.Instance.GameType = type;
+		GameSettings.Instance.SinglePlayerGameType = GameSettings.ESinglePlayerGameType.INSTANT;
+		GameSettings.Instance.SetGentelmanOneId(gentelmanOne);
+		GameSettings.Instance.SetGentelmanTwoId(gentelmanTwo);
+		GameSettings.Instance.LoadScene("Gym");
+		Run("wait 8");
+	}
+
 	protected static string Run(string command)
 	{
 		return EngineConsole.Execute(command);

@@ -69,12 +69,7 @@ public class LocalMatchTests : GameTest
 	[Fact]
 	public void TimeoutsInARowCostMoreUntilThePlayerFalls()
 	{
-		Start("menu");
-		GameSettings.Instance.GameType = GameSettings.EGameType.LOCAL_MULTIPLAYER;
-		GameSettings.Instance.SetGentelmanOneId("Potter");
-		GameSettings.Instance.SetGentelmanTwoId("Marilyn");
-		GameSettings.Instance.LoadScene("Gym");
-		Run("wait 8");
+		StartMatch(GameSettings.EGameType.LOCAL_MULTIPLAYER, "Potter", "Marilyn");
 		int slow = GameBaseController.Instance.GetCurrentPlayerIndex();
 		Run("wait 13");
 		Assert.Contains("text " + Side(slow) + "HP: 12", Run("screen"));
