@@ -22,6 +22,8 @@ public static partial class Scenes
 
 		Engine.RegisterScene("menu", Menu);
 		Engine.RegisterScene("newselection", NewSelection);
+		Engine.RegisterScene("singlemodeinfo", SingleModeInfo);
+		Engine.RegisterScene("singlemodefinished", SingleModeInfo);
 		RegisterStages();
 		Engine.RegisterScene("TestGrammar", TestGrammar);
 	}
@@ -202,6 +204,27 @@ public static partial class Scenes
 		LabelledButton<SelectionBottomButton>(controller.SelectionBottomButtonLeft.gameObject, "Back");
 		controller.SelectionBottomButtonRight = Ui<RectTransform>(controller.gameObject, "SelectContainer");
 		LabelledButton<SelectionBottomButton>(controller.SelectionBottomButtonRight.gameObject, "Select");
+	}
+
+	// The campaign's stage, before its duel and after it: the stage, the opponent, the scene, the three conditions and the
+	// result; a button on, and one back.
+	static void SingleModeInfo()
+	{
+		Singletons();
+		Basics();
+		GameObject canvas = SceneCanvas();
+		SingleModeInfoController info = Ui<SingleModeInfoController>(canvas, "SingleModeInfo");
+		Engine.None(info, "LeftPortraitPanel");
+		Engine.None(info, "RightPortraitPanel");
+		info.Label = Ui<Text>(info.gameObject, "Stage");
+		info.OpponentText = Ui<Text>(info.gameObject, "Opponent");
+		info.SceneText = Ui<Text>(info.gameObject, "Scene");
+		info.Conditions = new[] { Ui<Text>(info.gameObject, "Condition0"), Ui<Text>(info.gameObject, "Condition1"), Ui<Text>(info.gameObject, "Condition2") };
+		info.ResultText = Ui<Text>(info.gameObject, "Result");
+		Button next = Ui<Button>(info.gameObject, "Continue");
+		next.onClick.AddListener(info.OnContinue);
+		info.ContinueText = Ui<Text>(next.gameObject, "ContinueLabel");
+		Label(Ui<Button>(info.gameObject, "Back"), "Back").onClick.AddListener(info.OnBack);
 	}
 
 	// A button with its image and a label that shows its name.

@@ -38,6 +38,10 @@ public static partial class Scenes
 		scene.Intro = Ui<Intro>(canvas, "Intro");
 		scene.Outro = Ui<Outro>(canvas, "Outro");
 		scene.Tutorial = Ui<Tutorial>(canvas, "Tutorial", false);
+		scene.Tutorial.Tutorial1 = Ui<Text>(scene.Tutorial.gameObject, "Tutorial1", false).gameObject;
+		scene.Tutorial.Tutorial1.GetComponent<Text>().text = "Build an insult from the atoms of the cloud and of your hand, in an order the grammar allows; a finisher ends it. Click to go on.";
+		scene.Tutorial.Tutorial2 = Ui<Text>(scene.Tutorial.gameObject, "Tutorial2", false).gameObject;
+		scene.Tutorial.Tutorial2.GetComponent<Text>().text = "When both have spoken, each insult hurts the other by its points. Pass stops your sentence where it is, Tea gives you a new hand once a round. Click to play.";
 		Ui<Text>(canvas, "Timer").gameObject.AddComponent<AudioSource>().gameObject.AddComponent<Timer>();
 		Ui<Text>(Ui<HintsController>(canvas, "Hints").gameObject, "HintText");
 		Label(Ui<Button>(canvas, "Pause"), "Pause").onClick.AddListener(canvas.GetComponent<CanvasController>().OnPause);

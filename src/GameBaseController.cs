@@ -445,9 +445,14 @@ public class GameBaseController : GameController
 		else if (GameSettings.Instance.GameType == GameSettings.EGameType.SINGLEPLAYER)
 		{
 			data.SingleFinishedDuelsCount++;
+			GameSettings.Instance.FinalWinner = WinnerIndex == 0 ? WinLoseController.WinLoseFinalWinner.ME : WinLoseController.WinLoseFinalWinner.OPPONENT;
 			if (GameSettings.Instance.SinglePlayerGameType == GameSettings.ESinglePlayerGameType.INSTANT)
 			{
 				stats = gentelman.GetOrCreateInstantSingleStats(sceneId);
+			}
+			else if (GameSettings.Instance.SinglePlayerGameType == GameSettings.ESinglePlayerGameType.STORY)
+			{
+				stats = GameSettings.Instance.CurrentCampaignStage.StageStats;
 			}
 		}
 		GameState.GameData.GameStatsData last = GameState.Instance.LastGameStats;

@@ -18,11 +18,13 @@ public class NewStartController : StartController
 		ShowsSplash = !WasSplashScreen;
 	}
 
-	// The menu shows once the splash has ended, or once faded in when the splash was shown before.
+	// The menu shows once the splash has ended, or once faded in when the splash was shown before; the credits instead
+	// after the campaign that unlocked the last gentleman.
 	public void Ini()
 	{
 		MainMenuMusic.Get();
-		MainMenuButtonPanel.Get().SwitchState(MainMenuButtonPanel.MenuState.MENUSTARTED);
+		MainMenuButtonPanel.Get().SwitchState(GameSettings.Instance.IsShowingCreditsAfterLastUnlock ? MainMenuButtonPanel.MenuState.CREDITS : MainMenuButtonPanel.MenuState.MENUSTARTED);
+		GameSettings.Instance.IsShowingCreditsAfterLastUnlock = false;
 	}
 
 	private void Update()

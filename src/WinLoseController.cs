@@ -36,7 +36,7 @@ public class WinLoseController : GameController
 
 	private string GetResultText()
 	{
-		if (GameSettings.Instance.GameType == GameSettings.EGameType.LOCAL_MULTIPLAYER)
+		if (GameSettings.Instance.GameType != GameSettings.EGameType.MULTIPLAYER)
 		{
 			string winnerId = GameSettings.Instance.FinalWinner == WinLoseFinalWinner.ME ? GameSettings.Instance.GetGentelmanOneId() : GameSettings.Instance.GetGentelmanTwoId();
 			return GentelmenListManager.GetGentelmanDesc(winnerId)._Name + " wins!";
