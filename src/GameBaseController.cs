@@ -434,18 +434,17 @@ public class GameBaseController : GameController
 		string sceneId = GameSettings.Instance.SceneId;
 		GameState.GameData.GentelmanData gentelman = data.GetOrGreateGentelman(GameSettings.Instance.GetGentelmanOneId());
 		GameState.GameData.GameStatsData stats = null;
+		GameSettings.Instance.FinalWinner = WinnerIndex == 0 ? WinLoseController.WinLoseFinalWinner.ME : WinLoseController.WinLoseFinalWinner.OPPONENT;
 		if (GameSettings.Instance.GameType == GameSettings.EGameType.LOCAL_MULTIPLAYER)
 		{
 			data.LocalMultiFinishedDuelsCount++;
 			stats = gentelman.GetOrCreateLocalMultiStats(sceneId);
-			GameSettings.Instance.FinalWinner = WinnerIndex == 0 ? WinLoseController.WinLoseFinalWinner.ME : WinLoseController.WinLoseFinalWinner.OPPONENT;
 			GameState.Instance.CheckMultiGenetlmanToUnlock();
 			GameState.Instance.CheckMultiScenesToUnlock();
 		}
 		else if (GameSettings.Instance.GameType == GameSettings.EGameType.SINGLEPLAYER)
 		{
 			data.SingleFinishedDuelsCount++;
-			GameSettings.Instance.FinalWinner = WinnerIndex == 0 ? WinLoseController.WinLoseFinalWinner.ME : WinLoseController.WinLoseFinalWinner.OPPONENT;
 			if (GameSettings.Instance.SinglePlayerGameType == GameSettings.ESinglePlayerGameType.INSTANT)
 			{
 				stats = gentelman.GetOrCreateInstantSingleStats(sceneId);

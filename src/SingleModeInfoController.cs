@@ -17,7 +17,7 @@ public class SingleModeInfoController : GameController
 	public Text ContinueText;
 
 	private bool Finished;
-	private bool Won;
+	private string ContinueScene;
 	private string NextScene;
 
 	private new void Awake()
@@ -56,13 +56,14 @@ public class SingleModeInfoController : GameController
 		ContinueText.text = "Start";
 		if (Finished)
 		{
-			Won = GameState.Instance.LastGameStats.TotalWins > 0;
-			ResultText.text = (Won ? "You win!" : "You lose!") + " Parrots collected: " + GameSettings.Instance.FreshFinishedConditionsInLastGame;
+			bool won = GameState.Instance.LastGameStats.TotalWins > 0;
+			ResultText.text = (won ? "You win!" : "You lose!") + " Parrots collected: " + GameSettings.Instance.FreshFinishedConditionsInLastGame;
 			foreach (string id in GameState.Instance.Data.NewUnlocks.List)
 			{
 				ResultText.text += "\nUnlocked: " + (GameState.Instance.IsGentelmanUnlocked(id) ? GentelmenListManager.GetGentelmanDesc(id)._Name : SceneList.Instance.GetRow(id)._Name);
 			}
-			ContinueText.text = !Won ? "Replay" : GameState.Instance.IsCareerCompleted(gentelmanId) ? "Menu" : "Next stage";
+			ContinueScene = won && GameState.Instance.IsCareerCompleted(gentelmanId) ? "menu" : "singlemodeinfo";
+			ContinueText.text = !won ? "Replay" : ContinueScene == "menu" ? "Menu" : "Next stage";
 			stage.FreshFinishedConditions.Clear();
 			GameState.Instance.Save();
 
@@ -81,10 +82,7 @@ public class SingleModeInfoController : GameController
 		{
 			LoadingScreen.Instance.ShowLoadingScreen = true;
 		}
-		else
-		{
-			NextScene = Won && GameState.Instance.IsCareerCompleted(GameSettings.Instance.GetGentelmanOneId(true)) ? "menu" : "singlemodeinfo";
-		}
+		NextScene = ContinueScene;
 		CameraController.FadeOut();
 	}
 
