@@ -25,15 +25,17 @@ public static partial class Scenes
 		Engine.RegisterScene("singlemodeinfo", SingleModeInfo);
 		Engine.RegisterScene("singlemodefinished", SingleModeInfo);
 		RegisterStages();
+		RegisterOnline();
 		Engine.RegisterScene("TestGrammar", TestGrammar);
 	}
 
-	// The settings, with the font colours of the buttons' labels and the menu's icons.
+	// The settings (with the input and the connection to Photon), with the font colours of the buttons' labels and the menu's icons.
 	static GameObject GameSettingsPrefab()
 	{
-		GameSettings settings = new GameObject("GameSettings", typeof(GameSettings), typeof(OSInputController)).GetComponent<GameSettings>();
+		GameSettings settings = new GameObject("GameSettings", typeof(GameSettings), typeof(OSInputController), typeof(OSNetController)).GetComponent<GameSettings>();
 		settings.FontColorNormal = settings.FontColorHighlighted = settings.FontColorPressed = Color.white;
 		settings.FontColorDisabled = Color.gray;
+		Engine.None(settings, "NetController");
 		foreach (string icon in new[] { "MenuIcon_QuickGame", "MenuIcon_Career", "MenuIcon_LocalMulti", "MenuIcon_OnlineMulti", "MenuIcon_Singleplayer" })
 			settings.Icons.Add(new Sprite { name = icon });
 		return settings.gameObject;

@@ -18,14 +18,16 @@ public static partial class Scenes
 		Engine.RegisterScene("winlose", WinLose);
 	}
 
-	// The match's controller for the kind of match, the two gentlemen with their cards and bubbles, the cloud, the timer,
-	// the intro, outro, fail and tutorial, and the stage's decorations. The controller comes first: the cards ask it for the
-	// players as they wake.
+	// The match's controller for the kind of match (online, the master's on the room's master client), the two gentlemen
+	// with their cards and bubbles, the cloud, the timer, the intro, outro, fail and tutorial, and the stage's decorations.
+	// The controller comes first: the cards ask it for the players as they wake.
 	static void Stage(string sceneId)
 	{
 		Singletons();
 		Basics();
-		Type kind = GameSettings.Instance.GameType == GameSettings.EGameType.LOCAL_MULTIPLAYER ? typeof(LocalMultiplayerGameController) : typeof(SinglePlayerGameController);
+		Type kind = GameSettings.Instance.GameType == GameSettings.EGameType.LOCAL_MULTIPLAYER ? typeof(LocalMultiplayerGameController)
+			: GameSettings.Instance.GameType != GameSettings.EGameType.MULTIPLAYER ? typeof(SinglePlayerGameController)
+			: PhotonNetwork.isMasterClient ? typeof(MultiMasterGameController) : typeof(MultiSlaveGameController);
 		GameBaseController controller = new GameObject("GameController", kind).GetComponent<GameBaseController>();
 		foreach (string field in new[] { "_TestGrammarAtomsContainer", "LeftPortraitPanel", "RightPortraitPanel" })
 			Engine.None(controller, field);

@@ -65,10 +65,17 @@ public class CanvasController : MonoBehaviour
 		ConfirmBox.gameObject.SetActive(true);
 	}
 
+	// Online, leaving abandons the match: the opponent hears of it, and the player leaves Photon.
 	public void OnQuitAccepted()
 	{
 		Time.timeScale = 1f;
 		SoundManager.Instance.StopSceneAmbience();
+		if (GameSettings.Instance.GameType == GameSettings.EGameType.MULTIPLAYER)
+		{
+			GameBaseController.Instance.OnAbandoned(true);
+			GameSettings.Instance.DestroyNetController();
+			OSNetController.Get().Disconnect();
+		}
 		GameState.Instance.Save();
 		GameSettings.Instance.LoadScene("menu", true);
 	}

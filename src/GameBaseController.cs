@@ -6,7 +6,6 @@ using UnityEngine.EventSystems;
 // with what every kind of match shares. SinglePlayerGameController, MultiSlaveGameController and the local match add their rules.
 public class GameBaseController : GameController
 {
-	private const string Online = "owned by: The online match through the Photon stand-in";
 	private const string Twitch = "owned by: Twitch mode: chat votes in a match";
 
 	public enum State { HIDE_SPLASH, INTRO, TUTORIAL, ROUND, FAIL, END_ROUND, OUTRO, FINISHED }
@@ -89,7 +88,11 @@ public class GameBaseController : GameController
 	public bool IsOpponentAbandonedInGame() { return OpponentAbandoned && OpponentAbandonedInGame; }
 	public bool IsDisconnected() { return Disconnected; }
 
-	public bool CanStartGame() { throw new NotImplementedException(Online); }
+	// Online, the match starts once both players' stages are set up.
+	public bool CanStartGame()
+	{
+		return SceneController.Instance.SceneLoaded && SceneController.Instance.AreTwoPlayersInGame();
+	}
 
 	// A bubble opens or closes under the pointer only while both sentences rest during a round.
 	public bool CanExpandOnHover(int playerIndex)
@@ -242,6 +245,11 @@ public class GameBaseController : GameController
 			return;
 		}
 		SceneState = State.ROUND;
+		if (GameSettings.Instance.GameType == GameSettings.EGameType.MULTIPLAYER)
+		{
+			GameState.Instance.GetData().MultiAbandonedCount++;
+			AbandonedWasIncrement = true;
+		}
 		OnGameBegin();
 	}
 
@@ -272,11 +280,6 @@ public class GameBaseController : GameController
 		Players[1].SetHP(GameSettings.Instance.GentelmenTwoHP, false, false);
 		ThisRoundPlayerIndex = UnityEngine.Random.Range(0, 2);
 		CurrentPlayerIndex = ThisRoundPlayerIndex;
-		if (GameSettings.Instance.GameType == GameSettings.EGameType.MULTIPLAYER)
-		{
-			GameState.Instance.GetData().MultiAbandonedCount++;
-			AbandonedWasIncrement = true;
-		}
 		if (GameSettings.Instance.IsTwitch())
 		{
 			TwitchController.Instance.OnPrepareGame();
@@ -297,21 +300,25 @@ public class GameBaseController : GameController
 		NullFocus();
 	}
 
-	// The player's picks and buttons: what every match does before its own rules judge them.
+	// The player's picks and buttons: what every match does before its own rules judge them. A pick starts the count of
+	// fails in a row afresh, as AtomManager.OnAtomChoosing does where the rules are judged.
 	public virtual bool OnHandButton(int index)
 	{
+		Players[CurrentPlayerIndex].SideNotifierUI.CurrentFailsCount = 0;
 		SoundManager.Instance.PlayAtomChoosing();
 		return true;
 	}
 
 	public virtual bool OnCloudButton(int index)
 	{
+		Players[CurrentPlayerIndex].SideNotifierUI.CurrentFailsCount = 0;
 		SoundManager.Instance.PlayAtomChoosing();
 		return true;
 	}
 
 	public virtual Atom OnComebackButton(Atom.ComebackStrengthType StrengthType, Atom comebackAtom = null)
 	{
+		Players[CurrentPlayerIndex].SideNotifierUI.CurrentFailsCount = 0;
 		SoundManager.Instance.PlayAtomChoosing();
 		return comebackAtom;
 	}
@@ -481,11 +488,41 @@ public class GameBaseController : GameController
 		SceneController.Instance.Outro.Play(WinnerIndex);
 	}
 
-	// The scene closes to the result.
+	// Online, the match ends at once for the one who stays when the other leaves it or the connection is lost.
+	public override void OnOpponentAbandoned(bool inGame = false)
+	{
+		if (OpponentAbandoned)
+		{
+			return;
+		}
+		base.OnOpponentAbandoned(inGame);
+		if (inGame)
+		{
+			OnCloseScene();
+		}
+	}
+
+	public override void OnDisconnected()
+	{
+		if (Disconnected)
+		{
+			return;
+		}
+		base.OnDisconnected();
+		OnCloseScene();
+	}
+
+	// The scene closes to the result; online, with the result and the records of the match saved once.
 	protected virtual void OnCloseScene()
 	{
 		GameSettings.Instance.LastSceneWasInGame = true;
 		SoundManager.Instance.StopSceneAmbience();
+		if (GameSettings.Instance.GameType == GameSettings.EGameType.MULTIPLAYER && !WasUpdateMultiplayerWinLoseType)
+		{
+			GameSettings.Instance.UpdateMultiplayerWinLoseType();
+			WasUpdateMultiplayerWinLoseType = true;
+			GameState.Instance.Save();
+		}
 		if (GameSettings.Instance.IsTwitch())
 		{
 			TwitchController.Instance.OnSceneCleanUp();

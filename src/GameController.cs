@@ -1,10 +1,7 @@
-using System;
 using UnityEngine;
 
 public class GameController : MonoBehaviour
 {
-	private const string Online = "owned by: The online match through the Photon stand-in";
-
 	public static GameController GCInstance;
 
 	public CameraController CameraController;
@@ -30,6 +27,16 @@ public class GameController : MonoBehaviour
 		{
 			GameSettings.DoOnRemoteOpponentState = false;
 			OnRemoteOpponentState();
+		}
+
+		// Online, a connection that drops without the player leaving, or an opponent gone from the room.
+		if (WasConnected && !Abandoned && !Disconnected && !PhotonNetwork.connected)
+		{
+			OnDisconnected();
+		}
+		else if (WasConnected && !OpponentAbandoned && PhotonNetwork.inRoom && PhotonNetwork.room.PlayerCount < 2)
+		{
+			OnOpponentAbandoned(true);
 		}
 	}
 
@@ -64,8 +71,34 @@ public class GameController : MonoBehaviour
 		UpdateMultiStatsUI(true);
 	}
 
-	public void UpdateMultiStatsUI(bool updateLeft, bool updateRight = false)
+	// The online records beside the portraits: the player's from the save, the opponent's as he sent it; or only the
+	// player's ranking place.
+	public void UpdateMultiStatsUI(bool withOpponent, bool placeOnly = false)
 	{
-		throw new NotImplementedException(Online);
+		if (!LeftPortraitPanel)
+		{
+			return;
+		}
+		GameSettings settings = GameSettings.Instance;
+		GameState.GameData data = GameState.Instance.GetData();
+		PortraitPanel mine = settings.NetGentelmanIndex == 0 ? LeftPortraitPanel : RightPortraitPanel;
+		PortraitPanel opponent = settings.NetGentelmanIndex == 0 ? RightPortraitPanel : LeftPortraitPanel;
+		if (placeOnly)
+		{
+			mine.PortraitPlaceText.text = GameState.Instance.GetNewTextForRankPlce(true);
+			return;
+		}
+		ShowMultiStats(mine, data.MultiWinsCount, data.MultiLosesCount, data.MultiAbandonedCount, GameState.Instance.GetNewTextForRankPlce(true));
+		if (withOpponent)
+		{
+			ShowMultiStats(opponent, settings.MultiOpponentWinsCount, settings.MultiOpponentLosesCount, settings.MultiOpponentAbandonedCount, GameState.Instance.GetNewTextForRankPlce(false));
+		}
+	}
+
+	public static void ShowMultiStats(PortraitPanel panel, int wins, int loses, int abandoned, string place)
+	{
+		panel.PortraitWinLoseText.text = "Wins " + wins + " Losses " + loses;
+		panel.PortraitAbandonedText.text = "Abandoned " + abandoned;
+		panel.PortraitPlaceText.text = place;
 	}
 }

@@ -2,11 +2,10 @@ using System;
 using UnityEngine;
 
 // A stage: sets itself up from the settings (the two gentlemen, their roles, what they say in the intro and the outro),
-// shows whose turn it is, and holds the scene's shared parts.
+// shows whose turn it is, and holds the scene's shared parts. Online, each side tells the other once its stage is set
+// up (the handshake); the room's master then draws the roles for both, and the stage is loaded.
 public class SceneController : MonoBehaviour
 {
-	private const string Online = "owned by: The online match through the Photon stand-in";
-
 	public static SceneController Instance;
 
 	public PersonController[] Players;
@@ -23,6 +22,7 @@ public class SceneController : MonoBehaviour
 	public GameObject[] Indicators;
 
 	private int IndicatorIndex;
+	private bool TwoPlayersInGame;
 
 	private void Awake()
 	{
@@ -41,8 +41,39 @@ public class SceneController : MonoBehaviour
 			VOManager.Instance.Load(Players[i].VoiceOverID, string.Empty);
 		}
 
+		if (GameSettings.Instance.GameType == GameSettings.EGameType.MULTIPLAYER)
+		{
+			NetControllerPhotonView = GameSettings.Instance.GetNetController().GetComponent<PhotonView>();
+			NetControllerPhotonView.RPC("OnHandshake", PhotonTargets.Others);
+			if (OSNetViewController.Instance.CheckHandshake())
+			{
+				OnHandshake();
+			}
+			return;
+		}
 		int firstRole = GameSettings.Instance.SingleStoryModeRole >= 0 ? GameSettings.Instance.SingleStoryModeRole : UnityEngine.Random.Range(0, 2);
-		RoleIndexToPlayerIndex = new[] { firstRole, (firstRole + 1) % 2 };
+		OnSceneRoles(firstRole, (firstRole + 1) % 2);
+	}
+
+	public void OnHandshake()
+	{
+		TwoPlayersInGame = true;
+		if (PhotonNetwork.isMasterClient)
+		{
+			int firstRole = UnityEngine.Random.Range(0, 2);
+			NetControllerPhotonView.RPC("OnSceneRoles", PhotonTargets.Others, firstRole, (firstRole + 1) % 2);
+			OnSceneRoles(firstRole, (firstRole + 1) % 2);
+		}
+	}
+
+	public bool AreTwoPlayersInGame()
+	{
+		return TwoPlayersInGame;
+	}
+
+	public void OnSceneRoles(int roleOnePlayerIndex, int roleTwoPlayerIndex)
+	{
+		RoleIndexToPlayerIndex = new[] { roleOnePlayerIndex, roleTwoPlayerIndex };
 		GameBaseController.Instance.RoleIndexToPlayerIndex = RoleIndexToPlayerIndex;
 		for (int role = 0; role < 2; role++)
 		{
@@ -88,8 +119,4 @@ public class SceneController : MonoBehaviour
 	{
 		StartIndicators((IndicatorIndex + 1) % 2);
 	}
-
-	public bool AreTwoPlayersInGame() { throw new NotImplementedException(Online); }
-	public void OnHandshake() { throw new NotImplementedException(Online); }
-	public void OnSceneRoles(int roleOnePlayerIndex, int roleTwoPlayerIndex) { throw new NotImplementedException(Online); }
 }

@@ -15,6 +15,7 @@ namespace UnityEngine
 		class BuildContext
 		{
 			public readonly List<GameObject> Made = new List<GameObject>();
+			public readonly HashSet<GameObject> Copies = new HashSet<GameObject>();
 			public bool Asset;
 		}
 
@@ -465,7 +466,7 @@ namespace UnityEngine
 			try
 			{
 				builder();
-				Wire(context.Made.SelectMany(go => go.components).ToList());
+				Wire(context.Made.SelectMany(go => go.components).ToList(), context.Copies);
 			}
 			finally
 			{
@@ -499,9 +500,10 @@ namespace UnityEngine
 
 		// Deserialization wiring: strings empty, arrays and lists empty, serializable classes created, and a null
 		// object reference wired to the one object of its type that the builder made, else to a new child named after it.
-		static void Wire(List<Component> made)
+		// Copies that the builder instantiated keep what they copied, as a prefab's None stays None in its instances.
+		static void Wire(List<Component> made, HashSet<GameObject> copies)
 		{
-			var queue = new Queue<Component>(made);
+			var queue = new Queue<Component>(made.Where(c => !copies.Contains(c.gameObject)));
 			var generation = new Dictionary<Component, int>();
 			while (queue.Count > 0)
 			{
@@ -626,7 +628,10 @@ namespace UnityEngine
 				builds.Pop();
 			}
 			if (builds.Count > 0)
+			{
 				builds.Peek().Made.AddRange(context.Made);
+				builds.Peek().Copies.UnionWith(context.Made);
+			}
 			else if (clone.activeInHierarchy)
 				WakeTree(clone);
 			return map[original];
