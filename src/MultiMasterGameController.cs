@@ -276,9 +276,10 @@ public class MultiMasterGameController : GameBaseController
 
 	// TURNS AND ROUNDS
 
+	// The fail has hurt here; the turn goes on once the slave has seen it too.
 	public override void OnFailFinished()
 	{
-		base.OnFailFinished();
+		SceneController.Instance.Fail.gameObject.SetActive(false);
 		if (Players[CurrentPlayerIndex].IsDead())
 		{
 			WinnerIndex = (CurrentPlayerIndex + 1) % 2;
@@ -288,6 +289,7 @@ public class MultiMasterGameController : GameBaseController
 		{
 			OnMasterReady(() =>
 			{
+				SceneState = State.ROUND;
 				NetSend("OnMasterTurnEnd", CurrentPlayerIndex, false);
 				AtomManager.Instance.OnTurnEnd(CurrentPlayerIndex);
 				NextTurn();
