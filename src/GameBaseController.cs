@@ -482,6 +482,18 @@ public class GameBaseController : GameController
 		GameState.Instance.Save();
 	}
 
+	// The winner cheers, the loser falls, the atoms go, and the outro plays.
+	protected void PlayGameEnd()
+	{
+		SceneController.Instance.DisableIndicators();
+		Timer.Instance.gameObject.SetActive(false);
+		Players[WinnerIndex].OnWin();
+		Players[(WinnerIndex + 1) % 2].OnLoose();
+		AtomManager.Instance.OnRoundEnd();
+		RefreshAtomButtons(false);
+		PlayOutro();
+	}
+
 	public void PlayOutro()
 	{
 		SceneState = State.OUTRO;

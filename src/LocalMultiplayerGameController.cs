@@ -169,12 +169,6 @@ public class LocalMultiplayerGameController : GameBaseController
 	public override void OnGameFinished()
 	{
 		base.OnGameFinished();
-		SceneController.Instance.DisableIndicators();
-		Timer.Instance.gameObject.SetActive(false);
-		Players[WinnerIndex].OnWin();
-		Players[(WinnerIndex + 1) % 2].OnLoose();
-		AtomManager.Instance.OnRoundEnd();
-		RefreshAtomButtons(false);
-		PlayOutro();
+		PlayGameEnd();
 	}
 }

@@ -350,15 +350,10 @@ public class MultiMasterGameController : GameBaseController
 		Timer.Instance.TimerRestart();
 	}
 
+	// Online, the records are kept as the scene closes (GameSettings.UpdateMultiplayerWinLoseType), as on the slave.
 	public override void OnGameFinished()
 	{
-		SceneController.Instance.DisableIndicators();
-		Timer.Instance.gameObject.SetActive(false);
-		Players[WinnerIndex].OnWin();
-		Players[(WinnerIndex + 1) % 2].OnLoose();
-		AtomManager.Instance.OnRoundEnd();
-		RefreshAtomButtons(false);
-		PlayOutro();
+		PlayGameEnd();
 	}
 
 	// The player leaves the match: the slave hears of it.
