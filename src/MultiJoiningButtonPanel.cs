@@ -3,7 +3,8 @@ using UnityEngine.UI;
 
 // "multijoining": the player's gentleman and online record, and the way into a match: a public room with any opponent, or
 // a private one that a player makes under a name and the other joins by that name. With two in the room both go on to
-// MultiModeInfoController's scene; Back leaves Photon for the selection.
+// MultiModeInfoController's scene; Back leaves Photon for the selection. What the last meeting and match left is cleared
+// here (ResetMultiplayerData), so that the next meeting waits for the new opponent.
 public class MultiJoiningButtonPanel : MonoBehaviour
 {
 	public static MultiJoiningButtonPanel MultiJoiningButtonPanelInstance;
@@ -18,6 +19,7 @@ public class MultiJoiningButtonPanel : MonoBehaviour
 	{
 		MultiJoiningButtonPanelInstance = this;
 		GameSettings.Instance.LastSceneWasInMultiJoining = true;
+		GameSettings.Instance.ResetMultiplayerData();
 	}
 
 	private void Start()
