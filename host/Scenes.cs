@@ -16,7 +16,8 @@ public static partial class Scenes
 		Engine.RegisterPrefab("GameState", () => new GameObject("GameState", typeof(GameState), typeof(WorkshopController), typeof(GentelmanManager), typeof(AchieveThat)));
 		Engine.RegisterPrefab("SoundManager", () => new GameObject("SoundManager", typeof(SoundManager)));
 		Engine.RegisterPrefab("CreditsMusic", () => Music<CreditsMusic>("CreditsMusic"));
-		Engine.RegisterPrefab("TwitchIconCanvas", () => Canvas<TwitchIconCanvas>("TwitchIconCanvas"));
+		Engine.RegisterPrefab("TwitchIconCanvas", TwitchIconCanvas);
+		Engine.RegisterPrefab("TwitchController", () => new GameObject("TwitchController", typeof(TwitchController), typeof(TwitchChatClient)));
 		Engine.RegisterPrefab("MainMenuMusic", () => Music<MainMenuMusic>("MainMenuMusic"));
 		Engine.RegisterPrefab("LoadingScreenCanvas", LoadingScreenCanvas);
 
@@ -39,6 +40,16 @@ public static partial class Scenes
 		foreach (string icon in new[] { "MenuIcon_QuickGame", "MenuIcon_Career", "MenuIcon_LocalMulti", "MenuIcon_OnlineMulti", "MenuIcon_Singleplayer" })
 			settings.Icons.Add(new Sprite { name = icon });
 		return settings.gameObject;
+	}
+
+	// The Twitch icon over every scene while a channel is joined; its label stands in for the art.
+	static GameObject TwitchIconCanvas()
+	{
+		GameObject canvas = Canvas<TwitchIconCanvas>("TwitchIconCanvas");
+		Text icon = Ui<Text>(canvas, "TwitchIcon");
+		icon.text = "Twitch";
+		canvas.GetComponent<TwitchIconCanvas>().Icon = icon.GetComponent<RectTransform>();
+		return canvas;
 	}
 
 	// The main menu: the splash, the entries, options, the Twitch panel, credits and the quit box.

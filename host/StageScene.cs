@@ -19,8 +19,8 @@ public static partial class Scenes
 	}
 
 	// The match's controller for the kind of match (online, the master's on the room's master client), the two gentlemen
-	// with their cards and bubbles, the cloud, the timer, the intro, outro, fail and tutorial, and the stage's decorations.
-	// The controller comes first: the cards ask it for the players as they wake.
+	// with their cards and bubbles, the cloud, the timer, the intro, outro, fail and tutorial, the Twitch votes and the
+	// stage's decorations. The controller comes first: the cards ask it for the players as they wake.
 	static void Stage(string sceneId)
 	{
 		Singletons();
@@ -66,6 +66,12 @@ public static partial class Scenes
 		sentences.Left = controller.Players[0].SentenceUI;
 		sentences.Right = controller.Players[1].SentenceUI;
 		scene.Indicators = new[] { Turn(canvas, "LeftTurn"), Turn(canvas, "RightTurn") };
+		VotePanel votes = Ui<VotePanel>(canvas, "VotePanel");
+		votes.Panel = Ui<RectTransform>(votes.gameObject, "Votes", false).gameObject;
+		Ui<Text>(votes.Panel, "VotesTitle").text = "Twitch chat votes: #1 for the left, #2 for the right";
+		votes.LeftEntries = Ui<Text>(votes.Panel, "LeftVotes");
+		votes.RightEntries = Ui<Text>(votes.Panel, "RightVotes");
+		votes.Notification = Ui<Text>(votes.Panel, "VotesNews");
 		Decorations(sceneId);
 	}
 

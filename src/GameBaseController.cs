@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 using UnityEngine.EventSystems;
 
@@ -6,8 +5,6 @@ using UnityEngine.EventSystems;
 // with what every kind of match shares. SinglePlayerGameController, MultiSlaveGameController and the local match add their rules.
 public class GameBaseController : GameController
 {
-	private const string Twitch = "owned by: Twitch mode: chat votes in a match";
-
 	public enum State { HIDE_SPLASH, INTRO, TUTORIAL, ROUND, FAIL, END_ROUND, OUTRO, FINISHED }
 
 	public static GameBaseController Instance;
@@ -250,6 +247,10 @@ public class GameBaseController : GameController
 			GameState.Instance.GetData().MultiAbandonedCount++;
 			AbandonedWasIncrement = true;
 		}
+		if (GameSettings.Instance.IsTwitch())
+		{
+			TwitchController.Instance.OnPrepareGame();
+		}
 		OnGameBegin();
 	}
 
@@ -280,10 +281,6 @@ public class GameBaseController : GameController
 		Players[1].SetHP(GameSettings.Instance.GentelmenTwoHP, false, false);
 		ThisRoundPlayerIndex = UnityEngine.Random.Range(0, 2);
 		CurrentPlayerIndex = ThisRoundPlayerIndex;
-		if (GameSettings.Instance.IsTwitch())
-		{
-			TwitchController.Instance.OnPrepareGame();
-		}
 		SoundManager.Instance.PlayRoundBegin();
 	}
 
@@ -397,7 +394,7 @@ public class GameBaseController : GameController
 		}
 	}
 
-	// The speaker is done: the other speaks, or the next round begins.
+	// The speaker is done: the other speaks, or the next round begins (with Twitch, once the chat has voted).
 	public virtual void OnGameSentenceFinished(int playerIndex)
 	{
 		if (!IsDuringEndRound())
@@ -407,6 +404,10 @@ public class GameBaseController : GameController
 		if (playerIndex == ThisRoundPlayerIndex)
 		{
 			Speak((playerIndex + 1) % 2);
+		}
+		else if (GameSettings.Instance.IsTwitch())
+		{
+			TwitchController.Instance.StartVoting();
 		}
 		else
 		{
@@ -419,7 +420,24 @@ public class GameBaseController : GameController
 		Players[CurrentPlayerIndex].SentenceUI.Expand();
 	}
 
-	public void OnTwitchVotingFinished(int scoreOne, int scoreTwo) { throw new NotImplementedException(Twitch); }
+	// The chat has voted: each gentleman's score hurts the other as his sentence does, then the next round begins unless
+	// one has fallen.
+	public void OnTwitchVotingFinished(int scoreOne, int scoreTwo)
+	{
+		if (!IsDuringEndRound())
+		{
+			return;
+		}
+		Players[0].OnInflicting(scoreOne);
+		Players[1].OnInflicting(scoreTwo);
+		LeanTween.delayedCall(gameObject, 0.5f, () =>
+		{
+			if (IsDuringEndRound())
+			{
+				NextRound();
+			}
+		});
+	}
 
 	public virtual void AddToActiveSentence(int playerIndex, string toAdd, NextTurnTypingListener typingListener)
 	{

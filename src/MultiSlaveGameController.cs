@@ -284,6 +284,9 @@ public class MultiSlaveGameController : GameBaseController
             GameState.Instance.Save();
         }
 
+        if (GameSettings.Instance.IsTwitch())
+            TwitchController.Instance.OnSceneCleanUp();
+
         GameSettings.Instance.StartWithFadeIn = true;
         GameSettings.Instance.LoadScene("winlose", true);
     }
