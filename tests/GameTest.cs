@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using UnityEngine;
 using Xunit;
 
@@ -38,6 +40,16 @@ public abstract class GameTest : IDisposable
 		GameSettings.Instance.SetGentelmanTwoId(gentelmanTwo);
 		GameSettings.Instance.LoadScene("Gym");
 		Run("wait 8");
+	}
+
+	// An address on this machine where nothing listens yet, for a server that the test starts.
+	protected static string FreeAddress()
+	{
+		var free = new TcpListener(IPAddress.Loopback, 0);
+		free.Start();
+		string address = free.LocalEndpoint.ToString();
+		free.Stop();
+		return address;
 	}
 
 	protected static string Run(string command)

@@ -3,7 +3,6 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using System.Threading;
 using UnityEngine;
 using Xunit;
@@ -62,10 +61,7 @@ public class OnlineMatchTests : GameTest, IDisposable
 
 	public OnlineMatchTests()
 	{
-		var free = new TcpListener(IPAddress.Loopback, 0);
-		free.Start();
-		string relay = free.LocalEndpoint.ToString();
-		free.Stop();
+		string relay = FreeAddress();
 		new PhotonRelay(IPEndPoint.Parse(relay)).Start();
 		Environment.SetEnvironmentVariable("OHSIR_RELAY", relay);
 		other = new OtherPlayer(relay);
@@ -95,11 +91,12 @@ public class OnlineMatchTests : GameTest, IDisposable
 		}
 	}
 
-	// Both choose the first gentleman and stage online; this player makes the room "duel", the other joins it; they meet
-	// and the stage loads on both, up to the first turn.
-	void Meet()
+	// Both choose the first gentleman and stage online; this player (with his Twitch channel joined, or not) makes the room
+	// "duel", the other joins it; they meet and the stage loads on both, up to the first turn.
+	void Meet(bool streamer = false)
 	{
 		Start("menu");
+		GameSettings.Instance.TwitchEnabled = streamer;
 		foreach (string step in new[] { "wait 1", "click OnlineMulti", "wait 3", "click Select", "wait 3", "click Select", "wait 3" })
 			Both(step);
 		Assert.Contains("button PublicRoom", other.Run("screen"));
@@ -183,5 +180,30 @@ public class OnlineMatchTests : GameTest, IDisposable
 		OtherClicks("RightPass");
 		WaitFor(() => game.RoundsCount == 2 && game.IsDuringRound());
 		Assert.Contains("text LeftHP: 15", Run("screen"));
+	}
+
+	// This player streams, the other doesn't: this side counts the chat's votes and works out the scores; the other sees
+	// the voting and the votes, and both screens apply the same scores.
+	[Fact]
+	public void StreamersChatVotesShowAndHurtOnBothSides()
+	{
+		Meet(true);
+		GameState.Instance.Data.TwitchDelay = 2;
+		GameBaseController game = GameBaseController.Instance;
+		if (game.GetCurrentPlayerIndex() == 0)
+			Run("click LeftPass");
+		OtherClicks("RightPass");
+		if (!game.Players[0].HasPassed())
+		{
+			WaitFor(() => game.IsDuringRound() && game.GetCurrentPlayerIndex() == 0);
+			Run("click LeftPass");
+		}
+		WaitFor(() => other.Run("screen").Contains("text VotesTitle"));
+		var vote = new TwitchChatter.TwitchChatMessage { userName = "fan", chatMessagePlainText = "#2" };
+		TwitchController.Instance.OnChatMessage(ref vote);
+		WaitFor(() => other.Run("screen").Contains("text RightVotes: fan"));
+		WaitFor(() => Run("screen").Contains("text LeftHP: 5") && other.Run("screen").Contains("text LeftHP: 5"));
+		WaitFor(() => game.RoundsCount == 2 && game.IsDuringRound());
+		Assert.Contains("text RightHP: 15", other.Run("screen"));
 	}
 }
