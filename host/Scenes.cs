@@ -27,6 +27,7 @@ public static partial class Scenes
 		Engine.RegisterScene("singlemodefinished", SingleModeInfo);
 		RegisterStages();
 		RegisterOnline();
+		RegisterWorkshop();
 		Engine.RegisterScene("TestGrammar", TestGrammar);
 	}
 
