@@ -7,7 +7,7 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// Each test starts the player afresh on a scene of the host's, with a seeded Random and HOME in a temporary folder that has a user's data folder.
+// Each test starts the player afresh on a scene of the host's, with the built-in gentlemen only, with a seeded Random and HOME in a temporary folder that has a user's data folder.
 public abstract class GameTest : IDisposable
 {
 	protected readonly string Home = Path.Combine(Path.GetTempPath(), "ohsir-test-" + Guid.NewGuid().ToString("N"));
@@ -20,6 +20,7 @@ public abstract class GameTest : IDisposable
 		Environment.SetEnvironmentVariable("XDG_DATA_HOME", null);
 		Debug.unityLogger.logEnabled = false;
 		Engine.Reset();
+		GentelmenListManager.Reset();
 		UnityEngine.Random.InitState(1);
 		Scenes.Register();
 	}
