@@ -2,6 +2,7 @@
 // only the objects that the code shares, array lengths and the inspector values that the code needs; the engine
 // wires the rest as Unity's deserialization leaves it.
 using System;
+using I2.Loc;
 using UnityEngine;
 using UnityEngine.Audio;
 using UnityEngine.Events;
@@ -194,9 +195,10 @@ public static partial class Scenes
 		SelectionWheeler wheeler = Ui<SelectionWheeler>(canvas, "SelectionWheeler");
 		wheeler.RiseUpCurve = wheeler.ShakeCurve = wheeler.InfoSlideInCurve = wheeler.ElementSlideInCurve = new AnimationCurve(new Keyframe(0, 0), new Keyframe(1, 1));
 		wheeler.GentelmanSourceButtons = new[] { LabelledButton<SideButton>(wheeler.gameObject, "Gentlemen"), LabelledButton<SideButton>(wheeler.gameObject, "Mods") };
-		wheeler.SteamModOnlineConfirmBox = Ui<ConfirmBox>(wheeler.gameObject, "SteamModOnlineConfirmBox", false);
-		wheeler.CustomModOnlineConfirmBox = Ui<ConfirmBox>(wheeler.gameObject, "CustomModOnlineConfirmBox", false);
-		wheeler.LockedModPromptConfirmBox = Ui<ConfirmBox>(wheeler.gameObject, "LockedModPromptConfirmBox", false);
+		wheeler.SteamModOnlineConfirmBox = ModPrompt(wheeler, "SteamModOnline", "Your opponent sees this mod only if he has it from the Workshop too; else he sees the gentleman it is made from. Play it?");
+		wheeler.CustomModOnlineConfirmBox = ModPrompt(wheeler, "CustomModOnline", "Your opponent doesn't have this mod: he sees the gentleman it is made from. Play it?");
+		wheeler.LockedModPromptConfirmBox = ModPrompt(wheeler, "LockedModPrompt", "");
+		wheeler.LockedModPromptConfirmBox.InfoText.gameObject.AddComponent<Localize>().Term = "Selection/MOD_BASE_CHARACTER_LOCKED";
 		SelectionFrame frame = Ui<SelectionFrame>(wheeler.gameObject, "SelectionFrame");
 		wheeler.FrameRectTransform = (RectTransform)frame.transform;
 		frame.Frames = new SelectionFrame.FrameSprites[3];
@@ -239,6 +241,15 @@ public static partial class Scenes
 		next.onClick.AddListener(info.OnContinue);
 		info.ContinueText = Ui<Text>(next.gameObject, "ContinueLabel");
 		Label(Ui<Button>(info.gameObject, "Back"), "Back").onClick.AddListener(info.OnBack);
+	}
+
+	// A question of the selection about the mod chosen, hidden until it asks.
+	static ConfirmBox ModPrompt(SelectionWheeler wheeler, string name, string question)
+	{
+		ConfirmBox box = Ui<ConfirmBox>(wheeler.gameObject, name + "ConfirmBox", false);
+		box.InfoText = Ui<Text>(box.gameObject, name + "Question");
+		box.InfoText.text = question;
+		return box;
 	}
 
 	// A button with its image and a label that shows its name.

@@ -12,6 +12,9 @@ public class VerticalButtonPanel : MonoBehaviour
 
 	private int SelectedIndex = -1;
 
+	// The panel whose entry was hit, and the one whose entries the fists shut: the click may have shown another panel since.
+	private static VerticalButtonPanel HitPanel, ShutPanel;
+
 	private void Awake()
 	{
 		for (int i = 0; i < Buttons.Length; i++)
@@ -41,6 +44,7 @@ public class VerticalButtonPanel : MonoBehaviour
 		MainMenuHands.Instance.Show(Buttons[index].gameObject);
 		if (hit)
 		{
+			HitPanel = this;
 			MainMenuHands.Instance.Hit();
 		}
 	}
@@ -57,12 +61,13 @@ public class VerticalButtonPanel : MonoBehaviour
 	// While the fists hit, the entries take no more clicks.
 	public void OnHit()
 	{
-		EnableButtons(false);
+		ShutPanel = HitPanel;
+		ShutPanel.EnableButtons(false);
 	}
 
 	public void OnHitFinished()
 	{
-		EnableButtons(true);
+		ShutPanel.EnableButtons(true);
 	}
 
 	public void EnableButtons(bool enable)

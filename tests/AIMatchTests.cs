@@ -34,9 +34,9 @@ public class AIMatchTests : GameTest
 		Assert.Equal("newselection", Application.loadedLevelName);
 		Assert.Contains("\"SingleFinishedDuelsCount\":1", SavedJson());
 		Assert.Contains("\"InstantSingleStats\":{\"keys\":[\"WestWorld\"]", SavedJson());
-		Run("quit");
 		Assert.Contains("{\"ID\":\"ITS_NOT_ABOUT_HOW_HARD_YOU_CAN_GET_ROASTED\"", SavedJson());
 		Assert.Contains("{\"ID\":\"GONE_IN_220_SECONDS\"", SavedJson());
+		Run("quit");
 	}
 
 	// The Wizard's blows load Potter's bars; once one is full, Potter ends a clause with his comeback.

@@ -90,6 +90,7 @@ namespace AchieveThatInternal
 			achievement.CurrentSteps = Math.Max(achievement.CurrentSteps, achievement.TotalSteps);
 			achievement.State = Achievement.STATE.UNLOCKED;
 			Debug.Log("Achievement unlocked: " + id);
+			NotifySaveState();
 		}
 
 		// Steps only go up; reaching the total unlocks.
@@ -99,6 +100,7 @@ namespace AchieveThatInternal
 			if (achievement == null || achievement.State == Achievement.STATE.UNLOCKED)
 				return;
 			achievement.CurrentSteps = Mathf.Clamp(steps, achievement.CurrentSteps, Math.Max(achievement.TotalSteps, achievement.CurrentSteps));
+			NotifySaveState();
 			if (achievement.TotalSteps > 0 && achievement.CurrentSteps >= achievement.TotalSteps)
 				Unlock(id);
 		}
@@ -123,9 +125,8 @@ namespace AchieveThatInternal
 		// keeps them here.
 		List<Achievement> States()
 		{
-			Type gameState = Type.GetType("GameState, Assembly-CSharp");
-			object state = gameState == null ? null : gameState.GetProperty("Instance", BindingFlags.Public | BindingFlags.Static).GetValue(null);
-			object data = state == null ? null : gameState.GetField("Data").GetValue(state);
+			object state = GameState();
+			object data = state == null ? null : state.GetType().GetField("Data").GetValue(state);
 			if (data == null)
 				return unsaved;
 			FieldInfo field = data.GetType().GetField("Achievements");
@@ -133,6 +134,21 @@ namespace AchieveThatInternal
 			if (list == null)
 				field.SetValue(data, list = new List<Achievement>());
 			return list;
+		}
+
+		// The game saves the states with its other progress: a change asks it to save, as the game does.
+		static void NotifySaveState()
+		{
+			object state = GameState();
+			if (state != null)
+				state.GetType().GetMethod("NotifySaveState").Invoke(state, new object[] { 1f });
+		}
+
+		// GameState.Instance; null with no game.
+		static object GameState()
+		{
+			Type gameState = Type.GetType("GameState, Assembly-CSharp");
+			return gameState == null ? null : gameState.GetProperty("Instance", BindingFlags.Public | BindingFlags.Static).GetValue(null);
 		}
 	}
 
