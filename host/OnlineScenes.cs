@@ -66,6 +66,8 @@ public static partial class Scenes
 		panel.PortraitAbandonedText = Ui<Text>(panel.PortraitMultiStat, side + "Abandoned");
 		panel.PortraitPlaceText = Ui<Text>(panel.PortraitMultiStat, side + "Place");
 		panel.IsRightSide = side == "Right";
+		panel.GreenSet = new PortraitPanel.ThemeSet { FontColor = new Color(0.4f, 0.8f, 0.3f, 1f) };
+		panel.BlueSet = new PortraitPanel.ThemeSet { FontColor = new Color(0.3f, 0.6f, 1f, 1f) };
 		return panel;
 	}
 }

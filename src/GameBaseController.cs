@@ -459,11 +459,15 @@ public class GameBaseController : GameController
 		string sceneId = GameSettings.Instance.SceneId;
 		GameState.GameData.GentelmanData gentelman = data.GetOrGreateGentelman(GameSettings.Instance.GetGentelmanOneId());
 		GameState.GameData.GameStatsData stats = null;
-		GameSettings.Instance.FinalWinner = WinnerIndex == 0 ? WinLoseController.WinLoseFinalWinner.ME : WinLoseController.WinLoseFinalWinner.OPPONENT;
-		if (GameSettings.Instance.GameType == GameSettings.EGameType.LOCAL_MULTIPLAYER)
+		// Online, the local player may be the right one, and his wins and losses are counted as the scene closes (GameSettings.UpdateMultiplayerWinLoseType).
+		bool online = GameSettings.Instance.GameType == GameSettings.EGameType.MULTIPLAYER;
+		int me = AsMaster() ? AsMaster().LocalPlayerIndex : AsSlave() ? AsSlave().LocalPlayerIndex : 0;
+		GameSettings.Instance.FinalWinner = WinnerIndex == me ? WinLoseController.WinLoseFinalWinner.ME : WinLoseController.WinLoseFinalWinner.OPPONENT;
+		if (GameSettings.Instance.GameType == GameSettings.EGameType.LOCAL_MULTIPLAYER || online)
 		{
-			data.LocalMultiFinishedDuelsCount++;
-			stats = gentelman.GetOrCreateLocalMultiStats(sceneId);
+			data.LocalMultiFinishedDuelsCount += online ? 0 : 1;
+			data.OnlineMultiFinishedDuelsCount += online ? 1 : 0;
+			stats = online ? data.GetOrGreateGentelman(GameSettings.Instance.GetMyNetGentelmanId(true)).GetOrCreateOnlineMultiStats(sceneId) : gentelman.GetOrCreateLocalMultiStats(sceneId);
 			GameState.Instance.CheckMultiGenetlmanToUnlock();
 			GameState.Instance.CheckMultiScenesToUnlock();
 		}
@@ -488,14 +492,14 @@ public class GameBaseController : GameController
 				continue;
 			}
 			game.TotalPlays++;
-			game.TotalWins += WinnerIndex == 0 ? 1 : 0;
-			game.TotalLost += WinnerIndex == 0 ? 0 : 1;
+			game.TotalWins += !online && WinnerIndex == me ? 1 : 0;
+			game.TotalLost += !online && WinnerIndex != me ? 1 : 0;
 			game.TotalTimeInGame += TotalInGameTime;
 			game.ShortestTimeInFinishedGame = game.ShortestTimeInFinishedGame > 0f ? Mathf.Min(game.ShortestTimeInFinishedGame, TotalInGameTime) : TotalInGameTime;
 			game.LongestTimeInFinishedGame = Mathf.Max(game.LongestTimeInFinishedGame, TotalInGameTime);
-			game.BestInsultScore = Mathf.Max(game.BestInsultScore, (int)Players[0].GetTopPointsToInflict());
-			game.TotalCombos += Players[0].GetTopCombosCount();
-			game.TotalComebacksUsed += Players[0].TotalComebacksUsed;
+			game.BestInsultScore = Mathf.Max(game.BestInsultScore, (int)Players[me].GetTopPointsToInflict());
+			game.TotalCombos += Players[me].GetTopCombosCount();
+			game.TotalComebacksUsed += Players[me].TotalComebacksUsed;
 		}
 		GameState.Instance.Save();
 	}

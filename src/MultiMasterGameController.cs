@@ -350,9 +350,10 @@ public class MultiMasterGameController : GameBaseController
 		Timer.Instance.TimerRestart();
 	}
 
-	// Online, the records are kept as the scene closes (GameSettings.UpdateMultiplayerWinLoseType), as on the slave.
+	// The duel counts as on the slave; the wins and losses are kept as the scene closes (GameSettings.UpdateMultiplayerWinLoseType).
 	public override void OnGameFinished()
 	{
+		base.OnGameFinished();
 		PlayGameEnd();
 	}
 

@@ -173,6 +173,7 @@ public class MultiSlaveGameController : GameBaseController
     //==============================================================================
     public override void OnGameFinished()
     {
+        base.OnGameFinished();
         SceneController.Instance.DisableIndicators();
         Timer.Instance.gameObject.SetActive(false);
         

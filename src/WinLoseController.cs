@@ -37,6 +37,7 @@ public class WinLoseController : GameController
 		CameraController.SetFadeInProgress(0f, true);
 		CameraController.FadeIn();
 		ResultText.text = GetResultText();
+		OpponentLeft = GameSettings.Instance.WinLoseType == WinLose.MULTIPLAYER_ABANDONED;
 		GameSettings settings = GameSettings.Instance;
 		if (settings.WinLoseRematchReceived)
 		{

@@ -138,9 +138,10 @@ public class OnlineMatchTests : GameTest, IDisposable
 		Both("wait 1");
 		Assert.Contains("text Result: You win!", Run("screen"));
 		Assert.Contains("text Result: You lose!", other.Run("screen"));
-		Assert.Contains("\"MultiWinsCount\":1,\"MultiLosesCount\":0,\"MultiAbandonedCount\":0", SavedJson());
-		Assert.Contains("\"MultiWinsCount\":0,\"MultiLosesCount\":1,\"MultiAbandonedCount\":0", other.SavedJson());
-		Assert.Contains("\"OnlineMultiStats\":{\"keys\":[\"WestWorld\"],\"values\":[{\"TotalPlays\":0,\"TotalWins\":1", SavedJson());
+		Assert.Contains("\"OnlineMultiFinishedDuelsCount\":1,\"MultiWinsCount\":1,\"MultiLosesCount\":0,\"MultiAbandonedCount\":0", SavedJson());
+		Assert.Contains("\"OnlineMultiFinishedDuelsCount\":1,\"MultiWinsCount\":0,\"MultiLosesCount\":1,\"MultiAbandonedCount\":0", other.SavedJson());
+		Assert.Contains("\"OnlineMultiStats\":{\"keys\":[\"WestWorld\"],\"values\":[{\"TotalPlays\":1,\"TotalWins\":1,\"TotalLost\":0", SavedJson());
+		Assert.Contains("\"OnlineMultiStats\":{\"keys\":[\"WestWorld\"],\"values\":[{\"TotalPlays\":1,\"TotalWins\":0,\"TotalLost\":1", other.SavedJson());
 	}
 
 	[Fact]
