@@ -165,13 +165,17 @@ public static partial class Scenes
 	}
 
 	// A scene's screen-sized canvas; its controller's pause menu (Resume, and Quit with its question) stays hidden until a
-	// match is paused.
+	// match is paused, and covers the whole screen.
 	static GameObject SceneCanvas()
 	{
 		GameObject canvas = Canvas<CanvasController>("Canvas");
 		((RectTransform)canvas.transform).sizeDelta = new Vector2(Screen.width, Screen.height);
 		CanvasController controller = canvas.GetComponent<CanvasController>();
-		controller.Menu = Ui<RectTransform>(canvas, "Menu", false).gameObject;
+		RectTransform menu = Ui<Image>(canvas, "Menu", false).rectTransform;
+		menu.anchorMin = Vector2.zero;
+		menu.anchorMax = Vector2.one;
+		menu.sizeDelta = Vector2.zero;
+		controller.Menu = menu.gameObject;
 		controller.ResumeButton = Label(Ui<MenuButton>(controller.Menu, "ResumeButton"), "Resume");
 		controller.ResumeButton.onClick.AddListener(controller.OnResume);
 		Label(Ui<MenuButton>(controller.Menu, "QuitMatch"), "Quit").onClick.AddListener(controller.OnQuit);

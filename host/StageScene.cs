@@ -72,6 +72,7 @@ public static partial class Scenes
 		votes.LeftEntries = Ui<Text>(votes.Panel, "LeftVotes");
 		votes.RightEntries = Ui<Text>(votes.Panel, "RightVotes");
 		votes.Notification = Ui<Text>(votes.Panel, "VotesNews");
+		canvas.GetComponent<CanvasController>().Menu.transform.SetAsLastSibling();
 		Decorations(sceneId);
 	}
 

@@ -301,23 +301,35 @@ public class GameBaseController : GameController
 	// fails in a row afresh, as AtomManager.OnAtomChoosing does where the rules are judged.
 	public virtual bool OnHandButton(int index)
 	{
-		Players[CurrentPlayerIndex].SideNotifierUI.CurrentFailsCount = 0;
-		SoundManager.Instance.PlayAtomChoosing();
+		OnPick();
 		return true;
 	}
 
 	public virtual bool OnCloudButton(int index)
 	{
-		Players[CurrentPlayerIndex].SideNotifierUI.CurrentFailsCount = 0;
-		SoundManager.Instance.PlayAtomChoosing();
+		OnPick();
 		return true;
 	}
 
 	public virtual Atom OnComebackButton(Atom.ComebackStrengthType StrengthType, Atom comebackAtom = null)
 	{
+		OnPick();
+		return comebackAtom;
+	}
+
+	// One atom a turn: once he has picked, the picker's buttons wait for his next turn.
+	private void OnPick()
+	{
 		Players[CurrentPlayerIndex].SideNotifierUI.CurrentFailsCount = 0;
 		SoundManager.Instance.PlayAtomChoosing();
-		return comebackAtom;
+		ShutPicks();
+	}
+
+	// The current player's cloud, hand, Pass and Tea take no clicks until NextTurn opens them, as MultiSlaveGameController.OnTimerDone shuts them.
+	private void ShutPicks()
+	{
+		Cloud.Instance.SetInteractable(false);
+		Players[CurrentPlayerIndex].CardsUI.SetInteractable(false);
 	}
 
 	public virtual void OnPassed(int playerIndex)
@@ -343,6 +355,7 @@ public class GameBaseController : GameController
 	{
 		SceneState = State.FAIL;
 		TryStopTimer();
+		ShutPicks();
 		SoundManager.Instance.PlayAtomFail();
 		Fail fail = SceneController.Instance.Fail;
 		fail.gameObject.SetActive(true);

@@ -227,6 +227,9 @@ public class PersonController : MonoBehaviour, IPointsInflictedListener, IAudioC
 		DrankTea = true;
 		Animator.OnTea();
 		CardsUI.OnDrinkTea(Local);
+		// The new hand is his to pick from in this turn, or to pass.
+		CardsUI.SetHandInteractable(Local);
+		CardsUI.EnableFinish(Local);
 		SoundManager.Instance.PlayDrinkingTea();
 	}
 

@@ -40,14 +40,25 @@ public class LocalMatchTests : GameTest
 		Run("wait 4");
 		Assert.Contains("text " + first + "HP: 12", Run("screen"));
 
-		// The other player drinks his tea: a new hand, and no more tea this round.
-		string second = Side(GameBaseController.Instance.GetCurrentPlayerIndex());
+		// The other player drinks his tea: a new hand to pick from, and no more tea this round.
+		int player = GameBaseController.Instance.GetCurrentPlayerIndex();
+		string second = Side(player);
 		Assert.NotEqual(first, second);
 		Run("click " + second + "Tea");
-		Assert.DoesNotContain("button " + second + "Tea", Run("screen"));
+		string tea = Run("screen");
+		Assert.DoesNotContain("button " + second + "Tea", tea);
+		Assert.Contains("button " + second + "Hand0", tea);
 
-		// He picks; the first passes with nothing said, so the second goes on alone.
-		PlayATurn();
+		// He picks one atom, from his new hand first; a second click in the same turn adds nothing. The first passes with
+		// nothing said, so the second goes on alone.
+		var valid = AtomManager.Instance.GetValidNextAtomTypes(player);
+		AtomButton[] picks = GameBaseController.Instance.Players[player].Hand.Concat<AtomButton>(Cloud.Instance.CloudButtons)
+			.Where(b => b.gameObject.activeInHierarchy && b.interactable && valid.Contains(b.AtomHolder.Atom.GetAtomType())).ToArray();
+		Run("click " + picks[0].name);
+		Run("click " + picks[1].name);
+		Run("wait 2");
+		Assert.True(picks[0].Used);
+		Assert.False(picks[1].Used);
 		Run("click " + first + "Pass");
 		Run("wait 1");
 		Assert.Contains("text " + second + "Turn: YOUR TURN", Run("screen"));

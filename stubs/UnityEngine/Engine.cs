@@ -105,12 +105,7 @@ namespace UnityEngine
 		{
 			Time.Advance();
 			Input.BeginFrame();
-			foreach (Behaviour b in Behaviours())
-				if (!b.started && b.enableCalled && b.go.activeInHierarchy)
-				{
-					b.started = true;
-					Send(b, "Start");
-				}
+			StartNew();
 			foreach (Behaviour b in Behaviours())
 				if (b.started && b.enableCalled && b.go.activeInHierarchy)
 					Send(b, "Update");
@@ -125,6 +120,17 @@ namespace UnityEngine
 			Input.EndFrame();
 			if (pendingScene != null)
 				LoadNow(pendingScene);
+		}
+
+		// Start, once, for each behaviour enabled since: before its first Update, and before any input reaches it.
+		internal static void StartNew()
+		{
+			foreach (Behaviour b in Behaviours())
+				if (!b.started && b.enableCalled && b.go.activeInHierarchy)
+				{
+					b.started = true;
+					Send(b, "Start");
+				}
 		}
 
 		internal static IEnumerable<GameObject> LiveObjects()

@@ -128,10 +128,16 @@ namespace UnityEngine
 			return events;
 		}
 
-		// The pointer moves onto the object, presses and releases: the input module's events, then one frame.
+		// The pointer moves onto the object, presses and releases: the input module's events, then one frame. The events
+		// go to what is drawn on top there: a raycast target drawn above the object that fills the screen (a menu over the
+		// scene) takes them.
 		public static void Click(string name)
 		{
+			Engine.StartNew();
 			GameObject target = Find(name);
+			List<GameObject> drawn = Engine.LiveObjects().Where(go => go.transform.parent == null)
+				.OrderBy(go => go.GetComponent<Canvas>() ? go.GetComponent<Canvas>().sortingOrder : 0).SelectMany(Drawn).ToList();
+			target = drawn.Skip(drawn.IndexOf(target) + Drawn(target).Count()).LastOrDefault(FillsScreen) ?? target;
 			EventSystem events = Events();
 			Vector2 position = target.transform.position;
 			var data = new PointerEventData(events)
@@ -162,6 +168,20 @@ namespace UnityEngine
 			Engine.Frame();
 		}
 
+		// A raycast target as large as the screen.
+		static bool FillsScreen(GameObject go)
+		{
+			Graphic graphic = go.GetComponent<Graphic>();
+			return graphic && graphic.enabled && graphic.raycastTarget && go.transform is RectTransform rect
+				&& rect.rect.width >= UnityEngine.Screen.width && rect.rect.height >= UnityEngine.Screen.height;
+		}
+
+		// The active object and its active children, in the order they are drawn.
+		static IEnumerable<GameObject> Drawn(GameObject go)
+		{
+			return go.activeInHierarchy ? new[] { go }.Concat(go.transform.children.SelectMany(c => Drawn(c.gameObject))) : Enumerable.Empty<GameObject>();
+		}
+
 		static GameObject Handler<T>(GameObject target) where T : IEventSystemHandler
 		{
 			for (Transform t = target.transform; t != null; t = t.parent)
@@ -185,6 +205,7 @@ namespace UnityEngine
 		// Text into an input field (selected, typed, then left, which ends the edit), or a value onto a slider.
 		public static void Type(string name, string text)
 		{
+			Engine.StartNew();
 			GameObject target = Find(name);
 			Slider slider = target.GetComponent<Slider>();
 			InputField input = target.GetComponent<InputField>();
