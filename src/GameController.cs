@@ -72,7 +72,7 @@ public class GameController : MonoBehaviour
 	}
 
 	// The online records beside the portraits: the player's from the save, the opponent's as he sent it; or only the
-	// player's ranking place.
+	// player's ranking place. A place not known yet leaves the portrait's own text ("Checking ranking...").
 	public void UpdateMultiStatsUI(bool withOpponent, bool placeOnly = false)
 	{
 		if (!LeftPortraitPanel)
@@ -99,6 +99,9 @@ public class GameController : MonoBehaviour
 	{
 		panel.PortraitWinLoseText.text = "Wins " + wins + " Losses " + loses;
 		panel.PortraitAbandonedText.text = "Abandoned " + abandoned;
-		panel.PortraitPlaceText.text = place;
+		if (place != string.Empty)
+		{
+			panel.PortraitPlaceText.text = place;
+		}
 	}
 }
