@@ -247,12 +247,14 @@ public static partial class Scenes
 		Label(Ui<Button>(info.gameObject, "Back"), "Back").onClick.AddListener(info.OnBack);
 	}
 
-	// A question of the selection about the mod chosen, hidden until it asks.
+	// A question of the selection about the mod chosen, hidden until it asks; a notice (no question) has its OK only.
 	static ConfirmBox ModPrompt(SelectionWheeler wheeler, string name, string question)
 	{
 		ConfirmBox box = Ui<ConfirmBox>(wheeler.gameObject, name + "ConfirmBox", false);
 		box.InfoText = Ui<Text>(box.gameObject, name + "Question");
 		box.InfoText.text = question;
+		box.AcceptButton = Label(Ui<Button>(box.gameObject, "AcceptButton"), question == "" ? "OK" : "Yes");
+		box.DeclineButton = Label(Ui<Button>(box.gameObject, "DeclineButton", question != ""), "No");
 		return box;
 	}
 

@@ -354,7 +354,7 @@ public class SelectionInfo : MonoBehaviour
 
                         {
                             int min = Mathf.FloorToInt(fullStats.TotalTimeInGame / 60.0f);
-                            int s = Mathf.RoundToInt(fullStats.TotalTimeInGame - min * 60.0f);
+                            int s = Mathf.FloorToInt(fullStats.TotalTimeInGame - min * 60.0f);
                             cs += "\n" + colVal + I2.Loc.ScriptLocalization.Get("Selection/TOTAL_TIME_IN_GAME") + ":" + colcls + sizeJump
                                 + sizeonum + string.Format("{0:00}:{1:00}", min, s) + sizecls + sizeA;
                         
@@ -364,13 +364,13 @@ public class SelectionInfo : MonoBehaviour
 
                         {
                             int min = Mathf.FloorToInt(fullStats.ShortestTimeInFinishedGame / 60.0f);
-                            int s = Mathf.RoundToInt(fullStats.ShortestTimeInFinishedGame - min * 60.0f);
+                            int s = Mathf.FloorToInt(fullStats.ShortestTimeInFinishedGame - min * 60.0f);
                             cs = colVal + I2.Loc.ScriptLocalization.Get("Selection/SHORTEST_TIME_IN_FINISHED_GAME") + ":" + colcls + sizeJump
                                 + sizeonum + string.Format("{0:00}:{1:00}", min, s) + sizecls + sizeA;
                         }
                         {
                             int min = Mathf.FloorToInt(fullStats.LongestTimeInFinishedGame / 60.0f);
-                            int s = Mathf.RoundToInt(fullStats.LongestTimeInFinishedGame - min * 60.0f);
+                            int s = Mathf.FloorToInt(fullStats.LongestTimeInFinishedGame - min * 60.0f);
                             cs += "\n" + colVal + I2.Loc.ScriptLocalization.Get("Selection/LONGEST_TIME_IN_FINISHED_GAME") + ":" + colcls + sizeJump
                                 + sizeonum + string.Format("{0:00}:{1:00}", min, s) + sizecls + sizeA;
                         }
