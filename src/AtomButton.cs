@@ -264,7 +264,7 @@ public class AtomButton : Button {
                     EventSystem.current && EventSystem.current.currentSelectedGameObject &&
                     EventSystem.current.currentSelectedGameObject == gameObject)
                 {
-                    this.LabelText.color = GameSettings.Instance.FontColorChosedGood;
+                    this.LabelText.color = GameSettings.Instance.FontColorHighlighted;
                 }
                 else if (eventData.selectedObject && eventData.selectedObject == this.gameObject)
                 {

@@ -136,7 +136,10 @@ public abstract class AtomManager : MonoBehaviour
             GameBaseController.Instance.Players[playerIndex].MyLogPanel.Clear();
         }
         
-        GameBaseController.Instance.UpdateTestGrammarAtomsContainer();
+        if (GameBaseController.Instance)
+        {
+            GameBaseController.Instance.UpdateTestGrammarAtomsContainer();
+        }
     }
     public abstract void OnTurnEnd(int playerIndex, bool pass = false);
 

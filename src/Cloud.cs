@@ -12,7 +12,7 @@ public class Cloud : MonoBehaviour {
         {
             if (_Instance == null)
             {
-                _Instance = new GameObject("Cloud").AddComponent<Cloud>();
+                _Instance = new GameObject("Cloud", typeof(RectTransform)).AddComponent<Cloud>();
                 DontDestroyOnLoad(_Instance);
             }
 

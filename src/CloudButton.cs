@@ -279,7 +279,7 @@ public class CloudButton : AtomButton
             bool IsPointerOnButton = EventSystem.current && EventSystem.current.currentSelectedGameObject && EventSystem.current.currentSelectedGameObject == gameObject;
             if (!IsPointerOnButton)
             {
-                IsPointerOnButton = EventData.selectedObject == gameObject || EventData.selectedObject == HoverAreaImage.gameObject || EventData.pointerCurrentRaycast.gameObject == gameObject || EventData.pointerCurrentRaycast.gameObject == HoverAreaImage.gameObject;
+                IsPointerOnButton = EventData.selectedObject == gameObject || EventData.pointerCurrentRaycast.gameObject == gameObject || (HoverAreaImage && (EventData.selectedObject == HoverAreaImage.gameObject || EventData.pointerCurrentRaycast.gameObject == HoverAreaImage.gameObject));
             }
             if (IsPointerOnButton && ((PrevTouchCount > 0 && FingerCount <= 0) || Input.GetMouseButtonUp(0)))
             {

@@ -178,7 +178,7 @@ public class ComebackPanel : MonoBehaviour
             }
         }
 
-        if (mainBtnColorLerpValue >= 0f)
+        if (mainBtnColorLerpValue >= 0f || !MainButton.interactable)
         {
             barColor = MainButtonText.color;
             if (MainButton.interactable)

@@ -85,7 +85,11 @@ public class GameController : MonoBehaviour
 		PortraitPanel opponent = settings.NetGentelmanIndex == 0 ? RightPortraitPanel : LeftPortraitPanel;
 		if (placeOnly)
 		{
-			mine.PortraitPlaceText.text = GameState.Instance.GetNewTextForRankPlce(true);
+			string place = GameState.Instance.GetNewTextForRankPlce(true);
+			if (place != string.Empty)
+			{
+				mine.PortraitPlaceText.text = place;
+			}
 			return;
 		}
 		ShowMultiStats(mine, data.MultiWinsCount, data.MultiLosesCount, data.MultiAbandonedCount, GameState.Instance.GetNewTextForRankPlce(true));

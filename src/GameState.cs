@@ -1515,7 +1515,7 @@ public class GameState : MonoBehaviour {
             Data.Gentelmans[gentelmanId].FreshUnlockedComebacks.Add(i.ToString(), new GameData.IntList());
           }
 
-          if (i == Data.Gentelmans[gentelmanId].UnlockedComebackStage) {
+          if (i < wantedStage) {
             if (!Data.Gentelmans[gentelmanId].FreshUnlockedComebacks[i.ToString()].List.Contains(Atom.ComebackTypesCount - 1)) {
               Data.Gentelmans[gentelmanId].FreshUnlockedComebacks[i.ToString()].Add(Atom.ComebackTypesCount - 1);
               GameSettings.Instance.FreshUnlockedComebacksInLastGame += 1;
@@ -1715,12 +1715,10 @@ public class GameState : MonoBehaviour {
 
         if (sceneToChooseFrom.Count == 0) {
           Debug.LogError("Not enough scenes for stages!");
-          sceneToChooseFrom.AddRange(SingleMode.Instance.rowNames);
+          sceneToChooseFrom.AddRange(SceneList.Instance.rowNames);
         }
-        else {
-          Data.Gentelmans[gentelmanOneId].CampaignStageData[stageIndex].SceneID = sceneToChooseFrom[UnityEngine.Random.Range(0, sceneToChooseFrom.Count)];
-          wasUpdated = true;
-        }
+        Data.Gentelmans[gentelmanOneId].CampaignStageData[stageIndex].SceneID = sceneToChooseFrom[UnityEngine.Random.Range(0, sceneToChooseFrom.Count)];
+        wasUpdated = true;
       }
 
       if (Data.Gentelmans[gentelmanOneId].CampaignStageData[stageIndex].OpponentGentelmanID.Length <= 0) {

@@ -54,7 +54,7 @@ public class MusicController : MonoBehaviour {
 		                                  Mathf.Clamp(Time.unscaledDeltaTime, 0f, 1f / 60f) * ((CurrentState != MusicState.FadeOut) ? FadeInSpeed : FadeOutSpeed));
 
 		if(FadingPitch) {
-			MyAudioSource.pitch = 1f - Mathf.Pow(1f - MyAudioSource.volume, 2);
+			MyAudioSource.pitch = 1f - Mathf.Pow(1f - MyAudioSource.volume / DefaultVolume, 2);
 		} else {
 			MyAudioSource.pitch = 1f;
 		}

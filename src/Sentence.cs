@@ -19,7 +19,7 @@ public class Sentence
 
         if (GameSettings.Instance.ShowAtomsLogs)
         {
-            Debug.Log("SET INTRO SENTENCE clip[" + clipID + "] gentleman[" + SceneController.Instance.Players[RoleIndex].VoiceOverID + "]"); 
+            Debug.Log("SET INTRO SENTENCE clip[" + clipID + "] gentleman[" + SceneController.Instance.Players[SceneController.Instance.RoleIndexToPlayerIndex[RoleIndex]].VoiceOverID + "]"); 
         }
   
         if (VOManager.Instance.VO4Gentelmen[SceneController.Instance.Players[SceneController.Instance.RoleIndexToPlayerIndex[RoleIndex]].VoiceOverID].IntrosOutros.ContainsKey(SceneController.Instance.SceneName) &&

@@ -204,7 +204,7 @@ public class SentenceUI : MonoBehaviour {
                                 if (!IsSpeaking) {
                                     if (GameBaseController.Instance == null || GameBaseController.Instance._TestGrammarAtomsContainer == null || !GameBaseController.Instance._TestGrammarAtomsContainer.gameObject.GetActive()) {
                                         string dots = CalculateDots(FirstLetterIndex);
-                                        int maxCharsInExpandedSentence = GetMaxCharsInBubbleForCurrentSentence(dots + Text) + dots.Length;
+                                        int maxCharsInExpandedSentence = GetMaxCharsInBubbleForCurrentSentence(dots + Text) - dots.Length;
                                         if(Text.Length > maxCharsInExpandedSentence) {
                                             float axis = Input.GetAxis("Mouse X");
                                             float addFactor = axis;
@@ -433,6 +433,7 @@ public class SentenceUI : MonoBehaviour {
                     maxCharsInExpandedSentense = GetMaxCharsInBubbleForCurrentSentence(dots + SafeSubstring(Text, FirstLetterIndex)) - dots.Length;
                     FirstLetterIndex = maxCharsInFreeSentence - (int)((float)maxCharsInExpandedSentense * factor);
                     FirstLetterIndex = Mathf.Clamp(FirstLetterIndex, 0, Text.Length - 1);
+                    dots = CalculateDots(FirstLetterIndex);
                     UpdateTextUI(dots + SafeSubstring(Text, FirstLetterIndex, (int)((float)maxCharsInExpandedSentense * factor)));
                 } else {
                     FirstLetterIndex = 0;

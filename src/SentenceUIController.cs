@@ -498,7 +498,7 @@ public class SentenceUIController : MonoBehaviour {
 
         sentence.gameObject.transform.SetAsLastSibling();
 
-        if (State == SentenceState.EXPANDING) {
+        if (State == SentenceState.EXPANDING && ToExpand != null) {
 
     		if (sentence != ToExpand) {
     			

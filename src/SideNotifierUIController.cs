@@ -100,7 +100,7 @@ public class SideNotifierUIController : MonoBehaviour
 
     public void NotifierReady(SideNotifierUI notifier, int index)
     {
-        this.Notifiers.Insert(index, notifier);
+        this.Notifiers.Insert(Mathf.Min(index, this.Notifiers.Count), notifier);
     }
 
     public void NotifyVulnerability(string text)
@@ -150,7 +150,7 @@ public class SideNotifierUIController : MonoBehaviour
         }
         else
         {
-            this.CurrentFailPoints = (int)(GameSettings.Instance.FailPoints * Mathf.Pow(GameSettings.Instance.FailPointsMultiplierEveryNextFail, CurrentFailsCount));
+            this.CurrentFailPoints = (int)(GameSettings.Instance.FailPoints * Mathf.Pow(GameSettings.Instance.FailPointsMultiplierEveryNextFail, CurrentFailsCount - 1));
         }
 
         this.VulnerabilityPoints.text = this.CurrentFailPoints.ToString();

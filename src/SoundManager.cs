@@ -264,7 +264,7 @@ public class SoundManager : MonoBehaviour
 
     public AudioClip GetComebackUsing()
     {
-        return GameSounds["ComebackUsing"][UnityEngine.Random.Range(0, GameSounds["ComebackUsing"].Length)];
+        return GameSounds["ComebackButton"][UnityEngine.Random.Range(0, GameSounds["ComebackButton"].Length)];
     }
 
     public void LoadSounds()

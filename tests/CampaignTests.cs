@@ -1,4 +1,5 @@
 using System;
+using Google2u;
 using UnityEngine;
 using Xunit;
 
@@ -71,6 +72,17 @@ public class CampaignTests : GameTest
 		Run("click Continue");
 		Run("wait 3");
 		Assert.Contains("text Stage: Stage 2 of 5", Run("screen"));
+	}
+
+	// The last stage is set on the Money: with the Money already taken by an earlier stage, another scene is drawn for it.
+	[Fact]
+	public void AStageWhoseSceneIsTakenDrawsAnother()
+	{
+		Start("menu");
+		OpenCampaign();
+		GameSettings.Instance.CurrentCampaignStage.SceneID = "Money";
+		GameState.Instance.SetupScene(4);
+		Assert.Contains(GameSettings.Instance.SceneId, SceneList.Instance.rowNames);
 	}
 
 	// The duel's own values decide the conditions of its stage; the rest are set about each bound and checked again.

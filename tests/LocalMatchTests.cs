@@ -76,18 +76,33 @@ public class LocalMatchTests : GameTest
 		Assert.Contains("\"LocalMultiFinishedDuelsCount\":1", SavedJson());
 	}
 
-	// Letting the timer run out fails too, and each fail in a row costs more: the second one fells him.
+	// Letting the timer run out fails too, and each fail in a row costs twice the one before: the third one fells him.
 	[Fact]
 	public void TimeoutsInARowCostMoreUntilThePlayerFalls()
 	{
 		StartMatch(GameSettings.EGameType.LOCAL_MULTIPLAYER, "Potter", "Marilyn");
 		int slow = GameBaseController.Instance.GetCurrentPlayerIndex();
-		Run("wait 13");
-		Assert.Contains("text " + Side(slow) + "HP: 12", Run("screen"));
-		PlayATurn();
-		Run("wait 13");
-		Assert.Contains("text " + Side(slow) + "HP: 0", Run("screen"));
+		foreach (string hp in new[] { "12", "6", "0" })
+		{
+			if (hp != "12")
+				PlayATurn();
+			Run("wait 13");
+			Assert.Contains("text " + Side(slow) + "HP: " + hp, Run("screen"));
+		}
 		Assert.Equal((slow + 1) % 2, GameBaseController.Instance.GetWinnerIndex());
+	}
+
+	// A combo stays shown on one side while a later one fades: the faded one goes back to the side's notifiers.
+	[Fact]
+	public void ACombosNotifierFadedWhileAnotherIsHeldIsReadyAgain()
+	{
+		StartMatch(GameSettings.EGameType.LOCAL_MULTIPLAYER, "Potter", "Marilyn");
+		SideNotifierUIController notes = GameBaseController.Instance.Players[0].SideNotifierUI;
+		Atom atom = AtomManager.Instance.Atoms.Values.First();
+		SideNotifierUI held = notes.NotifyCombo(atom, 2), faded = notes.NotifyCombo(atom, 3);
+		faded.FadeOut();
+		Run("wait 1");
+		Assert.Equal(new[] { faded }, notes.Notifiers);
 	}
 
 	[Fact]

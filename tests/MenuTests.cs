@@ -25,6 +25,18 @@ public class MenuTests : GameTest
 		Assert.Contains("button QuickPlay", Run("screen"));
 	}
 
+	// Music whose source plays below full volume fades its pitch in with it, up to the normal pitch.
+	[Fact]
+	public void MusicBelowFullVolumeFadesInToTheNormalPitch()
+	{
+		Start("menu");
+		var music = new GameObject("Music", typeof(AudioSource));
+		music.GetComponent<AudioSource>().volume = 0.5f;
+		music.AddComponent<MusicController>().FadingPitch = true;
+		Run("wait 10");
+		Assert.Equal(1f, music.GetComponent<AudioSource>().pitch, 2);
+	}
+
 	[Fact]
 	public void OptionsChangeVolumesAndNameAndTheSaveKeepsThem()
 	{

@@ -113,12 +113,12 @@ public class TutorialBasicLessonRow : IGoogle2uRow
 		{
 			case 0: returnS = _Type.ToString(); break;
 			case 1: returnS = _Commentary.ToString(); break;
-			case 2: returnS = _Commentary_VO_ID.ToString(); break;
+			case 2: returnS = string.Join("|", _Commentary_VO_ID.ToArray()); break;
 			case 3: returnS = _Choice.ToString(); break;
-			case 4: returnS = _Atom.ToString(); break;
-			case 5: returnS = _Cloud.ToString(); break;
-			case 6: returnS = _HandLeft.ToString(); break;
-			case 7: returnS = _HandRight.ToString(); break;
+			case 4: returnS = string.Join("|", _Atom.ToArray()); break;
+			case 5: returnS = string.Join("|", _Cloud.ToArray()); break;
+			case 6: returnS = string.Join("|", _HandLeft.ToArray()); break;
+			case 7: returnS = string.Join("|", _HandRight.ToArray()); break;
 			case 8: returnS = _EnableHand.ToString(); break;
 			case 9: returnS = _EnableTea.ToString(); break;
 			case 10: returnS = _EnableFinish.ToString(); break;
@@ -140,12 +140,12 @@ public class TutorialBasicLessonRow : IGoogle2uRow
 		{
 			case "Type": returnS = _Type.ToString(); break;
 			case "Commentary": returnS = _Commentary.ToString(); break;
-			case "Commentary_VO_ID": returnS = _Commentary_VO_ID.ToString(); break;
+			case "Commentary_VO_ID": returnS = string.Join("|", _Commentary_VO_ID.ToArray()); break;
 			case "Choice": returnS = _Choice.ToString(); break;
-			case "Atom": returnS = _Atom.ToString(); break;
-			case "Cloud": returnS = _Cloud.ToString(); break;
-			case "HandLeft": returnS = _HandLeft.ToString(); break;
-			case "HandRight": returnS = _HandRight.ToString(); break;
+			case "Atom": returnS = string.Join("|", _Atom.ToArray()); break;
+			case "Cloud": returnS = string.Join("|", _Cloud.ToArray()); break;
+			case "HandLeft": returnS = string.Join("|", _HandLeft.ToArray()); break;
+			case "HandRight": returnS = string.Join("|", _HandRight.ToArray()); break;
 			case "EnableHand": returnS = _EnableHand.ToString(); break;
 			case "EnableTea": returnS = _EnableTea.ToString(); break;
 			case "EnableFinish": returnS = _EnableFinish.ToString(); break;

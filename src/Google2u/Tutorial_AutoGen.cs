@@ -64,10 +64,10 @@ public class SingleModeRow : IGoogle2uRow
 		switch(index)
 		{
 			case 0: returnS = _Scene.ToString(); break;
-			case 1: returnS = _Gentelmen.ToString(); break;
+			case 1: returnS = string.Join("|", _Gentelmen.ToArray()); break;
 			case 2: returnS = _PlayerRole.ToString(); break;
-			case 3: returnS = _AI.ToString(); break;
-			case 4: returnS = _RewardBy.ToString(); break;
+			case 3: returnS = string.Join("|", _AI.ToArray()); break;
+			case 4: returnS = string.Join("|", _RewardBy.ToArray()); break;
 		}
 		return returnS;
 	}
@@ -82,10 +82,10 @@ public class SingleModeRow : IGoogle2uRow
 		switch (colID)
 		{
 			case "Scene": returnS = _Scene.ToString(); break;
-			case "Gentelmen": returnS = _Gentelmen.ToString(); break;
+			case "Gentelmen": returnS = string.Join("|", _Gentelmen.ToArray()); break;
 			case "PlayerRole": returnS = _PlayerRole.ToString(); break;
-			case "AI": returnS = _AI.ToString(); break;
-			case "RewardBy": returnS = _RewardBy.ToString(); break;
+			case "AI": returnS = string.Join("|", _AI.ToArray()); break;
+			case "RewardBy": returnS = string.Join("|", _RewardBy.ToArray()); break;
 		}
 		return returnS;
 	}
