@@ -386,9 +386,6 @@ public class OSAnimationManager : MonoBehaviour
                             DestroyImmediate(allFrames[clipDesc.FrameSequence[i]]);
                             allFrames[clipDesc.FrameSequence[i]] = newSprite;
                         }
-                        else {
-                            DestroyImmediate(allFrames[clipDesc.FrameSequence[i]]);
-                        }
                     }
                 }
                 clip.Frames[i] = allFrames[clipDesc.FrameSequence[i]];
@@ -408,9 +405,6 @@ public class OSAnimationManager : MonoBehaviour
                             {
                                 DestroyImmediate(allFrames[entry2.Value.Frame]);
                                 allFrames[entry2.Value.Frame] = newSprite;
-                            }
-                            else {
-                                DestroyImmediate(allFrames[entry2.Value.Frame]);
                             }
                         }
                     }
