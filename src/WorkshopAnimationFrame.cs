@@ -69,7 +69,6 @@ public class WorkshopAnimationFrame : MonoBehaviour
 
 	public void Ini()
 	{
-		CurrentAnimationID--;
 		AnimationIDs.Clear();
 		String[] array = new string[GentelmanAnimator.GetAnimator().Clips.Keys.Count];
 		GentelmanAnimator.GetAnimator().Clips.Keys.CopyTo(array, 0);
