@@ -14,7 +14,7 @@ public class OSPetstoreMonsterAnimator : OSSceneAnimator, OSIAnimationController
 
     void SetRandomSmile()
     {
-        LeanTween.delayedCall(Random.Range(5, 10), () =>
+        LeanTween.delayedCall(gameObject, Random.Range(5, 10), () =>
         {
             Animator.Play(SmileClip.name);
         });

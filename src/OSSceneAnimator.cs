@@ -71,7 +71,7 @@ public class OSSceneAnimator : MonoBehaviour, OSIAnimationController {
     public void PlayAudio() {
         AudioClipDelay = Random.Range(MinAudioClipDelay, MaxAudioClipDelay);
         if(AudioClipName.Length > 0 && !AudioClipEveryFrame) {
-            LeanTween.delayedCall(AudioClipDelay, () => { SoundManager.Instance.PlaySceneSound(SceneController.Instance.SceneName, AudioClipName); });
+            LeanTween.delayedCall(gameObject, AudioClipDelay, () => { SoundManager.Instance.PlaySceneSound(SceneController.Instance.SceneName, AudioClipName); });
         }
     }
 
@@ -120,6 +120,7 @@ public class OSSceneAnimator : MonoBehaviour, OSIAnimationController {
                 currentPlayerIndex = Sentence.LastPlayedRoleIndex;
             } else {
                 Animator.Resume();
+                currentPlayerIndex = -1;
             }
 
             if(LastActivePlayer != currentPlayerIndex) {

@@ -19,7 +19,7 @@ public class OSWestStageTrainAnimator : OSSceneAnimator, OSIAnimationController
             }
         }, -10, 10, RideTime).setOnComplete(()=>{
             PlayAudio();
-        }).setLoopClamp();
+        }).setOnCompleteOnRepeat(true).setLoopClamp();
     }
     bool ThisPrevPause = false;
     public void OnAnimationFinished(string animationName)

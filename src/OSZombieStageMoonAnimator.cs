@@ -60,7 +60,7 @@ public class OSZombieStageMoonAnimator : MonoBehaviour
             PrevPause = GameSettings.Instance.IsGamePaused();
         }
 
-        if (GameBaseController.Instance)
+        if (GameBaseController.Instance && ObjectToToggle)
         {
             int activeCharacterIndex = -1;
             if (GameBaseController.Instance.IsDuringRound())

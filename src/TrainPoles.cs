@@ -23,7 +23,7 @@ public class TrainPoles : MonoBehaviour {
 	}
 	
 	private void PassPole(GameObject pole) {
-		if(gameObject == null) {
+		if(this == null) {
 			return;
 		}
 		SoundManager.Instance.PlaySceneSound(SceneController.Instance.SceneName, "Pole");

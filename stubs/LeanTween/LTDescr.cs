@@ -33,6 +33,7 @@ public class LTDescr
 	internal bool paused;
 	internal bool done;
 	internal Action onComplete;
+	bool onCompleteOnRepeat;
 	readonly Func<Action<float>> begin;
 	Action<float> apply;
 	bool started;
@@ -97,6 +98,13 @@ public class LTDescr
 		return this;
 	}
 
+	// The onComplete fires at the end of each run of a loop too.
+	public LTDescr setOnCompleteOnRepeat(bool isOn)
+	{
+		onCompleteOnRepeat = isOn;
+		return this;
+	}
+
 	// Advances the tween by dt seconds; true when it has ended (an endless loop never ends).
 	internal bool Step(float dt)
 	{
@@ -122,6 +130,8 @@ public class LTDescr
 				return true;
 			}
 			elapsed = Math.Max(0f, elapsed - time);
+			if (onCompleteOnRepeat && onComplete != null)
+				onComplete();
 			if (legs > 1)
 				legs--;
 			if (pingPong)
