@@ -1392,7 +1392,7 @@ public class GameSettings : MonoBehaviour
 
 	public static bool CheckIsAndroidTV()
 	{
-		if (!WasCheckIsAndroidTV)
+		if (!WasCheckIsAndroidTV && Application.platform == RuntimePlatform.Android)
 		{
 			IsAndroidTV = false;
 

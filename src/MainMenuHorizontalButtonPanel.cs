@@ -13,7 +13,7 @@ public class MainMenuHorizontalButtonPanel : MonoBehaviour
 	void Awake()
 	{
 		Rect = GetComponent<RectTransform>();
-		DefaultY = Rect.localPosition.y;
+		DefaultY = Rect.anchoredPosition.y;
 	}
 	
 	public void SetupUnderCamera()

@@ -15,6 +15,7 @@ public class Notifier : MonoBehaviour {
     }
 
     public void Notify(Atom atom, int value) {
+        LeanTween.cancel(gameObject);
         gameObject.SetActive(true);
         Text.text = atom.Text.ToUpper() + " X " + value;
         Text.rectTransform.anchoredPosition = DefaultPosition;
@@ -23,6 +24,7 @@ public class Notifier : MonoBehaviour {
     }
 
     public void Notify(string text) {
+        LeanTween.cancel(gameObject);
         gameObject.SetActive(true);
         Text.text = text;
         Text.rectTransform.anchoredPosition = DefaultPosition;
@@ -31,6 +33,7 @@ public class Notifier : MonoBehaviour {
     }
 
     public void NotifyLoc(string key) {
+        LeanTween.cancel(gameObject);
         gameObject.SetActive(true);
         Text.text = ScriptLocalization.Get(key);
         Text.rectTransform.anchoredPosition = DefaultPosition;

@@ -8,6 +8,7 @@ public class OSInputController : MonoBehaviour
 	public static OSInputController Instance;
 
 	private static readonly KeyCode[] NavigationKeys = { KeyCode.UpArrow, KeyCode.DownArrow, KeyCode.LeftArrow, KeyCode.RightArrow, KeyCode.Tab, KeyCode.Return };
+	private static readonly KeyCode[] GamepadButtons = { KeyCode.JoystickButton0, KeyCode.JoystickButton1, KeyCode.JoystickButton2, KeyCode.JoystickButton3 };
 
 	private InputType _LastInputType = InputType.Mouse;
 	private Vector3 LastMousePosition;
@@ -37,6 +38,14 @@ public class OSInputController : MonoBehaviour
 			{
 				_LastInputType = InputType.Keyboard;
 				_WasOnClickBySubmit = key == KeyCode.Return;
+			}
+		}
+		foreach (KeyCode key in GamepadButtons)
+		{
+			if (Input.GetKeyDown(key))
+			{
+				_LastInputType = InputType.Gamepad;
+				_WasOnClickBySubmit = key == KeyCode.JoystickButton0;
 			}
 		}
 		GameObject selected = EventSystem.current ? EventSystem.current.currentSelectedGameObject : null;

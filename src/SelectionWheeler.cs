@@ -570,7 +570,7 @@ public class SelectionWheeler : MonoBehaviour {
 		}
 
 		if (this.InfoTextLabel.gameObject.GetActive() == true) {
-			if (!this.OnlyMods || this.CharacterMods.Count <= 0) {
+			if (!this.OnlyMods || this.CharacterMods.Count > 0) {
 				this.HideInfoTextLabel();
 			}
 		}

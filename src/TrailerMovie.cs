@@ -64,7 +64,7 @@ public class TrailerMovie : MonoBehaviour
         
         MainMenuMusic.Get().FadeOut();
         
-        WasStartPlaying = false;
+        WasStartPlaying = true;
     }
     
     void LateUpdate()

@@ -1280,7 +1280,8 @@ public class WorkshopController : MonoBehaviour
                 Debug.LogError("forceCorrupted");
                 modData._InternalData.State = EModState.CORRUPTED;
             }
-            else if (modData._InternalData.State != EModState.UNSUPPORTED)
+            else if (modData._InternalData.State != EModState.UNSUPPORTED
+                && modData._InternalData.State != EModState.INCOMPLETE)
             {
                 if (!correctLoaded
                     || correctLoadedSkin == false)

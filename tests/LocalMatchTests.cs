@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 // The local two-player match as two people play it from the menu, and the result scene's ways on.
@@ -103,6 +104,19 @@ public class LocalMatchTests : GameTest
 		faded.FadeOut();
 		Run("wait 1");
 		Assert.Equal(new[] { faded }, notes.Notifiers);
+	}
+
+	// A notice that comes while the one before fades out keeps its own time on screen.
+	[Fact]
+	public void NoticeThatFollowsAnotherIsNotHiddenWithIt()
+	{
+		Start("menu");
+		Notifier notifier = new GameObject("Notice", typeof(Text)).AddComponent<Notifier>();
+		notifier.Notify("first");
+		Run("wait 1.1");
+		notifier.Notify("second");
+		Run("wait 1.4");
+		Assert.True(notifier.gameObject.activeSelf);
 	}
 
 	[Fact]

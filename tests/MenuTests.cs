@@ -102,6 +102,47 @@ public class MenuTests : GameTest
 		Assert.Contains("\"MultiNickName\":\"Lord Quitter\"", SavedJson());
 	}
 
+	// After the idle time the trailer starts; with no movie to play it stops at once and the menu music returns.
+	[Fact]
+	public void TrailerStartedByIdlingStopsAndTheMenuMusicReturns()
+	{
+		Start("menu");
+		Run("wait 1");
+		GameSettings.Instance.TimeOfInactiveToStartTrailer = 2;
+		Run("wait 2.5");
+		Assert.False(TrailerMovie.Instance.gameObject.activeSelf);
+		Assert.NotEqual(MusicController.MusicState.FadeOut, MainMenuMusic.Get().CurrentState);
+	}
+
+	[Fact]
+	public void AGamepadButtonTurnsOnTheGamepadNavigation()
+	{
+		Start("menu");
+		Run("wait 1");
+		Run("key JoystickButton2");
+		Assert.True(OSInputController.Instance.GamePadsEnabled);
+	}
+
+	// A panel of two entries, set below the screen, rises back to the height that it was set at.
+	[Fact]
+	public void HorizontalPanelRisesBackToItsHeight()
+	{
+		Start("menu");
+		Run("wait 1");
+		GameObject panel = new GameObject("Panel", typeof(RectTransform));
+		panel.transform.SetParent(new GameObject("Parent", typeof(RectTransform)).transform, false);
+		RectTransform rect = (RectTransform)panel.transform;
+		rect.anchorMin = rect.anchorMax = new Vector2(0.5f, 1f);
+		rect.anchoredPosition = new Vector2(0f, -30f);
+		MainMenuHorizontalButtonPanel horizontal = panel.AddComponent<MainMenuHorizontalButtonPanel>();
+		horizontal.Left = horizontal.Right = panel.AddComponent<MainMenuButton>();
+		VerticalButtonPanel.Instance.ButtonsGetUpCurve = new AnimationCurve(new Keyframe(0, 0), new Keyframe(1, 1));
+		horizontal.SetupUnderCamera();
+		horizontal.GetUp(0);
+		Run("wait 1");
+		Assert.Equal(-30f, rect.anchoredPosition.y, 3);
+	}
+
 	[Theory]
 	[InlineData("QuickPlay", "newselection", GameSettings.EGameType.SINGLEPLAYER, GameSettings.ESinglePlayerGameType.INSTANT)]
 	[InlineData("Campaign", "newselection", GameSettings.EGameType.SINGLEPLAYER, GameSettings.ESinglePlayerGameType.STORY)]

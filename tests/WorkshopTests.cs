@@ -65,7 +65,7 @@ public class WorkshopTests : GameTest
 	}
 
 	// Only a mod whose file reads, of this workshop's version, made from a built-in gentleman, with a skin and a voice that
-	// are built-in or in its folder, is active; the workshop lists every one in its state.
+	// are built-in or in its folder, is active; one whose folder lacks them is incomplete; the workshop lists every one in its state.
 	[Fact]
 	public void EachModIsReadInTheStateThatItsFilesGiveIt()
 	{
@@ -75,6 +75,8 @@ public class WorkshopTests : GameTest
 		Directory.CreateDirectory(Path.Combine(CustomContent, "Own", "Own", "character_skin"));
 		File.WriteAllBytes(Path.Combine(CustomContent, "Own", "Own", "character_skin", "face.png"), new Texture2D(4, 4).EncodeToPNG());
 		WriteMod("NoSkinFile", "Potter", "face", "chop");
+		WriteMod("SkinNotInFolder", "Potter", "face", "chop");
+		Directory.CreateDirectory(Path.Combine(CustomContent, "SkinNotInFolder", "SkinNotInFolder", "character_skin"));
 		WriteMod("NoVoice", "Potter", "wizard2k_sprite", "");
 		WriteMod("NoBase", "Nobody", "wizard2k_sprite", "chop");
 		WriteMod("Future", "Potter", "wizard2k_sprite", "chop", "0.02");
@@ -87,6 +89,7 @@ public class WorkshopTests : GameTest
 		Assert.Equal("Own_key", GentelmenListManager.GetGentelmanDesc("Own_key")._Spritesheet);
 		Assert.Equal(4, GentelmenListManager.LoadGentelmanTexture("Own_key", false, true).width);
 		Assert.Equal(WorkshopController.EModState.CORRUPTED, State("NoSkinFile"));
+		Assert.Equal(WorkshopController.EModState.INCOMPLETE, State("SkinNotInFolder"));
 		Assert.Equal(WorkshopController.EModState.CORRUPTED, State("NoVoice"));
 		Assert.Equal(WorkshopController.EModState.CORRUPTED, State("NoBase"));
 		Assert.Equal(WorkshopController.EModState.UNSUPPORTED, State("Future"));
