@@ -181,6 +181,11 @@ public class CreditsScreen : MonoBehaviour
         IsDestroying = true;
     }
 
+    void OnApplicationQuit()
+    {
+        IsDestroying = true;
+    }
+
     void OnDisable()
     {
         if (!IsDestroying)

@@ -34,6 +34,7 @@ public class MenuLayout : MonoBehaviour
         if (translatedSubLabelString.Length > 0)
         {
             SubLabelText.text = translatedSubLabelString;
+            SubLabelText.gameObject.SetActive(true);
         }
         else
         {

@@ -218,7 +218,7 @@ public class SelectionWheeler : MonoBehaviour {
 			gentelmanCount = this.CharacterMods.Count;
 		}
 
-		this.GentelmanOrSceneOffset = (this.GetOffsetForSelectionByLastChose() - 3) - this.Offset;
+		this.GentelmanOrSceneOffset = (this.GetOffsetForSelectionByLastChose() - 3) - this.Offset % this.Elements.Length;
 		if (gentelmanCount > 0) {
 			this.Offset = this.Offset % this.Elements.Length;
 			int gentIndex = (this.Offset + this.GentelmanOrSceneOffset) % gentelmanCount;
@@ -262,7 +262,7 @@ public class SelectionWheeler : MonoBehaviour {
 		this.ApprovedIndex = -1;
 
 		int sceneCount = GameState.Instance.VisibleScenes.Count;
-		this.GentelmanOrSceneOffset = (this.GetOffsetForSelectionByLastChose() - 3) - this.Offset;
+		this.GentelmanOrSceneOffset = (this.GetOffsetForSelectionByLastChose() - 3) - this.Offset % this.Elements.Length;
 		this.Offset = this.Offset % this.Elements.Length;
 		int sceneIndex = (this.Offset + this.GentelmanOrSceneOffset) % sceneCount;
 		for (int index = 0; index < this.Elements.Length; index++) {

@@ -63,14 +63,14 @@ public class ShortPointingHand : MonoBehaviour
             if (!WasIni)
             {
                 ((RectTransform)MyHandImage.transform).anchoredPosition = new Vector2(Screen.width, ((RectTransform)MyHandImage.transform).anchoredPosition.y);
-                LeanTween.moveX(((RectTransform)MyHandImage.transform), (0), BounceInterval).setEase(LeanTweenType.easeInOutSine).setOnComplete(() =>
+                LeanTweanID = LeanTween.moveX(((RectTransform)MyHandImage.transform), (0), BounceInterval).setEase(LeanTweenType.easeInOutSine).setOnComplete(() =>
                 {
                                                LeanTweanID = LeanTween
                             .moveX(((RectTransform)MyHandImage.transform), ((RectTransform)transform).sizeDelta.x, BounceInterval)
                             .setEase(LeanTweenType.easeInOutSine)
                             .setLoopPingPong()
                             .id;
-                });
+                }).id;
             }          
 
             if (FlipX)

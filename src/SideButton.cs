@@ -15,6 +15,7 @@ public class SideButton : Button {
 	protected PointerEventData MyPointerEventData;
 
 	protected override void Awake() {
+		base.Awake();
 		TextLabel = GetComponentInChildren<Text>();
 		MyImage = GetComponent<Image>();
 		GamePadUIObjectController = GetComponentInChildren<OSGamePadUIObjectController>(true);

@@ -24,6 +24,7 @@ public class TwitchInput : InputField
 	
 	protected override void Awake()
 	{
+		base.Awake();
 		Rect = GetComponent<RectTransform>();
 		Text = GetComponentInChildren<Text>();
 		DefaultY = Rect.localPosition.y;

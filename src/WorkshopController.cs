@@ -78,7 +78,8 @@ public class WorkshopController : MonoBehaviour
                     break;
                 default:
                     {
-                        new_tags.Add(GetTypeNameString(modData._Type));
+                        Types.Add(GetTypeNameString(modData._Type));
+                        Tags.Add(Types[0], new_tags);
                     }
                     break;
             }
@@ -1489,7 +1490,7 @@ public class WorkshopController : MonoBehaviour
                 DirectoryInfo[] subdirs = dir_info.GetDirectories();
                 foreach (DirectoryInfo subDir in subdirs)
                 {
-                    totalSize += GetDirectorySize(subDir.FullName, withChildren, onlyFilesWithExtensions, null);
+                    totalSize += GetDirectorySize(subDir.FullName, withChildren, onlyFilesWithExtensions, exludedFilePaths);
                 }
             }
         }
