@@ -53,9 +53,9 @@ public class GreenScreenAnimator : MonoBehaviour {
                 LeanTween.resume(MySpriteRenderer.gameObject);
             }
             PrevPause = GameSettings.Instance.IsGamePaused();
-            if(PrevPause) {
-                return;
-            }
+        }
+        if(PrevPause) {
+            return;
         }
 
 

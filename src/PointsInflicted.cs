@@ -64,7 +64,7 @@ public class PointsInflicted : MonoBehaviour
 
     private void MoveToDestination()
     {
-        LeanTween.moveLocalY(gameObject, 125f, 0.1f).setDelay(0.5f);
+        LeanTween.move(gameObject, Destination, 0.1f).setDelay(0.5f);
         LeanTween.alphaText(Text.rectTransform, 0f, 0.1f).setDelay(0.5f);
         Inflict();
     }

@@ -11,7 +11,16 @@ public static class LeanTween
 	static readonly List<LTDescr> tweens = new List<LTDescr>();
 	static LeanTweenRunner runner;
 
-	// Positions: a RectTransform's anchoredPosition, a GameObject's localPosition.
+	// Positions: a RectTransform's anchoredPosition, a GameObject's position (move) or localPosition (moveLocal).
+	public static LTDescr move(GameObject go, Vector3 to, float time)
+	{
+		return Add(go, time, () =>
+		{
+			Vector3 from = go.transform.position;
+			return k => go.transform.position = from + (to - from) * k;
+		});
+	}
+
 	public static LTDescr move(RectTransform rect, Vector3 to, float time)
 	{
 		return Add(rect.gameObject, time, () =>
