@@ -17,6 +17,7 @@ public class CreditsScreen : MonoBehaviour
 
     public bool WithFadeIn = true;
     bool DoFadeOut;
+    float ShownTime;
 
     public GameObject MyViewport;
     public ScrollRect MyScrollRect;
@@ -133,6 +134,7 @@ public class CreditsScreen : MonoBehaviour
     void OnEnable()
     {
         DoFadeOut = false;
+        ShownTime = Time.unscaledTime;
         MyScrollBar.value = 1f;
         MyScrollRect.normalizedPosition = new Vector2(MyScrollRect.normalizedPosition.x, 1f);
 
@@ -280,7 +282,7 @@ public class CreditsScreen : MonoBehaviour
         }
         else
         {
-            MyScrollRect.velocity = new Vector2(0f, Mathf.Lerp(MyScrollRect.velocity.y, ScrollSpeed, Time.unscaledTime * 0.1f));
+            MyScrollRect.velocity = new Vector2(0f, Mathf.Lerp(MyScrollRect.velocity.y, ScrollSpeed, (Time.unscaledTime - ShownTime) * 0.1f));
         }
 
         if (SwitchToObjectOnEnd)
