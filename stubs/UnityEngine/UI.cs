@@ -512,6 +512,12 @@ namespace UnityEngine.UI
 			if (scrollable > 0f && velocity.y != 0f)
 				normalizedPosition.y = Mathf.Clamp01(normalizedPosition.y - velocity.y * Time.unscaledDeltaTime / scrollable);
 		}
+
+		// As the engine's, a scroll view that is turned off loses its speed.
+		protected override void OnDisable()
+		{
+			velocity = Vector2.zero;
+		}
 	}
 
 	public class LayoutElement : UIBehaviour
