@@ -93,13 +93,13 @@ public class GenericButton : Button
 		{
 			Ini();
 		}
-		if ((bool)GameSettings.Instance)
+		if (GameSettings.Instance)
 		{
 			if (TargetImageSets.Count > 0)
 			{
 				foreach (TargetImageSet targetImageSet in TargetImageSets)
 				{
-					if ((bool)targetImageSet.TargetImage)
+					if (targetImageSet.TargetImage)
 					{
 						if (!base.interactable || state == SelectionState.Disabled)
 						{
@@ -132,35 +132,35 @@ public class GenericButton : Button
 			}
 			foreach (GameObject item in ActiveObjectsOnNormal)
 			{
-				if ((bool)item)
+				if (item)
 				{
 					item.SetActive(state == SelectionState.Normal && base.interactable);
 				}
 			}
 			foreach (GameObject item2 in ActiveObjectsOnHighlight)
 			{
-				if ((bool)item2)
+				if (item2)
 				{
 					item2.SetActive(state == SelectionState.Highlighted && base.interactable);
 				}
 			}
 			foreach (GameObject item3 in ActiveObjectsOnPress)
 			{
-				if ((bool)item3)
+				if (item3)
 				{
 					item3.SetActive(state == SelectionState.Pressed && base.interactable);
 				}
 			}
 			foreach (GameObject item4 in ActiveObjectsOnDisable)
 			{
-				if ((bool)item4)
+				if (item4)
 				{
 					item4.SetActive(state == SelectionState.Disabled || !base.interactable);
 				}
 			}
 			foreach (GameObject item5 in ActiveObjectsOnSelect)
 			{
-				if ((bool)item5)
+				if (item5)
 				{
 					item5.SetActive(IsSelected);
 				}
@@ -175,11 +175,11 @@ public class GenericButton : Button
 				{
 					MyCanvasGroup.alpha = 0.5f;
 				}
-				if ((bool)IconImage)
+				if (IconImage)
 				{
 					IconImage.sprite = IconDisabled;
 				}
-				if ((bool)GamePadUIObjectController)
+				if (GamePadUIObjectController)
 				{
 					GamePadUIObjectController.UpdateState(OSGamePadUIObjectController.SelectionState.Disabled);
 				}
@@ -194,9 +194,9 @@ public class GenericButton : Button
 				{
 					MyCanvasGroup.alpha = 1f;
 				}
-				if ((bool)IconImage)
+				if (IconImage)
 				{
-					if ((bool)IconSelected && IsSelected)
+					if (IconSelected && IsSelected)
 					{
 						IconImage.sprite = IconSelected;
 					}
@@ -205,7 +205,7 @@ public class GenericButton : Button
 						IconImage.sprite = IconHighlighted;
 					}
 				}
-				if ((bool)GamePadUIObjectController)
+				if (GamePadUIObjectController)
 				{
 					GamePadUIObjectController.UpdateState(OSGamePadUIObjectController.SelectionState.Highlighted);
 				}
@@ -220,9 +220,9 @@ public class GenericButton : Button
 				{
 					MyCanvasGroup.alpha = 1f;
 				}
-				if ((bool)IconImage)
+				if (IconImage)
 				{
-					if ((bool)IconSelected && IsSelected)
+					if (IconSelected && IsSelected)
 					{
 						IconImage.sprite = IconSelected;
 					}
@@ -231,7 +231,7 @@ public class GenericButton : Button
 						IconImage.sprite = IconNormal;
 					}
 				}
-				if ((bool)GamePadUIObjectController)
+				if (GamePadUIObjectController)
 				{
 					GamePadUIObjectController.UpdateState(OSGamePadUIObjectController.SelectionState.Normal);
 				}
@@ -246,9 +246,9 @@ public class GenericButton : Button
 				{
 					MyCanvasGroup.alpha = 1f;
 				}
-				if ((bool)IconImage)
+				if (IconImage)
 				{
-					if ((bool)IconSelected && IsSelected)
+					if (IconSelected && IsSelected)
 					{
 						IconImage.sprite = IconSelected;
 					}
@@ -257,7 +257,7 @@ public class GenericButton : Button
 						IconImage.sprite = IconHighlighted;
 					}
 				}
-				if ((bool)GamePadUIObjectController)
+				if (GamePadUIObjectController)
 				{
 					GamePadUIObjectController.UpdateState(OSGamePadUIObjectController.SelectionState.Highlighted);
 				}
@@ -272,11 +272,11 @@ public class GenericButton : Button
 				{
 					MyCanvasGroup.alpha = 1f;
 				}
-				if ((bool)IconImage)
+				if (IconImage)
 				{
 					IconImage.sprite = IconPressed;
 				}
-				if ((bool)GamePadUIObjectController)
+				if (GamePadUIObjectController)
 				{
 					GamePadUIObjectController.UpdateState(OSGamePadUIObjectController.SelectionState.Pressed);
 				}
@@ -370,10 +370,10 @@ public class GenericButton : Button
 			{
 				OnDeselect(eventData);
 			}
-			if ((bool)gameObject)
+			if (gameObject)
 			{
 				AtomButton component = gameObject.GetComponent<AtomButton>();
-				if ((bool)component)
+				if (component)
 				{
 					eventData.selectedObject = null;
 					component.OnPointerEnter(eventData);
@@ -391,7 +391,7 @@ public class GenericButton : Button
 	public override void OnDeselect(BaseEventData eventData)
 	{
 		base.OnDeselect(eventData);
-		if ((bool)EventSystem.current && (bool)EventSystem.current.currentSelectedGameObject && (bool)EventSystem.current && EventSystem.current.currentSelectedGameObject == base.gameObject && !EventSystem.current.alreadySelecting)
+		if (EventSystem.current && EventSystem.current.currentSelectedGameObject && EventSystem.current && EventSystem.current.currentSelectedGameObject == base.gameObject && !EventSystem.current.alreadySelecting)
 		{
 			EventSystem.current.SetSelectedGameObject(null);
 		}
