@@ -130,39 +130,39 @@ public class GenericButton : Button
 					}
 				}
 			}
-			foreach (GameObject item in ActiveObjectsOnNormal)
+			foreach (GameObject normalObject in ActiveObjectsOnNormal)
 			{
-				if (item)
+				if (normalObject)
 				{
-					item.SetActive(state == SelectionState.Normal && base.interactable);
+					normalObject.SetActive(state == SelectionState.Normal && base.interactable);
 				}
 			}
-			foreach (GameObject item2 in ActiveObjectsOnHighlight)
+			foreach (GameObject highlightObject in ActiveObjectsOnHighlight)
 			{
-				if (item2)
+				if (highlightObject)
 				{
-					item2.SetActive(state == SelectionState.Highlighted && base.interactable);
+					highlightObject.SetActive(state == SelectionState.Highlighted && base.interactable);
 				}
 			}
-			foreach (GameObject item3 in ActiveObjectsOnPress)
+			foreach (GameObject pressObject in ActiveObjectsOnPress)
 			{
-				if (item3)
+				if (pressObject)
 				{
-					item3.SetActive(state == SelectionState.Pressed && base.interactable);
+					pressObject.SetActive(state == SelectionState.Pressed && base.interactable);
 				}
 			}
-			foreach (GameObject item4 in ActiveObjectsOnDisable)
+			foreach (GameObject disableObject in ActiveObjectsOnDisable)
 			{
-				if (item4)
+				if (disableObject)
 				{
-					item4.SetActive(state == SelectionState.Disabled || !base.interactable);
+					disableObject.SetActive(state == SelectionState.Disabled || !base.interactable);
 				}
 			}
-			foreach (GameObject item5 in ActiveObjectsOnSelect)
+			foreach (GameObject selectObject in ActiveObjectsOnSelect)
 			{
-				if (item5)
+				if (selectObject)
 				{
-					item5.SetActive(IsSelected);
+					selectObject.SetActive(IsSelected);
 				}
 			}
 			if (!base.interactable || state == SelectionState.Disabled)
@@ -365,18 +365,18 @@ public class GenericButton : Button
 		base.OnPointerUp(eventData);
 		if (base.interactable)
 		{
-			GameObject gameObject = eventData.pointerCurrentRaycast.gameObject;
-			if (gameObject != base.gameObject)
+			GameObject hitObject = eventData.pointerCurrentRaycast.gameObject;
+			if (hitObject != base.gameObject)
 			{
 				OnDeselect(eventData);
 			}
-			if (gameObject)
+			if (hitObject)
 			{
-				AtomButton component = gameObject.GetComponent<AtomButton>();
-				if (component)
+				AtomButton atomButton = hitObject.GetComponent<AtomButton>();
+				if (atomButton)
 				{
 					eventData.selectedObject = null;
-					component.OnPointerEnter(eventData);
+					atomButton.OnPointerEnter(eventData);
 				}
 			}
 		}
