@@ -8,14 +8,14 @@ public class ScreenLocker : MonoBehaviour {
     public static ScreenLocker Instance {
         get {
             if (_Instance == null) {
-                GameObject instanceIns = GameObject.Find("ScreenLockerCanvas");
-                if (!instanceIns) {
-                    instanceIns = (GameObject.Instantiate(Resources.Load("ScreenLockerCanvas"), Vector3.zero, Quaternion.identity) as GameObject);
-                    instanceIns.name = "ScreenLockerCanvas";
-                    instanceIns.transform.SetAsLastSibling();
+                GameObject lockerObject = GameObject.Find("ScreenLockerCanvas");
+                if (!lockerObject) {
+                    lockerObject = (GameObject.Instantiate(Resources.Load("ScreenLockerCanvas"), Vector3.zero, Quaternion.identity) as GameObject);
+                    lockerObject.name = "ScreenLockerCanvas";
+                    lockerObject.transform.SetAsLastSibling();
                 }
-                if (instanceIns) {
-                    _Instance = instanceIns.GetComponent<ScreenLocker>();
+                if (lockerObject) {
+                    _Instance = lockerObject.GetComponent<ScreenLocker>();
                 }
             }
             return _Instance;
