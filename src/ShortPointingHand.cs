@@ -111,10 +111,10 @@ public class ShortPointingHand : MonoBehaviour
             }
             else
             {
-                var tr = TargetRectTransform.GetComponent<UnityEngine.UI.Selectable>();
-                if (tr)
+                var selectable = TargetRectTransform.GetComponent<UnityEngine.UI.Selectable>();
+                if (selectable)
                 {
-                    tr.Select();
+                    selectable.Select();
                 }
             }
         }
