@@ -816,11 +816,11 @@ public class GameSettings : MonoBehaviour
 				
 			if (GameBaseController.Instance.GetType() == typeof(MultiMasterGameController))
 			{
-				localPlayerIndex = ((MultiMasterGameController)(object)GameBaseController.Instance).LocalPlayerIndex;
+				localPlayerIndex = ((MultiMasterGameController)GameBaseController.Instance).LocalPlayerIndex;
 			}
 			else if (GameBaseController.Instance.GetType() == typeof(MultiSlaveGameController))
 			{
-				localPlayerIndex = ((MultiSlaveGameController)(object)GameBaseController.Instance).LocalPlayerIndex;
+				localPlayerIndex = ((MultiSlaveGameController)GameBaseController.Instance).LocalPlayerIndex;
 			}
 
 			if (localPlayerIndex == -1)
