@@ -906,15 +906,9 @@ public class GameSettings : MonoBehaviour
 			{
 				if (foundRightParent)
 				{
-					float addingOffset;
-					{
-						Rect rectTransform = selectedTransform.rect;
-						addingOffset = rectTransform.height;
-					}
+					float addingOffset = selectedTransform.rect.height;
 
-					float checkedOffset;
-					checkedOffset = 0;
-					checkedOffset = Mathf.Abs(selectedTransform.localPosition.y + checkedOffset);
+					float checkedOffset = Mathf.Abs(selectedTransform.localPosition.y);
 					foundRightParent = false;
 					if (scroll_rect.content.anchoredPosition.y > checkedOffset)
 					{
@@ -932,8 +926,7 @@ public class GameSettings : MonoBehaviour
 					}
 					else
 					{
-						checkedOffset = addingOffset;
-						checkedOffset = Mathf.Abs(selectedTransform.localPosition.y - checkedOffset) - scroll_rect.viewport.rect.height;
+						checkedOffset = Mathf.Abs(selectedTransform.localPosition.y - addingOffset) - scroll_rect.viewport.rect.height;
 						if (scroll_rect.content.anchoredPosition.y < checkedOffset)
 						{
 							if (Mathf.Abs(selectedTransform.localPosition.y - addingOffset) >= scroll_rect.content.rect.height - addingOffset)
