@@ -626,14 +626,14 @@ public class GameSettings : MonoBehaviour
 		forBuiltInString = string.Empty;
 		forCustomString = string.Empty;
 
-		bool wasSearched = false;
+		bool wasFound = false;
 		if (!GentelmenListManager.IsBuiltInGentelman(gentelmanID))
 		{
 			foreach (WorkshopController.WorkshopMod mod in WorkshopController.Instance.AllOwnedCharacterMods)
 			{
 				if (mod._InternalData.ID == gentelmanID)
 				{
-					wasSearched = true;
+					wasFound = true;
 					forBuiltInString = mod._CharacterData._ModedCharacterNameID;
 					forCustomString = gentelmanID;
 
@@ -643,7 +643,7 @@ public class GameSettings : MonoBehaviour
 			}
 		}
 
-		if (!wasSearched)
+		if (!wasFound)
 		{
 			forBuiltInString = gentelmanID;
 			forCustomString = string.Empty;
