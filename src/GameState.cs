@@ -1227,29 +1227,29 @@ public class GameState : MonoBehaviour {
 
   private bool MatchParameter(float value2Check, float MinValue, float MaxValue, float EqualValue) {
     int wasTested = 0;
-    int wasFailed = 0;
+    int wasPassed = 0;
     if (MinValue >= 0.0f) {
       wasTested++;
       if (value2Check >= MinValue) {
-        wasFailed++;
+        wasPassed++;
       }
     }
 
     if (MaxValue >= 0.0f) {
       wasTested++;
       if (value2Check <= MaxValue) {
-        wasFailed++;
+        wasPassed++;
       }
     }
 
     if (EqualValue >= 0.0f) {
       wasTested++;
       if (value2Check == EqualValue) {
-        wasFailed++;
+        wasPassed++;
       }
     }
 
-    if (wasFailed >= wasTested) {
+    if (wasPassed >= wasTested) {
       return true;
     }
     return false;
