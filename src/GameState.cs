@@ -1485,15 +1485,15 @@ public class GameState : MonoBehaviour {
       bool exitLoop = false;
       int stageNo = 0;
       foreach (var dict in ComebackManager.Instance.RequiredOscars2StrangthValue) {
-        int duelNo = 0;
-        foreach (var Gentelman in dict.Keys) {
-          int requiredConditionsCount = dict[Gentelman];
+        int strengthNo = 0;
+        foreach (var strengthName in dict.Keys) {
+          int requiredConditionsCount = dict[strengthName];
           if (totalConditions < requiredConditionsCount) {
             exitLoop = true;
             break;
           }
-          wantedStrength = duelNo;
-          duelNo++;
+          wantedStrength = strengthNo;
+          strengthNo++;
 
           wantedStage = stageNo;
         }
