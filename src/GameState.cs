@@ -1583,14 +1583,14 @@ public class GameState : MonoBehaviour {
   }
 
   public string GetRandomUnlockedGentelman(string gentelmanToAvoidId) {
-    var availableScenesDesc = GentelmenListManager.GetGentelmanList(false, true);
-    if (availableScenesDesc.Count <= 0) {
+    var availableGentelmenDesc = GentelmenListManager.GetGentelmanList(false, true);
+    if (availableGentelmenDesc.Count <= 0) {
       Debug.LogError("GetRandomUnlockedGentelman is empty!");
     }
-    if (availableScenesDesc.Count > 0) {
+    if (availableGentelmenDesc.Count > 0) {
       for (int i = 0; i < 100; i++) {
-        var index = UnityEngine.Random.Range(0, availableScenesDesc.Count);
-        var gentelmanDesc = availableScenesDesc[index];
+        var index = UnityEngine.Random.Range(0, availableGentelmenDesc.Count);
+        var gentelmanDesc = availableGentelmenDesc[index];
         var gentelmanId = GentelmenListManager.GetGentelmanIDByGentelmenListRow(gentelmanDesc);
 
         if (gentelmanId == gentelmanToAvoidId) {
