@@ -1817,12 +1817,12 @@ public class GameState : MonoBehaviour {
       Debug.Log("SaveGameStateToEncodedString()");
     }
 
-    var jsonStringAsBytes = JsonUtility.ToJson(Data);
+    var jsonString = JsonUtility.ToJson(Data);
 
     if (StateLoadAndSaveLog) {
       Debug.Log("End SaveGameStateToEncodedString()");
     }
-    return EncodeSaveString(jsonStringAsBytes);
+    return EncodeSaveString(jsonString);
   }
 
   private string EncodeSaveString(string sourceString) {
