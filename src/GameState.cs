@@ -1831,7 +1831,6 @@ public class GameState : MonoBehaviour {
     }
     
     byte[] binStreamArray = Encoding.Default.GetBytes(sourceString);
-    int binStreamLength = binStreamArray.Length;
 
     string encodedString = Convert.ToBase64String(binStreamArray).Replace(" ", "+");
 
@@ -1999,7 +1998,7 @@ public class GameState : MonoBehaviour {
 
       if (jsonFromByteString.Contains(":[]") && jsonFromByteString.Contains("{\"")) {
         try {
-          result = result = JsonUtility.FromJson<GameData>(jsonFromByteString);
+          result = JsonUtility.FromJson<GameData>(jsonFromByteString);
         }
         catch (Exception e) {
           Debug.LogError("Read Save FAIL!\n" + e);
