@@ -146,7 +146,7 @@ public class GameState : MonoBehaviour {
     }
 
     if (TimeToSaveState >= 0) {
-      TimeToSaveState -= Mathf.Clamp(Time.unscaledDeltaTime, 0f, 0.0166666675f);
+      TimeToSaveState -= Mathf.Clamp(Time.unscaledDeltaTime, 0f, 1f / 60f);
 
       if (TimeToSaveState < 0f) {
         Save();
