@@ -49,13 +49,13 @@ public class GentelmanButton : Button
 		}
 		set
 		{
-			bool flag = false;
+			bool needsPointerExitManually = false;
 			if (value && !base.interactable && MyPointerEventData != null)
 			{
-				flag = true;
+				needsPointerExitManually = true;
 			}
 			base.interactable = value;
-			if (flag)
+			if (needsPointerExitManually)
 			{
 				MyPointerEventData.selectedObject = null;
 				MyPointerEventData.Reset();
