@@ -34,7 +34,7 @@ public class GentelmanButton : Button
 		UsedSpriteState.highlightedSprite = UsedSprite;
 		UsedSpriteState.pressedSprite = UsedSprite;
 		DefaultSpriteState = base.spriteState;
-		if ((bool)base.image)
+		if (base.image)
 		{
 			DefaultSprite = base.image.sprite;
 		}
@@ -66,69 +66,69 @@ public class GentelmanButton : Button
 
 	protected override void DoStateTransition(SelectionState state, bool instant)
 	{
-		if (Application.isPlaying && (bool)GameSettings.Instance && interactable && state == SelectionState.Highlighted && MyPointerEventData != null && (MyPointerEventData.eligibleForClick || MyPointerEventData.pointerDrag != null) && MyPointerEventData.pointerPress != base.gameObject)
+		if (Application.isPlaying && GameSettings.Instance && interactable && state == SelectionState.Highlighted && MyPointerEventData != null && (MyPointerEventData.eligibleForClick || MyPointerEventData.pointerDrag != null) && MyPointerEventData.pointerPress != base.gameObject)
 		{
 			return;
 		}
 		base.DoStateTransition(state, instant);
-		if (Application.isPlaying && (bool)GameSettings.Instance)
+		if (Application.isPlaying && GameSettings.Instance)
 		{
 			if (state == SelectionState.Disabled)
 			{
-				if ((bool)ButtonCoverUI && (bool)CanvasController.Instance && ButtonCoverUI.sprite != CanvasController.Instance.GentelmanButtonDisabled)
+				if (ButtonCoverUI && CanvasController.Instance && ButtonCoverUI.sprite != CanvasController.Instance.GentelmanButtonDisabled)
 				{
 					ButtonCoverUI.sprite = CanvasController.Instance.GentelmanButtonDisabled;
 				}
-				if ((bool)TextLabel && TextLabel.color != GameSettings.Instance.FontColorDisabled)
+				if (TextLabel && TextLabel.color != GameSettings.Instance.FontColorDisabled)
 				{
 					TextLabel.color = GameSettings.Instance.FontColorDisabled;
 				}
-				if ((bool)GamePadUIObjectController)
+				if (GamePadUIObjectController)
 				{
 					GamePadUIObjectController.UpdateState(OSGamePadUIObjectController.SelectionState.Disabled);
 				}
 			}
 			else if (state == SelectionState.Normal)
 			{
-				if ((bool)ButtonCoverUI && (bool)CanvasController.Instance && ButtonCoverUI.sprite != CanvasController.Instance.GentelmanButton)
+				if (ButtonCoverUI && CanvasController.Instance && ButtonCoverUI.sprite != CanvasController.Instance.GentelmanButton)
 				{
 					ButtonCoverUI.sprite = CanvasController.Instance.GentelmanButton;
 				}
-				if ((bool)TextLabel && TextLabel.color != GameSettings.Instance.FontColorNormal)
+				if (TextLabel && TextLabel.color != GameSettings.Instance.FontColorNormal)
 				{
 					TextLabel.color = GameSettings.Instance.FontColorNormal;
 				}
-				if ((bool)GamePadUIObjectController)
+				if (GamePadUIObjectController)
 				{
 					GamePadUIObjectController.UpdateState(OSGamePadUIObjectController.SelectionState.Normal);
 				}
 			}
 			else if (state == SelectionState.Highlighted)
 			{
-				if ((bool)ButtonCoverUI && (bool)CanvasController.Instance && ButtonCoverUI.sprite != CanvasController.Instance.GentelmanButtonHighlighted)
+				if (ButtonCoverUI && CanvasController.Instance && ButtonCoverUI.sprite != CanvasController.Instance.GentelmanButtonHighlighted)
 				{
 					ButtonCoverUI.sprite = CanvasController.Instance.GentelmanButtonHighlighted;
 				}
-				if ((bool)TextLabel && TextLabel.color != GameSettings.Instance.FontColorHighlighted)
+				if (TextLabel && TextLabel.color != GameSettings.Instance.FontColorHighlighted)
 				{
 					TextLabel.color = GameSettings.Instance.FontColorHighlighted;
 				}
-				if ((bool)GamePadUIObjectController)
+				if (GamePadUIObjectController)
 				{
 					GamePadUIObjectController.UpdateState(OSGamePadUIObjectController.SelectionState.Highlighted);
 				}
 			}
 			else if (state == SelectionState.Pressed)
 			{
-				if ((bool)ButtonCoverUI && (bool)CanvasController.Instance && ButtonCoverUI.sprite != CanvasController.Instance.GentelmanButtonPressed)
+				if (ButtonCoverUI && CanvasController.Instance && ButtonCoverUI.sprite != CanvasController.Instance.GentelmanButtonPressed)
 				{
 					ButtonCoverUI.sprite = CanvasController.Instance.GentelmanButtonPressed;
 				}
-				if ((bool)TextLabel && TextLabel.color != GameSettings.Instance.FontColorPressed)
+				if (TextLabel && TextLabel.color != GameSettings.Instance.FontColorPressed)
 				{
 					TextLabel.color = GameSettings.Instance.FontColorPressed;
 				}
-				if ((bool)GamePadUIObjectController)
+				if (GamePadUIObjectController)
 				{
 					GamePadUIObjectController.UpdateState(OSGamePadUIObjectController.SelectionState.Pressed);
 				}
@@ -139,7 +139,7 @@ public class GentelmanButton : Button
 	public void Refresh()
 	{
 		base.spriteState = DefaultSpriteState;
-		if ((bool)base.image)
+		if (base.image)
 		{
 			base.image.sprite = DefaultSprite;
 		}
@@ -214,7 +214,7 @@ public class GentelmanButton : Button
 		Used = true;
 		interactable = false;
 		base.spriteState = UsedSpriteState;
-		if ((bool)base.image)
+		if (base.image)
 		{
 			base.image.sprite = UsedSprite;
 		}
