@@ -220,8 +220,8 @@ public class NewSelectionController : GameController
 		bool gentelmanOneIsOK = true;
 		bool gentelmanTwoIsOK = true;
 		Google2u.GentelmenListRow gentelmanDesc = null;
-		string gentelmanOneIDToCheck = string.Empty;
-		string gentelmanOneIDToCheckForUnlocks = string.Empty;
+		string gentelmanIDToCheck = string.Empty;
+		string gentelmanIDToCheckForUnlocks = string.Empty;
 		if (CanRevertMenuPos)
 		{
 			if (GameSettings.Instance.GameType == GameSettings.EGameType.MULTIPLAYER)
@@ -230,27 +230,27 @@ public class NewSelectionController : GameController
 				GameSettings.Instance.SceneId = GameSettings.Instance.NetMySceneId;
 			}
 
-			gentelmanOneIDToCheck = GameSettings.Instance.GetGentelmanOneId();
-			gentelmanOneIDToCheckForUnlocks = GameSettings.Instance.GetGentelmanOneId(true);
+			gentelmanIDToCheck = GameSettings.Instance.GetGentelmanOneId();
+			gentelmanIDToCheckForUnlocks = GameSettings.Instance.GetGentelmanOneId(true);
 		}
 		else
 		{
-			gentelmanOneIDToCheck = GameSettings.Instance.GetGentelmanOneId();
-			gentelmanOneIDToCheckForUnlocks = GameSettings.Instance.GetGentelmanOneId(true);
+			gentelmanIDToCheck = GameSettings.Instance.GetGentelmanOneId();
+			gentelmanIDToCheckForUnlocks = GameSettings.Instance.GetGentelmanOneId(true);
 		}
 
-		gentelmanDesc = GentelmenListManager.GetGentelmanDesc(gentelmanOneIDToCheck);
+		gentelmanDesc = GentelmenListManager.GetGentelmanDesc(gentelmanIDToCheck);
 		if (gentelmanDesc == null || ((gentelmanDesc._Locked || gentelmanDesc._Hidden)
-			&& !GameState.Instance.IsGentelmanUnlocked(gentelmanOneIDToCheckForUnlocks)))
+			&& !GameState.Instance.IsGentelmanUnlocked(gentelmanIDToCheckForUnlocks)))
 		{
 			gentelmanOneIsOK = false;
 		}
 
-		if (gentelmanOneIsOK && !GentelmenListManager.IsBuiltInGentelman(gentelmanOneIDToCheck))
+		if (gentelmanOneIsOK && !GentelmenListManager.IsBuiltInGentelman(gentelmanIDToCheck))
 		{
 			foreach (WorkshopController.WorkshopMod ownedMod in WorkshopController.Instance.AllOwnedCharacterMods)
 			{
-				if (ownedMod._InternalData.ID == gentelmanOneIDToCheck && !WorkshopController.Instance.IsGentelmanModPlayable(ownedMod))
+				if (ownedMod._InternalData.ID == gentelmanIDToCheck && !WorkshopController.Instance.IsGentelmanModPlayable(ownedMod))
 				{
 					gentelmanOneIsOK = false;
 					break;
@@ -260,21 +260,21 @@ public class NewSelectionController : GameController
 
 		if (GameSettings.Instance.GameType == GameSettings.EGameType.LOCAL_MULTIPLAYER)
 		{
-			gentelmanOneIDToCheck = GameSettings.Instance.GetGentelmanTwoId();
-			gentelmanOneIDToCheckForUnlocks = GameSettings.Instance.GetGentelmanTwoId(true);
+			gentelmanIDToCheck = GameSettings.Instance.GetGentelmanTwoId();
+			gentelmanIDToCheckForUnlocks = GameSettings.Instance.GetGentelmanTwoId(true);
 
-			gentelmanDesc = GentelmenListManager.GetGentelmanDesc(gentelmanOneIDToCheck);
+			gentelmanDesc = GentelmenListManager.GetGentelmanDesc(gentelmanIDToCheck);
 			if (gentelmanDesc == null || ((gentelmanDesc._Locked || gentelmanDesc._Hidden)
-				&& !GameState.Instance.IsGentelmanUnlocked(gentelmanOneIDToCheckForUnlocks)))
+				&& !GameState.Instance.IsGentelmanUnlocked(gentelmanIDToCheckForUnlocks)))
 			{
 				gentelmanTwoIsOK = false;
 			}
 
-			if (gentelmanTwoIsOK && !GentelmenListManager.IsBuiltInGentelman(gentelmanOneIDToCheck))
+			if (gentelmanTwoIsOK && !GentelmenListManager.IsBuiltInGentelman(gentelmanIDToCheck))
 			{
 				foreach (WorkshopController.WorkshopMod ownedMod in WorkshopController.Instance.AllOwnedCharacterMods)
 				{
-					if (ownedMod._InternalData.ID == gentelmanOneIDToCheck && !WorkshopController.Instance.IsGentelmanModPlayable(ownedMod))
+					if (ownedMod._InternalData.ID == gentelmanIDToCheck && !WorkshopController.Instance.IsGentelmanModPlayable(ownedMod))
 					{
 						gentelmanTwoIsOK = false;
 						break;
