@@ -342,8 +342,8 @@ public class SelectionWheeler : MonoBehaviour {
 					}
 				}
 			} else {
-				foreach (string iindex in GameState.Instance.VisibleScenes) {
-					if (iindex == gentelmanLastChoose) {
+				foreach (string sceneID in GameState.Instance.VisibleScenes) {
+					if (sceneID == gentelmanLastChoose) {
 						return gentIndex;
 					}
 					gentIndex++;
