@@ -160,7 +160,7 @@ public class ProgressPanel : MonoBehaviour {
         int i = (int)Mathf.Log(value, 1024);
         decimal dValue = (decimal)value / (1L << (i * 10));
         int decimals = 1;
-        if (Mathf.Round((float)dValue * (float)10) / 10 >= 1000) {
+        if (Mathf.Round((float)dValue * 10) / 10 >= 1000) {
             i += 1;
             dValue /= 1024;
         }
