@@ -1505,8 +1505,7 @@ public class WorkshopController : MonoBehaviour
             FileInfo info = new FileInfo(filePath);
             if (info != null)
             {
-                long length = info.Length;
-                return length;
+                return info.Length;
             }
         }
 
