@@ -54,34 +54,34 @@ public class HintsController : MonoBehaviour
 		_Instance = this;
 		if ((bool)MyText)
 		{
-			bool flag = true;
-			StringList stringList = SeriousHints;
-			int num = LastUsedSeriousID;
+			bool isSiriousHint = true;
+			StringList activeHintList = SeriousHints;
+			int lastUsedID = LastUsedSeriousID;
 			TargetRatioSillyToSirious = Mathf.Clamp(TargetRatioSillyToSirious, 0f, 1f);
 			MaxRatioSpread = Mathf.Clamp(MaxRatioSpread, 0f, 1f);
 			if (TotalSilly > 1 && TotalSirious > 1)
 			{
 				CurrentRatio = (float)TotalSilly / (float)TotalSirious;
 			}
-			bool flag2 = UnityEngine.Random.value <= TargetRatioSillyToSirious;
+			bool decidedSilly = UnityEngine.Random.value <= TargetRatioSillyToSirious;
 			if (CurrentRatio != -1f)
 			{
 				if (CurrentRatio > TargetRatioSillyToSirious + MaxRatioSpread)
 				{
-					flag2 = false;
+					decidedSilly = false;
 				}
 				else if (CurrentRatio < TargetRatioSillyToSirious - MaxRatioSpread)
 				{
-					flag2 = true;
+					decidedSilly = true;
 				}
 			}
-			if (flag2)
+			if (decidedSilly)
 			{
-				stringList = SillyHints;
-				flag = false;
-				num = LastUsedSillyID;
+				activeHintList = SillyHints;
+				isSiriousHint = false;
+				lastUsedID = LastUsedSillyID;
 			}
-			if (flag)
+			if (isSiriousHint)
 			{
 				TotalSirious++;
 			}
@@ -89,27 +89,27 @@ public class HintsController : MonoBehaviour
 			{
 				TotalSilly++;
 			}
-			if (stringList.List.Count > 0)
+			if (activeHintList.List.Count > 0)
 			{
-				int num2 = 0;
-				int num3 = 10;
-				if (stringList.List.Count == 2 && num >= 0)
+				int hintID = 0;
+				int setHintIDMaxProtectCounter = 10;
+				if (activeHintList.List.Count == 2 && lastUsedID >= 0)
 				{
-					num2 = 1 - num;
+					hintID = 1 - lastUsedID;
 				}
-				else if (stringList.List.Count >= 2)
+				else if (activeHintList.List.Count >= 2)
 				{
-					while ((num2 = UnityEngine.Random.Range(0, stringList.List.Count)) == num)
+					while ((hintID = UnityEngine.Random.Range(0, activeHintList.List.Count)) == lastUsedID)
 					{
-						num3--;
-						if (num3 < 0)
+						setHintIDMaxProtectCounter--;
+						if (setHintIDMaxProtectCounter < 0)
 						{
 							break;
 						}
 					}
 				}
-				num2 = Mathf.Clamp(num2, 0, stringList.List.Count - 1);
-				MyText.text = "HINT:\n" + ScriptLocalization.Get(stringList.List[num2]);
+				hintID = Mathf.Clamp(hintID, 0, activeHintList.List.Count - 1);
+				MyText.text = "HINT:\n" + ScriptLocalization.Get(activeHintList.List[hintID]);
 				foreach (ColorByScene item in TextColorByScene)
 				{
 					if (item.SceneName == SceneManagerHelper.ActiveSceneName)
@@ -118,13 +118,13 @@ public class HintsController : MonoBehaviour
 						break;
 					}
 				}
-				if (flag)
+				if (isSiriousHint)
 				{
-					LastUsedSeriousID = num2;
+					LastUsedSeriousID = hintID;
 				}
 				else
 				{
-					LastUsedSillyID = num2;
+					LastUsedSillyID = hintID;
 				}
 			}
 			else
@@ -152,13 +152,13 @@ public class HintsController : MonoBehaviour
 				Debug.Log("Canvas.ForceUpdateCanvases()");
 			}
 			Canvas.ForceUpdateCanvases();
-			float num = (float)MyText.fontSize * (float)MyText.lineSpacing;
+			float lineHeight = (float)MyText.fontSize * (float)MyText.lineSpacing;
 			Rect rect = MyText.rectTransform.rect;
-			if (rect.height > 0f && num > 0f)
+			if (rect.height > 0f && lineHeight > 0f)
 			{
-				float num2 = MyText.rectTransform.rect.height / num;
-				float num3 = Mathf.Ceil(num2 - 0.25f);
-				if (num3 > 0f && num3 % 2f == 0f)
+				float lineCount = MyText.rectTransform.rect.height / lineHeight;
+				float roundedLineCount = Mathf.Ceil(lineCount - 0.25f);
+				if (roundedLineCount > 0f && roundedLineCount % 2f == 0f)
 				{
 					MyText.text += "\n";
 				}
