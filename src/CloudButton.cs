@@ -127,10 +127,10 @@ public class CloudButton : AtomButton
                         {
                             LabelOutline.enabled = true;
                         }
-                        Color y = new Color(0, 0, 0, 1);
-                        if (LabelOutline.effectColor != y)
+                        Color outlineColor = new Color(0, 0, 0, 1);
+                        if (LabelOutline.effectColor != outlineColor)
                         {
-                            LabelOutline.effectColor = y;
+                            LabelOutline.effectColor = outlineColor;
                         }
                     }
                     if (HoverAreaImage.rectTransform.localScale != GameSettings.Instance.AtomHoverRescale)
