@@ -403,7 +403,7 @@ public class SoundManager : MonoBehaviour
         {
             return MinMixerValue;
         }
-        float num = Mathf.Pow(value, 0.333f);
-        return MinMixerValue + num * (DefaultAudioValues[name] - MinMixerValue);
+        float volumeFactor = Mathf.Pow(value, 0.333f);
+        return MinMixerValue + volumeFactor * (DefaultAudioValues[name] - MinMixerValue);
     }
 }
