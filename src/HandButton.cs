@@ -55,33 +55,33 @@ public class HandButton : AtomButton
 		{
 			state = SelectionState.Normal;
 		}
-		if (Application.isPlaying && (bool)GameSettings.Instance && base.interactable && state == SelectionState.Highlighted && MyPointerEventData != null && (MyPointerEventData.eligibleForClick || MyPointerEventData.pointerDrag != null) && MyPointerEventData.pointerPress != base.gameObject)
+		if (Application.isPlaying && GameSettings.Instance && base.interactable && state == SelectionState.Highlighted && MyPointerEventData != null && (MyPointerEventData.eligibleForClick || MyPointerEventData.pointerDrag != null) && MyPointerEventData.pointerPress != base.gameObject)
 		{
 			return;
 		}
 		base.DoStateTransition(state, instant);
 		if (!base.interactable || state == SelectionState.Disabled)
 		{
-			if ((bool)GamePadUIObjectController)
+			if (GamePadUIObjectController)
 			{
 				GamePadUIObjectController.UpdateState(OSGamePadUIObjectController.SelectionState.Disabled);
 			}
 		}
 		else if (state == SelectionState.Normal)
 		{
-			if ((bool)GamePadUIObjectController)
+			if (GamePadUIObjectController)
 			{
 				GamePadUIObjectController.UpdateState(OSGamePadUIObjectController.SelectionState.Normal);
 			}
 		}
 		else if (state == SelectionState.Highlighted)
 		{
-			if ((bool)GamePadUIObjectController)
+			if (GamePadUIObjectController)
 			{
 				GamePadUIObjectController.UpdateState(OSGamePadUIObjectController.SelectionState.Highlighted);
 			}
 		}
-		else if (state == SelectionState.Pressed && (bool)GamePadUIObjectController)
+		else if (state == SelectionState.Pressed && GamePadUIObjectController)
 		{
 			GamePadUIObjectController.UpdateState(OSGamePadUIObjectController.SelectionState.Pressed);
 		}

@@ -52,7 +52,7 @@ public class HintsController : MonoBehaviour
 	private void Awake()
 	{
 		_Instance = this;
-		if ((bool)MyText)
+		if (MyText)
 		{
 			bool isSiriousHint = true;
 			StringList activeHintList = SeriousHints;
@@ -145,14 +145,14 @@ public class HintsController : MonoBehaviour
 
 	private void Start()
 	{
-		if ((bool)MyText)
+		if (MyText)
 		{
 			if (GameSettings.Instance.ShowOtherLogs)
 			{
 				Debug.Log("Canvas.ForceUpdateCanvases()");
 			}
 			Canvas.ForceUpdateCanvases();
-			float lineHeight = (float)MyText.fontSize * (float)MyText.lineSpacing;
+			float lineHeight = (float)MyText.fontSize * MyText.lineSpacing;
 			Rect rect = MyText.rectTransform.rect;
 			if (rect.height > 0f && lineHeight > 0f)
 			{

@@ -218,7 +218,7 @@ public class SentenceUI : MonoBehaviour {
                                             }
                                             if(Input.GetMouseButton(0)) {
                                                 float dx = Input.mousePosition.x - PrevPointerPos;
-                                                float deadZone = (float)TextUI.rectTransform.rect.width * 1;
+                                                float deadZone = TextUI.rectTransform.rect.width * 1;
                                                 if (dx < -deadZone) PrevPointerPos = Input.mousePosition.x + deadZone;
                                                 else if(dx > deadZone) PrevPointerPos = Input.mousePosition.x - deadZone;
                                                 dx = Input.mousePosition.x - PrevPointerPos;
@@ -417,7 +417,7 @@ public class SentenceUI : MonoBehaviour {
             FirstLetterIndex = 0;
         } else {
             if(StartTextFromBeginning) {
-                int maxCharsInFreeSentence = (int)((Text.Length) * (float)factor);
+                int maxCharsInFreeSentence = (int)((Text.Length) * factor);
                 int maxCharsInExpandedSentense = GetMaxCharsInBubbleForCurrentSentence(SafeSubstring(Text, 0, maxCharsInFreeSentence));
                 if(maxCharsInFreeSentence > (int)((float)maxCharsInExpandedSentense * factor)) {
                     UpdateTextUI(SafeSubstring(Text, 0, (int)((float)maxCharsInExpandedSentense * factor)) + CalculateBackDots(0, maxCharsInExpandedSentense));
@@ -426,7 +426,7 @@ public class SentenceUI : MonoBehaviour {
                 }
                 FirstLetterIndex = 0;
             } else {
-                int maxCharsInFreeSentence = (int)((Text.Length) * (float)factor);
+                int maxCharsInFreeSentence = (int)((Text.Length) * factor);
                 int maxCharsInExpandedSentense = GetMaxCharsInBubbleForCurrentSentence(SafeSubstring(Text, 0, maxCharsInFreeSentence));
                 if(maxCharsInFreeSentence > (int)((float)maxCharsInExpandedSentense * factor)) {
                     string dots = CalculateDots(FirstLetterIndex);
