@@ -153,8 +153,7 @@ public class HintsController : MonoBehaviour
 			}
 			Canvas.ForceUpdateCanvases();
 			float lineHeight = (float)MyText.fontSize * MyText.lineSpacing;
-			Rect rect = MyText.rectTransform.rect;
-			if (rect.height > 0f && lineHeight > 0f)
+			if (MyText.rectTransform.rect.height > 0f && lineHeight > 0f)
 			{
 				float lineCount = MyText.rectTransform.rect.height / lineHeight;
 				float roundedLineCount = Mathf.Ceil(lineCount - 0.25f);
