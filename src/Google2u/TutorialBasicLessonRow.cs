@@ -24,7 +24,7 @@ public class TutorialBasicLessonRow : IGoogle2uRow
 	public int _PlayerToStartIndex;
 	public string _AIStrategy;
 
- public TutorialBasicLessonRow(string __ou, string __Type, string __Commentary, string __Commentary_VO_ID, string __Choice, string __Atom, string __Cloud, string __HandLeft, string __HandRight, string __EnableHand, string __EnableTea, string __EnableFinish, string __EnableComeback, string __PlayerToStartIndex, string __AIStrategy)
+ public TutorialBasicLessonRow(string __ID, string __Type, string __Commentary, string __Commentary_VO_ID, string __Choice, string __Atom, string __Cloud, string __HandLeft, string __HandRight, string __EnableHand, string __EnableTea, string __EnableFinish, string __EnableComeback, string __PlayerToStartIndex, string __AIStrategy)
 	{
 		_Commentary_VO_ID = new List<string>();
 		_Atom = new List<string>();
