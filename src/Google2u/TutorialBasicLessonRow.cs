@@ -61,31 +61,31 @@ public class TutorialBasicLessonRow : IGoogle2uRow
 		}
 		bool o_EnableHand;
 		if(bool.TryParse(__EnableHand, out o_EnableHand))
-		_EnableHand = (bool) o_EnableHand;
+		_EnableHand = o_EnableHand;
 		else
 		Debug.LogError("Failed To Convert _EnableHand string: " + __EnableHand + " to bool" );
 
 		bool o_EnableTea;
 		if(bool.TryParse(__EnableTea, out o_EnableTea))
-		_EnableTea = (bool) o_EnableTea;
+		_EnableTea = o_EnableTea;
 		else
 		Debug.LogError("Failed To Convert _EnableTea string: " + __EnableTea + " to bool" );
 
 		bool o_EnableFinish;
 		if(bool.TryParse(__EnableFinish, out o_EnableFinish))
-		_EnableFinish = (bool) o_EnableFinish;
+		_EnableFinish = o_EnableFinish;
 		else
 		Debug.LogError("Failed To Convert _EnableFinish string: " + __EnableFinish + " to bool" );
 
 		bool o_EnableComeback;
 		if(bool.TryParse(__EnableComeback, out o_EnableComeback))
-		_EnableComeback = (bool) o_EnableComeback;
+		_EnableComeback = o_EnableComeback;
 		else
 		Debug.LogError("Failed To Convert _EnableComeback string: " + __EnableComeback + " to bool" );
 
 		int o_PlayerToStartIndex;
 		if(int.TryParse(__PlayerToStartIndex, NumberStyles.Any, CultureInfo.InvariantCulture, out o_PlayerToStartIndex))
-		_PlayerToStartIndex = (int) o_PlayerToStartIndex;
+		_PlayerToStartIndex = o_PlayerToStartIndex;
 		else
 		Debug.LogError("Failed To Convert _PlayerToStartIndex string: " + __PlayerToStartIndex + " to int" );
 

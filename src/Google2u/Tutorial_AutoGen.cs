@@ -28,7 +28,7 @@ public class SingleModeRow : IGoogle2uRow
 		}
 		int o_PlayerRole;
 		if(int.TryParse(__PlayerRole, NumberStyles.Any, CultureInfo.InvariantCulture, out o_PlayerRole))
-		_PlayerRole = (int) o_PlayerRole;
+		_PlayerRole = o_PlayerRole;
 		else
 		Debug.LogError("Failed To Convert _PlayerRole string: " + __PlayerRole + " to int" );
 
