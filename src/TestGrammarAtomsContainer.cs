@@ -94,7 +94,7 @@ public class TestGrammarAtomsContainer : MonoBehaviour
             if (!atom.GiveToCloud)
                 continue;
 
-            TestGrammarButton button = (TestGrammarButton)Instantiate(TestGrammarButtonPrefab);
+            TestGrammarButton button = Instantiate(TestGrammarButtonPrefab);
             ButtonsList.Add(button);
             button.SetAtom(atom);
 
@@ -147,7 +147,7 @@ public class TestGrammarAtomsContainer : MonoBehaviour
 
         foreach (Atom.ComebackStrengthType strength in AvailableComebacks.Keys)
         {
-            TestGrammarButton button = (TestGrammarButton)Instantiate(TestGrammarButtonPrefab);
+            TestGrammarButton button = Instantiate(TestGrammarButtonPrefab);
             ButtonsList.Add(button);
             button.Text.text = strength.ToString();
             button.GetComponent<RectTransform>().SetParent(comebacks.GetComponent<RectTransform>());
@@ -155,7 +155,7 @@ public class TestGrammarAtomsContainer : MonoBehaviour
 
             foreach (Atom atom in AvailableComebacks[strength].List)
             {
-                button = (TestGrammarButton)Instantiate(TestGrammarButtonPrefab);
+                button = Instantiate(TestGrammarButtonPrefab);
                 ButtonsList.Add(button);
                 button.SetAtom(atom);
 

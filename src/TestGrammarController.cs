@@ -120,7 +120,7 @@ public class TestGrammarController : GameBaseController
             if (row._VO_ID.Length <= 0)
                 continue;
 
-            if (row._Hidden && row._Locked && (int)row._ToUnlock == -1 && (int)row._MultiUnlock == -1)
+            if (row._Hidden && row._Locked && row._ToUnlock == -1 && row._MultiUnlock == -1)
                 continue;
                 
             string VoiceOverID = row._VO_ID;
