@@ -37,16 +37,16 @@ public class TwitchPanel : MonoBehaviour
     {
         if (ToggleButton)
         {
-            bool disable = true;
+            bool enable = true;
             if (Channel.text.Length < 1 ||
                 Login.text.Length < 1 ||
                 OAuth.text.Length < 1)
             {
-                disable = false;
+                enable = false;
             }
-            if (disable != ToggleButton.interactable)
+            if (enable != ToggleButton.interactable)
             {
-                ToggleButton.interactable = disable;
+                ToggleButton.interactable = enable;
             }
         }
     }
