@@ -257,7 +257,7 @@ public class MultiModeInfoController : GameController
                             {
                                 CounterToStartIsStarted = true;
                                 CounterLabelText.gameObject.SetActive(true);
-                                LeanTween.moveY((RectTransform)CounterLabelText.rectTransform, 0, 0.35f);
+                                LeanTween.moveY(CounterLabelText.rectTransform, 0, 0.35f);
 
                                 LeanTween.value(CounterLabelText.gameObject, (float factor) =>
                                 {

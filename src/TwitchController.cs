@@ -238,13 +238,13 @@ public class TwitchController : MonoBehaviour
 
         if (totalVotes > 0)
         {
-            scoreOne = (int)(((float)GameSettings.Instance.TwitchBaseScore * ((float)PlayerOneVotesCount / totalVotes)));
-            scoreTwo = (int)(((float)GameSettings.Instance.TwitchBaseScore * ((float)PlayerTwoVotesCount / totalVotes)));
+            scoreOne = (int)((GameSettings.Instance.TwitchBaseScore * ((float)PlayerOneVotesCount / totalVotes)));
+            scoreTwo = (int)((GameSettings.Instance.TwitchBaseScore * ((float)PlayerTwoVotesCount / totalVotes)));
         }
         else
         {
-            scoreOne = (int)((float)GameSettings.Instance.TwitchBaseScore / 2.0f);
-            scoreTwo = (int)((float)GameSettings.Instance.TwitchBaseScore / 2.0f);
+            scoreOne = (int)(GameSettings.Instance.TwitchBaseScore / 2.0f);
+            scoreTwo = (int)(GameSettings.Instance.TwitchBaseScore / 2.0f);
         }
     }
 
