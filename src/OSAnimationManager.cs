@@ -101,7 +101,7 @@ public class OSAnimationManager : MonoBehaviour
         animationSet.FrameGridY = (int)frameGrid.GetField("y").i;
         if (json.HasField("framerate"))
         {
-            animationSet.DefaultFrameRate = (float)json.GetField("framerate").f;
+            animationSet.DefaultFrameRate = json.GetField("framerate").f;
         } else {
             animationSet.DefaultFrameRate = DefaultFrameRate;
         }
@@ -119,7 +119,7 @@ public class OSAnimationManager : MonoBehaviour
             clip.Name = jsonClip.GetField("name").str;
             if (jsonClip.HasField("framerate"))
             {
-                clip.FrameRate = (float)jsonClip.GetField("framerate").f;
+                clip.FrameRate = jsonClip.GetField("framerate").f;
             }
             else
             {
@@ -185,7 +185,7 @@ public class OSAnimationManager : MonoBehaviour
 
     Texture2D CreateNewAtlasTextureForAllGentelmen () {
         Texture2D resultTexture = null;
-        if (!(bool)WorkshopController.Instance.LastReloadModsWasOnlyForCurrentGame && !WorkshopController.Instance.enabled && GentelmenListManager.AllGentelmenAtlasTexturesInMenuBackup.Count > 0 && !(bool)SceneController.Instance && GentelmenListManager.AllGentelmenAtlasTexturesInMenuBackup.Count > GentelmenListManager.AllGentelmenAtlasTextures.Count)
+        if (!WorkshopController.Instance.LastReloadModsWasOnlyForCurrentGame && !WorkshopController.Instance.enabled && GentelmenListManager.AllGentelmenAtlasTexturesInMenuBackup.Count > 0 && !SceneController.Instance && GentelmenListManager.AllGentelmenAtlasTexturesInMenuBackup.Count > GentelmenListManager.AllGentelmenAtlasTextures.Count)
             resultTexture = GentelmenListManager.GetGentelmenAtlasTexturesInMenuBackup(GentelmenListManager.AllGentelmenAtlasTextures.Count);
         
         if (resultTexture == null) {
@@ -218,7 +218,7 @@ public class OSAnimationManager : MonoBehaviour
     Sprite TryCreateNewSpriteForAllGentelmenAtlasTexture (string clipName, Sprite originalSprite) {
         Sprite resultSprite = null;
 
-        if (GameSettings.Instance.DuringLoadingScene || (bool)SceneController.Instance || (bool)WorkshopEditorController.Instance || (bool)WorkshopSelectionController.Instance || (bool)SteamWorkshopButtonPanel.SteamWorkshopButtonPanelInstance || clipName == "GentelmanPortraitSprite" || clipName == "GentelmanShadowSprite" || clipName == "idle" || clipName == "select" || clipName == "hitcritical") {
+        if (GameSettings.Instance.DuringLoadingScene || SceneController.Instance || WorkshopEditorController.Instance || WorkshopSelectionController.Instance || SteamWorkshopButtonPanel.SteamWorkshopButtonPanelInstance || clipName == "GentelmanPortraitSprite" || clipName == "GentelmanShadowSprite" || clipName == "idle" || clipName == "select" || clipName == "hitcritical") {
             Texture2D resultTexture = null;
             Color[] colors = null;
             Rect originalRect = Rect.zero;
@@ -329,14 +329,14 @@ public class OSAnimationManager : MonoBehaviour
 
     public void LoadAnimator(string scheme, GentelmanSpritesheet spritesheet)
     {
-        bool isTempWorkshopGentelman = (bool)WorkshopEditorController.Instance && spritesheet.Path.ToLower().Contains(".png");
+        bool isTempWorkshopGentelman = WorkshopEditorController.Instance && spritesheet.Path.ToLower().Contains(".png");
 
         if (!isTempWorkshopGentelman && CachedClips.ContainsKey(spritesheet.Path)) {
             return;
         }
 
         bool textureRectRegionChangerIsActive = true;
-        bool RegenerateAtlas = WorkshopController.Instance.RegenerateAtlas && ((bool)SceneController.Instance || GameSettings.Instance.DuringLoadingScene || (!GameSettings.Instance.DuringLoadingScene && !(bool)WorkshopSelectionController.Instance && !(bool)WorkshopEditorController.Instance));
+        bool RegenerateAtlas = WorkshopController.Instance.RegenerateAtlas && (SceneController.Instance || GameSettings.Instance.DuringLoadingScene || (!GameSettings.Instance.DuringLoadingScene && !WorkshopSelectionController.Instance && !WorkshopEditorController.Instance));
         if (RegenerateAtlas && WorkshopController.Instance.enabled && WorkshopController.Instance.RegenerateGentelmanAtlasOnlyOnMobile)
             RegenerateAtlas = false;
 
