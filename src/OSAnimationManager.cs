@@ -136,18 +136,18 @@ public class OSAnimationManager : MonoBehaviour
             if (jsonClip.HasField("events"))
             {
                 clip.Events = new Dictionary<int, string>();
-                JSONObject eventsResult = jsonClip.GetField("events");
-                foreach (JSONObject eventResult in eventsResult.list)
+                JSONObject events = jsonClip.GetField("events");
+                foreach (JSONObject clipEvent in events.list)
                 {
-                    clip.Events.Add((int)eventResult.GetField("frame").i, eventResult.GetField("invoke").str);
+                    clip.Events.Add((int)clipEvent.GetField("frame").i, clipEvent.GetField("invoke").str);
                 }
             }
 
             if (jsonClip.HasField("randomframes"))
             {
                 clip.RandomFrames = new Dictionary<int, RandomFrameDesc>();
-                JSONObject randomFrameses = jsonClip.GetField("randomframes");
-                foreach (JSONObject randomFrame in randomFrameses.list)
+                JSONObject randomFrames = jsonClip.GetField("randomframes");
+                foreach (JSONObject randomFrame in randomFrames.list)
                 {
                     clip.RandomFrames.Add((int)randomFrame.GetField("frame").i, new RandomFrameDesc((int)randomFrame.GetField("replaceby").i, (int)randomFrame.GetField("chance").i));
                 }
@@ -396,19 +396,19 @@ public class OSAnimationManager : MonoBehaviour
             }
 
             if (clipDesc.RandomFrames != null) {
-                foreach (KeyValuePair<int, RandomFrameDesc> entry2 in clipDesc.RandomFrames) {
+                foreach (KeyValuePair<int, RandomFrameDesc> randomFrameEntry in clipDesc.RandomFrames) {
                     if (textureRectRegionChangerIsActive) {
-                        if (RegenerateAtlas && !allFrames[entry2.Value.Frame].name.Contains("AllGentelmenAtlasTexture"))
+                        if (RegenerateAtlas && !allFrames[randomFrameEntry.Value.Frame].name.Contains("AllGentelmenAtlasTexture"))
                         {
-                            Sprite newSprite = TryCreateNewSpriteForAllGentelmenAtlasTexture(clipDesc.Name, allFrames[entry2.Value.Frame]);
+                            Sprite newSprite = TryCreateNewSpriteForAllGentelmenAtlasTexture(clipDesc.Name, allFrames[randomFrameEntry.Value.Frame]);
                             if (newSprite != null)
                             {
-                                DestroyImmediate(allFrames[entry2.Value.Frame]);
-                                allFrames[entry2.Value.Frame] = newSprite;
+                                DestroyImmediate(allFrames[randomFrameEntry.Value.Frame]);
+                                allFrames[randomFrameEntry.Value.Frame] = newSprite;
                             }
                         }
                     }
-                    clip.ToReplace.Add(entry2.Key, new OSAnimationClip.RandomFrame(entry2.Value, allFrames[entry2.Value.Frame]));
+                    clip.ToReplace.Add(randomFrameEntry.Key, new OSAnimationClip.RandomFrame(randomFrameEntry.Value, allFrames[randomFrameEntry.Value.Frame]));
                 }
             }
 
