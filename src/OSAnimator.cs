@@ -53,10 +53,10 @@ public class OSAnimator {
                 Controller.OnFrameChange(CurrentClip.GetName());
             }
 
-            bool set = CurrentFrame == CurrentClip.Frames.Length;
+            bool clipEnded = CurrentFrame == CurrentClip.Frames.Length;
             CheckEvent();
 
-            if(set) {
+            if(clipEnded) {
                 if(Looping) {
                     CurrentFrame = 0;
                 } else {
