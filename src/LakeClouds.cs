@@ -31,28 +31,28 @@ public class LakeClouds : MonoBehaviour {
 	void Start () {
 		SmallCloudRenderers = new SpriteRenderer[SmallCloudsCount];
 		BigCloudRenderers = new SpriteRenderer[BigCloudsCount];
-		GameObject obj;
-		SpriteRenderer sp;
+		GameObject cloudObject;
+		SpriteRenderer cloudRenderer;
 		for(int i = 0; i < SmallCloudsCount; i ++) {
-			obj = new GameObject();
-			sp = obj.AddComponent<SpriteRenderer>();
-			sp.sortingOrder = -8;
-			sp.sprite = SmallClouds[UnityEngine.Random.Range(0, SmallClouds.Length)];
-			sp.transform.SetParent(transform);
-			sp.transform.localPosition = new Vector3(RightX - (RightX - LeftX) / SmallCloudsCount * i,
+			cloudObject = new GameObject();
+			cloudRenderer = cloudObject.AddComponent<SpriteRenderer>();
+			cloudRenderer.sortingOrder = -8;
+			cloudRenderer.sprite = SmallClouds[UnityEngine.Random.Range(0, SmallClouds.Length)];
+			cloudRenderer.transform.SetParent(transform);
+			cloudRenderer.transform.localPosition = new Vector3(RightX - (RightX - LeftX) / SmallCloudsCount * i,
 			                                          UnityEngine.Random.Range(SmallCloudMinY, SmallCloudMaxY), 0);
-			SmallCloudRenderers[i] = sp;
+			SmallCloudRenderers[i] = cloudRenderer;
 		}
 
 		for(int i = 0; i < BigCloudsCount; i ++) {
-			obj = new GameObject();
-			sp = obj.AddComponent<SpriteRenderer>();
-			sp.sortingOrder = -7;
-			sp.sprite = BigClouds[UnityEngine.Random.Range(0, BigClouds.Length)];
-			sp.transform.SetParent(transform);
-			sp.transform.localPosition = new Vector3(RightX - (RightX - LeftX) / BigCloudsCount * i,
+			cloudObject = new GameObject();
+			cloudRenderer = cloudObject.AddComponent<SpriteRenderer>();
+			cloudRenderer.sortingOrder = -7;
+			cloudRenderer.sprite = BigClouds[UnityEngine.Random.Range(0, BigClouds.Length)];
+			cloudRenderer.transform.SetParent(transform);
+			cloudRenderer.transform.localPosition = new Vector3(RightX - (RightX - LeftX) / BigCloudsCount * i,
 			                                          UnityEngine.Random.Range(BigCloudMinY, BigCloudMaxY), 0);
-			BigCloudRenderers[i] = sp;
+			BigCloudRenderers[i] = cloudRenderer;
 		}
 	}
 	
