@@ -24,9 +24,9 @@ public class OSWestStageTumbleWeedAnimator : OSSceneAnimator, OSIAnimationContro
         {
             if (SpriteToAnimate)
             {
-                Vector3 pos2 = SpriteToAnimate.gameObject.transform.localPosition;
-                pos2.y = value;
-                SpriteToAnimate.gameObject.transform.localPosition = pos2;
+                Vector3 spritePos = SpriteToAnimate.gameObject.transform.localPosition;
+                spritePos.y = value;
+                SpriteToAnimate.gameObject.transform.localPosition = spritePos;
                 Color color = TargetShadow.color;
                 color.a = 0.2f + (1 - value) * 0.4f;
                 TargetShadow.color = color;
