@@ -87,7 +87,7 @@ public class SelectionTests : GameTest
 		GameState.GameData.GentelmanData potter = GameState.Instance.Data.GetOrGreateGentelman("Potter");
 		potter.CampaignStageData.Add(new GameState.GameData.StageData { SceneID = "Asia" });
 		potter.CampaignStageData[0].FinishedConditions.Add(2);
-		string[] screen = Choose("SelectionFrame/InfoButton");
+		string[] screen = Choose("Canvas/SelectionWheeler/SelectionFrame/InfoButton");
 		Assert.Contains("text VulnerabilitiesText: Sensitive about his age", screen);
 		Assert.Contains("text AdditionalInfoText: A retired colonel who still polishes his fluffy gun every morning.", screen);
 		screen = Choose("Progress");
