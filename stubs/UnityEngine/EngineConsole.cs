@@ -107,7 +107,7 @@ namespace UnityEngine
 		// An active object by name, or by the end of its path where a name repeats.
 		static GameObject Find(string name)
 		{
-			List<GameObject> found = Engine.LiveObjects().Where(go => go.activeInHierarchy && (go.name == name || ("/" + Path(go)).EndsWith("/" + name))).ToList();
+			List<GameObject> found = Engine.LiveObjects().Where(go => go.activeInHierarchy && ("/" + Path(go)).EndsWith("/" + name)).ToList();
 			if (found.Count > 1)
 			{
 				List<GameObject> shown = Shown().Select(s => s.Item2).Where(found.Contains).Distinct().ToList();
