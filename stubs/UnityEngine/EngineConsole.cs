@@ -104,7 +104,7 @@ namespace UnityEngine
 			return string.Join(Environment.NewLine, lines);
 		}
 
-		// An active object by name, or by the end of its path where a name repeats.
+		// An active object by name, or by its whole path as screen prints it, or an end of that path, where a name repeats.
 		static GameObject Find(string name)
 		{
 			List<GameObject> found = Engine.LiveObjects().Where(go => go.activeInHierarchy && ("/" + Path(go)).EndsWith("/" + name)).ToList();
