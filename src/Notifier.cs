@@ -15,12 +15,7 @@ public class Notifier : MonoBehaviour {
     }
 
     public void Notify(Atom atom, int value) {
-        LeanTween.cancel(gameObject);
-        gameObject.SetActive(true);
-        Text.text = atom.Text.ToUpper() + " X " + value;
-        Text.rectTransform.anchoredPosition = DefaultPosition;
-        LeanTween.move(Text.rectTransform, ToPosition, 0.25f).setOnComplete(WaitAndFadeOut).setEase(LeanTweenType.easeOutBack);
-        LeanTween.textAlpha(Text.rectTransform, 1.0f, 0.25f);
+        Notify(atom.Text.ToUpper() + " X " + value);
     }
 
     public void Notify(string text) {
@@ -33,12 +28,7 @@ public class Notifier : MonoBehaviour {
     }
 
     public void NotifyLoc(string key) {
-        LeanTween.cancel(gameObject);
-        gameObject.SetActive(true);
-        Text.text = ScriptLocalization.Get(key);
-        Text.rectTransform.anchoredPosition = DefaultPosition;
-        LeanTween.move(Text.rectTransform, ToPosition, 0.25f).setOnComplete(WaitAndFadeOut).setEase(LeanTweenType.easeOutBack);
-        LeanTween.textAlpha(Text.rectTransform, 1.0f, 0.25f);
+        Notify(ScriptLocalization.Get(key));
     }
 
     private void WaitAndFadeOut() {
